@@ -1,0 +1,26 @@
+namespace Planetbase
+{
+	public class AiRuleGoDrink : AiRule
+	{
+		IndicatorLevel mLevelThreshold;
+		
+		public AiRuleGoDrink(IndicatorLevel levelThreshold)
+		{
+			mLevelThreshold = levelThreshold;
+		}
+
+		public override bool update(Character character)
+		{
+			if (!character.isLoaded() && character.isIndicatorLessOrEqual(CharacterIndicator.Hydration, mLevelThreshold))
+			{
+				var fridge = ConstructionComponent.findFree(character, ComponentType.FlagRefrigerator);
+				if (fridge != null)
+				{
+					return goTarget(character, fridge);
+				}
+			}
+
+			return false;
+		}
+	}
+}

@@ -1,0 +1,92 @@
+/*
+ * Finds the living colonist inside a module who is closest to a given character. It scans the
+ * shared character list and keeps the smallest squared distance seen so far. findNearestStanding
+ * skips knocked-out colonists. findNearestVictim accepts knocked-out colonists but skips key
+ * carriers. Both exclude the character itself and return null when nobody qualifies.
+ */
+using System;
+using System.Collections.Generic;
+
+namespace Planetbase
+{
+	public class Colonist : Human
+	{
+		
+		public Colonist()
+		{
+			return;
+		}
+
+		
+		public static Colonist findNearestStanding(Character character)
+		{
+			// Starts at float.MaxValue so the first qualifying colonist always replaces it.
+			float num = 3.40282347E+38f;
+			Colonist result = null;
+			IEnumerator<Character> enumerator = Character.mCharacters.GetEnumerator();
+			try
+			{
+				while (enumerator.MoveNext())
+				{
+					Character current = enumerator.Current;
+					Colonist colonist = current as Colonist;
+					if (colonist != character && colonist != null && !colonist.isDead() && !colonist.isKo() && colonist.getLocation() == Module.LocationType.Inside)
+					{
+						// Squared distance ranks candidates the same way real distance does,
+						// without a square root. On a tie the earlier colonist stays, because only
+						// a strictly smaller value replaces it.
+						float sqrMagnitude = (character.getPosition() - colonist.getPosition()).sqrMagnitude;
+						if (sqrMagnitude < num)
+						{
+							result = colonist;
+							num = sqrMagnitude;
+						}
+					}
+				}
+			}
+			finally
+			{
+				if (enumerator != null)
+				{
+					enumerator.Dispose();
+				}
+			}
+			return result;
+		}
+
+
+        public static Colonist findNearestVictim(Character character)
+        {
+            float num = 3.40282347E+38f;
+            Colonist result = null;
+            IEnumerator<Character> enumerator = Character.mCharacters.GetEnumerator();
+            try
+            {
+                while (enumerator.MoveNext())
+                {
+                    Character current = enumerator.Current;
+                    Colonist colonist = current as Colonist;
+                    // The `as` cast yields null for non-colonists, so only Colonist entries pass
+                    // this filter.
+                    if ((colonist != null && colonist.getLocation() == Module.LocationType.Inside) && (colonist != character) && (!colonist.hasFlag(Character.Flags.KEY_CARRIER)) && (!colonist.isDead()))
+                    {
+                        float sqrMagnitude = (character.getPosition() - colonist.getPosition()).sqrMagnitude;
+                        if (sqrMagnitude < num)
+                        {
+                            result = colonist;
+                            num = sqrMagnitude;
+                        }
+                    }
+                }
+            }
+            finally
+            {
+                if (enumerator != null)
+                {
+                    enumerator.Dispose();
+                }
+            }
+            return result;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace Planetbase
+{
+	/*! Flu deteriorates health gradually. */
+	public class ConditionFlu : ConditionType
+	{
+		public ConditionFlu()
+		{
+			mSeverity = Sign.Severity.Low;
+			mFlags = 1;
+			mHealthDecayTime = 600f;
+			mMinTime = 240f;
+			mMaxTime = 360f;
+		}
+	}
+}

@@ -1,0 +1,11 @@
+namespace Planetbase
+{
+	/*! Trauma injuries come from various accidents. */
+	public class ConditionTraumaInjuries : ConditionType
+	{
+		public ConditionTraumaInjuries()
+		{
+			mFlags = 2;
+		}
+	}
+}

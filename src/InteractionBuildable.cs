@@ -1,0 +1,9 @@
+namespace Planetbase
+{
+	public abstract class InteractionBuildable : Interaction
+	{
+		protected InteractionBuildable ()
+		{
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace Planetbase
+{
+    public class MilestoneCentury : Milestone
+    {
+        public MilestoneCentury()
+        {
+            mPopulation = 100;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Planetbase
+{
+    public class MilestoneConsolidation : Milestone
+    {
+        public MilestoneConsolidation()
+        {
+            mPopulation = 300;
+        }
+    }
+}

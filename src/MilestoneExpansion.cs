@@ -1,0 +1,10 @@
+namespace Planetbase
+{
+    public class MilestoneExpansion : Milestone
+    {
+        public MilestoneExpansion()
+        {
+            mFlags = 2;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Planetbase
+{
+    public class MilestoneRobotization : Milestone
+    {
+        public MilestoneRobotization()
+        {
+            mBots = 10;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Planetbase
+{
+    public class MilestoneStanding : Milestone
+    {
+        public MilestoneStanding()
+        {
+            mPrestige = 100;
+        }
+    }
+}

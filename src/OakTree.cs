@@ -1,0 +1,7 @@
+namespace Planetbase
+{
+	//! Oak tree.
+	public class OakTree : Tree
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace Planetbase
+{
+	//! Pine tree.
+	public class PineTree : Tree
+	{
+	}
+}

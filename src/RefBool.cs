@@ -1,0 +1,12 @@
+namespace Planetbase
+{
+	/// <summary>
+	/// Boolean reference
+	/// </summary>
+	public class RefBool: RefValue<bool>
+	{
+		public RefBool(bool value = false) : base(value)
+		{
+		}
+	}
+}

@@ -149,7 +149,7 @@ namespace Planetbase
 
             if (mOpenNodes.Count > 0)
             {
-                mPath.setStatus(mIterationCount < AStarMaxIterations ? NavigationPath.Status.Complete : NavigationPath.Status.Approximated);
+                mPath.setStatus(mIterationCount < AStarMaxIterations ? NavigationPath.Status.Full : NavigationPath.Status.Partial);
 
                 // Reconstruct the path from the nodes we found.
                 for (AStarNode node = lowestCostNode; node != null; node = node.getPreviousNode())

@@ -30,7 +30,7 @@ namespace Planetbase
 		protected static Target getAirlockTarget(Module airlock, Character character)
 		{
 			Vector3 airlockTargetPosition = airlock.getPoint("exit_point").position;
-			if(Location.Inside == character.getLocation())
+			if(Location.Interior == character.getLocation())
 			{
 				airlockTargetPosition = airlock.getPoint("entry_point").position;
 			}
@@ -49,7 +49,7 @@ namespace Planetbase
 			Module airlock = null;
 			// From inside, pick the airlock nearest the target so the character exits close to it;
 			// from outside, pick the one nearest the character.
-			if(Location.Inside == character.getLocation())
+			if(Location.Interior == character.getLocation())
 			{
 				airlock = Module.findClosestAirlock(character, targetSelectable.getPosition());
 			}
@@ -111,7 +111,7 @@ namespace Planetbase
 		/// The reach radius sums both radii so the walk ends at the resource's edge; an embedded
 		/// resource uses its container's parent radius instead.
 		/// </summary>
-		protected static bool goGetResource(Character character, ResourceType resourceType, Selectable finalTarget)
+		protected static bool goGetResource(Character character, ResourceType resourceType, Selectable finalTarget = null)
 		{
 			Resource resource = Resource.findAvailable(character, character.getLocation(), resourceType);
 			if(resource != null)

@@ -12,9 +12,9 @@ namespace Planetbase
 		public override bool update(Character character)
 		{
 			Construction airlock = character.getTargetConstruction();
-			if((airlock != null) && airlock.hasFlag(Construction.Flags.Is_airlock) && airlock.isOperational() && (airlock.getInteractionCount() < 5))
+			if((airlock != null) && airlock.hasFlag(ModuleType.FlagAirlock) && airlock.isOperational() && (airlock.getInteractionCount() < 5))
 			{
-				if(character.getLocation() == Character.Location.Interior)
+				if(character.getLocation() == Location.Interior)
 				{
 					Interaction.create<InteractionAirlockExit>(character, airlock);
 				}

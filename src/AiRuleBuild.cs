@@ -10,7 +10,7 @@ namespace Planetbase
         public override bool update(Character character)
         {
             // Don't build unless idle.
-            if (!character.isLoaded() && character.hasFlag(Character.Flag.Builder))
+            if (!character.isLoaded() && character.hasFlag(Specialization.FlagBuilder))
             {
                 Buildable buildable = character.getTargetBuildable();
                 if (buildable != null && buildable.getBuildLocation() == character.getLocation() && buildable.isAwaitingBuilder())

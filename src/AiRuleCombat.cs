@@ -17,7 +17,7 @@ namespace Planetbase
 				float distance = (target.getPosition() - character.getPosition()).magnitude;
 				if(!target.isKo() && !target.isDead())
 				{
-					if((distance < 10.0f) && character.hasStatusFlag(Character.StatusFlags.Armed))
+					if((distance < 10.0f) && character.hasStatusFlag(Character.StatusFlagArmed))
 					{
 						Interaction.create<InteractionCombat>(character, target);
 						return true;

@@ -11,7 +11,7 @@ namespace Planetbase
 			if(!character.isLoaded() && (character.isStatusSuboptimal(CharacterIndicator.Health) || (character.getCondition() != null)))
 			{
 				ConstructionComponent component = character.getTargetComponent();
-				if((component != null) && component.isOperational() && component.hasFlag(ConstructionComponent.Flags.Sick_bay))
+				if((component != null) && component.isOperational() && component.hasFlag(ComponentType.FlagHeal))
 				{
 					Interaction.create<InteractionWaitForHealing>(character, component);
 					return true;

@@ -13,7 +13,7 @@ namespace Planetbase
 		{
 			if (!character.isLoaded() && character.isIndicatorLessOrEqual(CharacterIndicator.Hydration, mLevelThreshold))
 			{
-				var fridge = ConstructionComponent.findFree(character, ComponentType.FlagRefrigerator);
+				var fridge = ConstructionComponent.findFree(character, ComponentType.FlagHydrating);
 				if (fridge != null)
 				{
 					return goTarget(character, fridge);

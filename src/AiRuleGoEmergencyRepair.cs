@@ -8,7 +8,7 @@ namespace Planetbase
 
 		public override bool update(Character character)
 		{
-			if (character.getSpecialization().hasFlag(Specialization.FlagConstruct))
+			if (character.getSpecialization().hasFlag(Specialization.FlagBuilder))
 			{
 				if (character.isFitForCriticalWork())
 				{
@@ -21,7 +21,7 @@ namespace Planetbase
 
 							if (character.getLocation() == Location.Interior)
 							{
-								target.setFlag(Target.FlagInterior);
+								target.setFlag(Target.FlagIgnoreLocks);
 							}
 
 							target.setRadius(damagedConstruction.getRepairRadius());

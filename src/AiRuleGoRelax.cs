@@ -19,12 +19,12 @@ namespace Planetbase
 
 				if (human != null)
 				{
-					relaxComponent = human.findOwnedComponent(ComponentType.FlagRelax);
+					relaxComponent = human.findOwnedComponent(ComponentType.FlagRelaxing);
 				}
 
 				if (relaxComponent == null)
 				{
-					relaxComponent = ConstructionComponent.findFree(character, ComponentType.FlagRelax);
+					relaxComponent = ConstructionComponent.findFree(character, ComponentType.FlagRelaxing);
 				}
 
 				if (relaxComponent != null)

@@ -12,7 +12,7 @@ namespace Planetbase
             if (character.isFitForWork() && character.getLocation() == Location.Exterior)
             {
                 Construction construction = character.getTargetConstruction();
-                if (construction != null && construction.isOperational() && construction.hasFlag(Construction.Flag.Mine) && construction.getInteractionCount() < construction.getMaxUsers())
+                if (construction != null && construction.isOperational() && construction.hasFlag(ModuleType.FlagMine) && construction.getInteractionCount() < construction.getMaxUsers())
                 {
                     Interaction.create<InteractionWork>(character, construction);
                     return true;

@@ -15,7 +15,7 @@ namespace Planetbase
 			if((resource != null) && resource.hasFlag(Resource.Flags.Weapon) && !resource.isDestroyed() &&
 				!character.isLoaded() &&
 				Singleton<SecurityManager>.getInstance().isSpecializationCombating(character.getSpecialization()) &&
-				!character.hasStatusFlag(Character.StatusFlags.Armed))
+				!character.hasStatusFlag(Character.StatusFlagArmed))
 			{
 				if((resource.getState() == Resource.State.Idle) || (resource.getState() == Resource.State.Stored))
 				{

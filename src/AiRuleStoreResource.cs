@@ -17,7 +17,7 @@ namespace Planetbase
                 Module module = character.getTargetConstruction() as Module;
                 // The module branch returns straight away, so a target that is both a storage
                 // module and a component never reaches the component branch.
-                if (module != null && module.isOperational() && module.hasFlag(Construction.Flag.Storage))
+                if (module != null && module.isOperational() && module.hasFlag(ModuleType.FlagStorage))
                 {
                     character.storeResource(module);
                     character.setIdle(null, CharacterAnimation.PlayMode.CrossFade);

@@ -154,7 +154,7 @@ namespace Planetbase
 				for (int i = 0; i < module.getComponentCount(); ++i)
 				{
 					ConstructionComponent component = module.getComponent(i);
-					if (component.hasFlag(ConstructionComponent.EFlagTransparencyCulling))
+					if (component.hasFlag(ComponentType.FlagWallComponent))
 					{
 						if (component.getGameObject().activeSelf != active)
 						{

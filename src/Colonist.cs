@@ -30,7 +30,7 @@ namespace Planetbase
 				{
 					Character current = enumerator.Current;
 					Colonist colonist = current as Colonist;
-					if (colonist != character && colonist != null && !colonist.isDead() && !colonist.isKo() && colonist.getLocation() == Module.LocationType.Inside)
+					if (colonist != character && colonist != null && !colonist.isDead() && !colonist.isKo() && colonist.getLocation() == Location.Interior)
 					{
 						// Squared distance ranks candidates the same way real distance does,
 						// without a square root. On a tie the earlier colonist stays, because only
@@ -68,7 +68,7 @@ namespace Planetbase
                     Colonist colonist = current as Colonist;
                     // The `as` cast yields null for non-colonists, so only Colonist entries pass
                     // this filter.
-                    if ((colonist != null && colonist.getLocation() == Module.LocationType.Inside) && (colonist != character) && (!colonist.hasFlag(Character.Flags.KEY_CARRIER)) && (!colonist.isDead()))
+                    if ((colonist != null && colonist.getLocation() == Location.Interior) && (colonist != character) && (!colonist.hasFlag(Specialization.FlagCarrier)) && (!colonist.isDead()))
                     {
                         float sqrMagnitude = (character.getPosition() - colonist.getPosition()).sqrMagnitude;
                         if (sqrMagnitude < num)

@@ -13,9 +13,11 @@ namespace Planetbase {
     public const int FlagHeal = 64;
     public const int FlagNoPowerNeeded = 128;
     public const int FlagWallComponent = 256;
+    public const int FlagProducedOnFloor = 512;
     public const int FlagSlowProduction = 1024;
     public const int FlagFastProduction = 2048;
     public const int FlagHydrating = 4096;
+    public const int FlagSolarPower = 8192;
     public const int FlagPrivate = 16384;
     public const int FlagTree = 32768;
     public const int FlagHangingComponent = 65536;

@@ -128,11 +128,11 @@ namespace Planetbase
 					Vector3 control1 = new Vector3(0f, 180f, 0f);
 					Vector3 connectorPosition1 = new Vector3(0f, 0f, -(length2 - FloorHeight));
 					Vector3 connectorPosition2 = new Vector3(0f, 0f, (length2 - FloorHeight));
-					if (module1.hasFlag(ModuleType.Flags.CosmeticOpenDoors))
+					if (module1.hasFlag(ModuleType.FlagCylindricalBase))
 					{
 						connectorPosition1.z += 0.24f;
 					}
-					if (module2.hasFlag(ModuleType.Flags.CosmeticOpenDoors))
+					if (module2.hasFlag(ModuleType.FlagCylindricalBase))
 					{
 						connectorPosition2.z -= 0.24f;
 					}
@@ -203,11 +203,11 @@ namespace Planetbase
 			// If connection is interior, rotate the modules to blend.
 			if (mLocation == Location.Interior)
 			{
-				if (module1.hasFlag(ModuleType.Flags.CosmeticAutoRotate))
+				if (module1.hasFlag(ModuleType.FlagAutoRotate))
 				{
 					module1.autoRotate(this);
 				}
-				if (module2.hasFlag(ModuleType.Flags.CosmeticAutoRotate))
+				if (module2.hasFlag(ModuleType.FlagAutoRotate))
 				{
 					module2.autoRotate(this);
 				}
@@ -395,11 +395,11 @@ namespace Planetbase
 		{
 			ConnectionType connectionType = ConnectionType.Regular;
 			// Modules between different locations will have a cable connection.
-			if (module1.getLocation() != module2.getLocation() && !module1.hasFlag(ModuleType.Flags.PreventCable) && !module2.hasFlag(ModuleType.Flags.PreventCable))
+			if (module1.getLocation() != module2.getLocation() && !module1.hasFlag(ModuleType.FlagAirlock) && !module2.hasFlag(ModuleType.FlagAirlock))
 			{
 				connectionType = ConnectionType.Cable;
 			}
-			if (module1.hasFlag(ModuleType.Flags.ElectricalSystem) && module2.hasFlag(ModuleType.Flags.ElectricalSystem))
+			if (module1.hasFlag(ModuleType.FlagElectricalSystem) && module2.hasFlag(ModuleType.FlagElectricalSystem))
 			{
 				connectionType = ConnectionType.Cable;
 			}
@@ -724,8 +724,8 @@ namespace Planetbase
 				Module module1 = getModule1();
 				Module module2 = getModule2();
 
-				setEndLockVisible(module1, mLocked || module1.isLocked(), mLocked || module1.isLocked() || module1.hasFlag(ModuleType.Flags.PreventCable) || mTopAlpha == 1f);
-				setEndLockVisible(module2, mLocked || module2.isLocked(), mLocked || module2.isLocked() || module2.hasFlag(ModuleType.Flags.PreventCable) || mTopAlpha == 1f);
+				setEndLockVisible(module1, mLocked || module1.isLocked(), mLocked || module1.isLocked() || module1.hasFlag(ModuleType.FlagAirlock) || mTopAlpha == 1f);
+				setEndLockVisible(module2, mLocked || module2.isLocked(), mLocked || module2.isLocked() || module2.hasFlag(ModuleType.FlagAirlock) || mTopAlpha == 1f);
 			}
 		}
 
@@ -790,7 +790,7 @@ namespace Planetbase
 
 		public override bool hasFlag(int flag)
 		{
-			if (flag == ModuleType.Flags.HumanOnly)
+			if (flag == ModuleType.FlagHumanOnly)
 			{
 				return true;
 			}
@@ -885,14 +885,14 @@ namespace Planetbase
 				}
 			}
 
-			if (m1.hasFlag(ModuleType.Flags.Cosmetic) && m1.getInteriorLinkCount() >= 1)
+			if (m1.hasFlag(ModuleType.FlagDeadEnd) && m1.getInteriorLinkCount() >= 1)
 			{
 				if (!m2.getModuleType().isExterior())
 				{
 					return false;
 				}
 			}
-			if (m2.hasFlag(ModuleType.Flags.Cosmetic) && m2.getInteriorLinkCount() >= 1)
+			if (m2.hasFlag(ModuleType.FlagDeadEnd) && m2.getInteriorLinkCount() >= 1)
 			{
 				if (!m1.getModuleType().isExterior())
 				{

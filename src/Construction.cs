@@ -292,7 +292,7 @@ namespace Planetbase
 
 		public bool isUnoperated()
 		{
-			return hasFlag(ModuleType.Operatable) && mOperatorComponent == null;
+			return hasFlag(ModuleType.FlagRemotelyOperated) && mOperatorComponent == null;
 		}
 
 		public bool isSurveyed()
@@ -307,7 +307,7 @@ namespace Planetbase
 				return false;
 			}
 			// growing modules need a built, intact interior link
-			if(hasFlag(ModuleType.Growing))
+			if(hasFlag(ModuleType.FlagGrowing))
 			{
 				bool linkedToPatio = false;
 				for(int i = 0; i < mLinks.Count; ++i)
@@ -347,7 +347,7 @@ namespace Planetbase
 		// Operatable module without operator = show description item.
 		public void updateDescriptionItems()
 		{
-			if(isOperational() && hasFlag(ModuleType.Operatable))
+			if(isOperational() && hasFlag(ModuleType.FlagRemotelyOperated))
 			{
 				if(mOperatorComponent != null)
 				{
@@ -388,7 +388,7 @@ namespace Planetbase
 					if(mEnabled)
 					{
 						// Only operatables...
-						if(hasFlag(ModuleType.Operatable))
+						if(hasFlag(ModuleType.FlagRemotelyOperated))
 						{
 							if(mOperatorComponent != null)
 							{
@@ -946,7 +946,7 @@ namespace Planetbase
 
 		protected void updateTopRender(float timeStep, bool force = false)
 		{
-			if(mState == BuildableState.Finished && !isExtremelyDamaged())
+			if(mState == BuildableState.Built && !isExtremelyDamaged())
 			{
 				float targetTopAlpha = mTargetTopAlpha;
 				Vector3 vector = CameraManager.getInstance().getPosition() - getPosition();
@@ -1365,7 +1365,7 @@ namespace Planetbase
 			if(isEmittingLight())
 			{
 				Module module = this as Module;
-				if(module != null && module.hasFlag(ModuleType.HasDome))
+				if(module != null && module.hasFlag(ModuleType.FlagDome))
 				{
 					if(mLightComponent == null)
 					{
@@ -1846,7 +1846,7 @@ namespace Planetbase
 
 		public static Construction findConstructionAwaitingMaterials(Character character, ResourceType resourceType)
 		{
-			return SearchUtil.findAwaitingMaterials(mConstructions, character, resourceType);
+			return (Construction)SearchUtil.findAwaitingMaterials(mConstructions, character, resourceType);
 		}
 
 		public static void findConstructionAwaitingMaterials(Character character, SortedList<float, Buildable> sortedList)
@@ -1856,12 +1856,12 @@ namespace Planetbase
 
 		public static Construction find(Vector3 position, BuildableState state, int maxTargets)
 		{
-			return SearchUtil.find(mConstructions, position, state, maxTargets);
+			return (Construction)SearchUtil.find(mConstructions, position, state, maxTargets);
 		}
 
 		public static Construction findAwaitingBuilder(Character character)
 		{
-			return SearchUtil.findAwaitingBuilder(mConstructions, character);
+			return (Construction)SearchUtil.findAwaitingBuilder(mConstructions, character);
 		}
 
 		public static void setAllLightsEnabled(bool enabled)
@@ -1967,7 +1967,7 @@ namespace Planetbase
 			for(int count = mConstructions.Count, i = 0; i < count; ++i)
 			{
 				Construction construction = mConstructions[i];
-				if(construction.isBuilt() && construction.getLocation() == Location.Interior && !construction.isSurveyed() && !construction.hasFlag(ModuleType.Growing))
+				if(construction.isBuilt() && construction.getLocation() == Location.Interior && !construction.isSurveyed() && !construction.hasFlag(ModuleType.FlagGrowing))
 				{
 					return mConstructions[i];
 				}

@@ -129,7 +129,7 @@ namespace Planetbase
 
         private bool requiresOperator()
         {
-            if (hasFlag(ComponentType.Flag.RequiresOperation))
+            if (hasFlag(ComponentType.FlagRequiresOperator))
             {
                 if (!mComponentType.isProducer() || canProduce())
                 {
@@ -165,7 +165,7 @@ namespace Planetbase
             for (int i = 0; i < count; ++i)
             {
                 ConstructionComponent component = mComponents[i];
-                if (component.isOperational() && component.mParentConstruction.isSurvivable(character) && !component.hasFlag(ComponentType.Flag.NeedsOwner))
+                if (component.isOperational() && component.mParentConstruction.isSurvivable(character) && !component.hasFlag(ComponentType.FlagPrivate))
                 {
                     float usageTime = character.getUsageCooldown(component.getComponentType());
                     if (usageTime == 0.0f && component.getComponentType().hasFlag(flag))
@@ -193,7 +193,7 @@ namespace Planetbase
             for (int i = 0; i < count; ++i)
             {
                 ConstructionComponent component = mComponents[i];
-                if (component.isOperational() && component.mParentConstruction.isSurvivable(character) && !component.hasFlag(ComponentType.Flag.NeedsOwner))
+                if (component.isOperational() && component.mParentConstruction.isSurvivable(character) && !component.hasFlag(ComponentType.FlagPrivate))
                 {
                     float usageTime = character.getUsageCooldown(component.getComponentType());
                     if (usageTime == 0.0f && component.getComponentType().getConsumedResource() == resourceType)
@@ -541,7 +541,7 @@ namespace Planetbase
             mModel.transform.SetParent(mObject.transform, false);
             mModel.name = "Component Model";
             mModel.disablePhysics();
-            if (mComponentType.hasFlag(ComponentType.Flag.NeedsHand))
+            if (mComponentType.hasFlag(ComponentType.FlagAutoAnchor))
             {
                 generateAnchorPoint();
             }
@@ -574,7 +574,7 @@ namespace Planetbase
             float oxygenGeneration = getOxygenGeneration();
             if (oxygenGeneration != 0.0f)
             {
-                mOxygenGenerationItem = new DescriptionItem(null, null, null, null);
+                mOxygenGenerationItem = new DescriptionItem();
                 mDescriptionItems.add(mOxygenGenerationItem);
                 updateOxygenDescription();
             }
@@ -634,7 +634,7 @@ namespace Planetbase
             {
                 if (mResourceContainer.isSpaceAvailable())
                 {
-                    if (resourceConsumption.Count > 1 && !mComponentType.hasFlag(ComponentType.Flag.HoldResource))
+                    if (resourceConsumption.Count > 1 && !mComponentType.hasFlag(ComponentType.FlagAlternativeConsumption))
                     {
                         List<ResourceType> actuallyNeededResources = new List<ResourceType>();
                         for (int i = 0; i < resourceConsumption.Count; ++i)
@@ -668,7 +668,7 @@ namespace Planetbase
             {
                 if (mResourceContainer.isSpaceAvailable())
                 {
-                    if (resourceConsumption.Count > 1 && !mComponentType.hasFlag(ComponentType.Flag.HoldResource))
+                    if (resourceConsumption.Count > 1 && !mComponentType.hasFlag(ComponentType.FlagAlternativeConsumption))
                     {
                         int potentialDumpCount = getPotentialUserCount(character);
                         if (potentialDumpCount < mResourceContainer.getSpaceLeft())
@@ -822,7 +822,7 @@ namespace Planetbase
 
         public override string getHelpId()
         {
-            if (hasFlag(ComponentType.Flag.LeisureSpace))
+            if (hasFlag(ComponentType.FlagRelaxing))
                 return "LeisureComponent";
             if (mComponentType.GetType().Name.Contains("Pad") && mComponentType != TypeList<ComponentType, ComponentTypeList>.find<MedicinalPad>())
                 return "VegetablePad";
@@ -923,15 +923,15 @@ namespace Planetbase
             {
                 mDescriptionItems.add(new DescriptionItem(string.Empty, specialization.getIcon(), StringList.get("tooltip_operator") + " " + specialization.getName(Human.Gender.Unknown), null));
             }
-            if (hasFlag(ComponentType.Flag.DoubleProductionTime))
+            if (hasFlag(ComponentType.FlagSlowProduction))
             {
                 mDescriptionItems.add(new DescriptionItem(string.Empty, ResourceList.StaticIcons.SlowProduction, StringList.get("tooltip_slow_production"), null));
             }
-            if (hasFlag(ComponentType.Flag.HalveProductionTime))
+            if (hasFlag(ComponentType.FlagFastProduction))
             {
                 mDescriptionItems.add(new DescriptionItem(string.Empty, ResourceList.StaticIcons.FastProduction, StringList.get("tooltip_fast_production"), null));
             }
-            if (hasFlag(ComponentType.Flag.LeisureSpace))
+            if (hasFlag(ComponentType.FlagRelaxing))
             {
                 mDescriptionItems.add(DescriptionItem.Relaxing);
             }
@@ -1026,7 +1026,7 @@ namespace Planetbase
 
         private void updateSparks()
         {
-            if (hasFlag(ComponentType.Flag.Sparks))
+            if (hasFlag(ComponentType.FlagSparks))
             {
                 if (isOperational())
                 {
@@ -1199,7 +1199,7 @@ namespace Planetbase
             List<ResourceType> resourceConsumption = mComponentType.getResourceConsumption();
             if (resourceConsumption != null)
             {
-                if (mComponentType.hasFlag(ComponentType.Flag.HoldResource))
+                if (mComponentType.hasFlag(ComponentType.FlagAlternativeConsumption))
                 {
                     int holdCount = mComponentType.getHoldResourceCount();
                     if (holdCount > mResourceContainer.getResourceCount())
@@ -1258,7 +1258,7 @@ namespace Planetbase
             if (mParentConstruction.isEnabled() && mConditionIndicator.isExtremelyLow() == false && mComponentType.isProducer() && isOperational() && canProduce())
             {
                 // Regular production based on interactions
-                if (!mComponentType.hasFlag(ComponentType.Flag.RequiresOperation) || anyInteractions())
+                if (!mComponentType.hasFlag(ComponentType.FlagRequiresOperator) || anyInteractions())
                 {
                     float productionFactor = 1.0f;
                     if (anyInteractions())
@@ -1295,7 +1295,7 @@ namespace Planetbase
                         {
                             resource.destroy();
                         }
-                        if (mComponentType.hasFlag(ComponentType.Flag.HoldResource))
+                        if (mComponentType.hasFlag(ComponentType.FlagAlternativeConsumption))
                         {
                             break;
                         }
@@ -1319,7 +1319,7 @@ namespace Planetbase
 
         private bool shouldEmbedProduction()
         {
-            return mResourceContainer != null && !hasFlag(ComponentType.Flag.ProducedOnFloor);
+            return mResourceContainer != null && !hasFlag(ComponentType.FlagProducedOnFloor);
         }
 
         private void completeProduction()
@@ -1348,7 +1348,7 @@ namespace Planetbase
                 {
                     consumeResources(resourceConsumption);
                 }
-                if (hasFlag(ComponentType.Flag.RandomProduction))
+                if (hasFlag(ComponentType.FlagAlternativeProduction))
                 {
                     produceItem(production[mProducedItemIndex]);
                 }
@@ -1585,7 +1585,7 @@ namespace Planetbase
         private bool updateHeal(Character character, float timeStep, out bool done)
         {
             done = false;
-            if (hasFlag(ComponentType.Flag.Healing))
+            if (hasFlag(ComponentType.FlagHeal))
             {
                 done = character.isStatusMaxedOut(CharacterIndicator.Health);
                 return true;
@@ -1607,7 +1607,7 @@ namespace Planetbase
 
         public override bool canBeDisabled()
         {
-            return mComponentType.hasFlag(ComponentType.Flag.CanBeDisabled);
+            return mComponentType.hasFlag(ComponentType.FlagCanBeDisabled);
         }
 
         public override bool isDamaged(Specialization specialization)
@@ -1800,7 +1800,7 @@ namespace Planetbase
 
         private bool canBeUsed()
         {
-            if (hasFlag(ComponentType.Flag.PreventUse))
+            if (hasFlag(ComponentType.FlagNoPowerNeeded))
             {
                 return !isDestroyed() && isBuilt() && mEnabled && mParentConstruction.isEnabled();
             }
@@ -1816,7 +1816,7 @@ namespace Planetbase
         {
             mProducedItemIndex = index;
             mProductionProgress.setValue(0.0f);
-            if (hasFlag(ComponentType.Flag.RandomProduction))
+            if (hasFlag(ComponentType.FlagAlternativeProduction))
             {
                 if (mProductionProgress != null)
                 {
@@ -1832,7 +1832,7 @@ namespace Planetbase
 
         private void updateOwners()
         {
-            if (isBuilt() && hasFlag(ComponentType.Flag.NeedsOwner))
+            if (isBuilt() && hasFlag(ComponentType.FlagPrivate))
             {
                 if (mOwners == null || mOwners.Count == 0)
                 {
@@ -1849,7 +1849,7 @@ namespace Planetbase
         public int getOxygenGeneration()
         {
             int oxygenGeneration = mComponentType.getOxygenGeneration();
-            if (mComponentType.hasFlag(ComponentType.Flag.OxygenAtNight) && !Singleton<EnvironmentManager>.getInstance().isDay())
+            if (mComponentType.hasFlag(ComponentType.FlagTree) && !Singleton<EnvironmentManager>.getInstance().isDay())
             {
                 // Negated and halved at night
                 oxygenGeneration = (-oxygenGeneration) / 2;

@@ -16,7 +16,7 @@ namespace Planetbase
 		private int mFlags;
 		private float mGameTime;
 		private float mPrestige = -1f;
-		public GameHint (string helpItem, int flags, float minGameTime, ModuleType[] requiredModuleTypes)
+		public GameHint (string helpItem, int flags, float minGameTime, ModuleType[] requiredModuleTypes = null)
 		{
 			this.init (helpItem, flags, minGameTime, requiredModuleTypes);
 		}

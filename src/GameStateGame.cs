@@ -71,6 +71,56 @@ namespace Planetbase
 
 
 		/// <summary>
+		/// New game (or the tutorial) on the given planet, with terrain from the seed
+		/// </summary>
+		public GameStateGame(int seed, int planetIndex, bool tutorial)
+		{
+			init(planetIndex);
+			TerrainGenerator.getInstance().setSeed(seed);
+			if(tutorial)
+			{
+				mTutorialManager = new TutorialManager();
+			}
+
+			mLoader.addStage(stageInitStart);
+			mLoader.addStage(stageTerrainGenerationStart);
+			mLoader.addStage(stageTerrainGeneration);
+			mLoader.addStage(stageInitNewGame);
+			mLoader.addStage(stageInitEnd);
+		}
+
+		/// <summary>
+		/// Game loaded from a save file
+		/// </summary>
+		public GameStateGame(string loadGameFile, int planetIndex)
+		{
+			init(planetIndex);
+			mLoadGameFile = loadGameFile;
+
+			mLoader.addStage(stageInitStart);
+			mLoader.addStage(stageLoadGameStart);
+			mLoader.addStage(stageTerrainGenerationStart);
+			mLoader.addStage(stageTerrainGeneration);
+			mLoader.addStage(stageLoadGame1);
+			mLoader.addStage(stageLoadGame2);
+			mLoader.addStage(stageLoadGame3);
+			mLoader.addStage(stageLoadGameConstructionsStart);
+			mLoader.addStage(stageLoadGameConstructions);
+			mLoader.addStage(stageLoadGameEnd);
+			mLoader.addStage(stageInitEnd);
+		}
+
+		private void init(int planetIndex)
+		{
+			// The loading screen shows the planet before the first stage runs
+			PlanetManager.getInstance().setCurrentPlanetIndex(planetIndex);
+			mLoader = new Loader();
+			mGuiRenderer = new GuiRenderer();
+			mGuiAlertRenderer = new GuiAlertRenderer();
+			mMenuSystem = new GuiMenuSystem();
+		}
+
+		/// <summary>
 		/// Attempts to find a nice starting position
 		/// </summary>
 		private Vector3 findStartPosition()

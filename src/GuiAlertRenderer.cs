@@ -9,7 +9,7 @@ namespace Planetbase
 
 		public void render( AlertState alertState )
 		{
-			if(alertState!=AlertState.None)
+			if(alertState!=AlertState.NoAlert)
 			{
 				float alpha = (Mathf.Sin(mTime-Mathf.PI*0.5f)+1f)*0.5f;
 				Texture2D overlay = alertState==AlertState.YellowAlert ? ResourceList.getInstance().OverlayYellowAlert :
@@ -23,7 +23,7 @@ namespace Planetbase
 		public void update( AlertState alertState, float timeStep )
 		{
 			// Update animation time.
-			if(alertState==AlertState.None)
+			if(alertState==AlertState.NoAlert)
 			{
 				mTime = 0f;
 			}

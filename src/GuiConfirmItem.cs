@@ -6,7 +6,7 @@ namespace Planetbase
 		private int mFlags;
 		private object mParameter;
 		private GuiDefinitions.Callback mCallback;
-		public GuiConfirmItem (GuiDefinitions.Callback callback, object parameter, int flags)
+		public GuiConfirmItem (GuiDefinitions.Callback callback, object parameter, int flags = 0)
 		{
 			this.mCallback = callback;
 			this.mParameter = parameter;

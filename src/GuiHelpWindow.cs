@@ -279,11 +279,11 @@ namespace Planetbase
         {
             if (mVisitorCount < 9)
             {
-                return LandingShip.Size.Small;
+                return LandingShip.Size.Regular;
             }
             else
             {
-                return LandingShip.Size.Medium;
+                return LandingShip.Size.Large;
             }
         }
 
@@ -803,7 +803,7 @@ namespace Planetbase
             mCallbackParameter = callbackParameter;
         }
 
-        public void addCallback(GuiDefinitions.Callback callback, object callbackParameter)
+        public void addCallback(GuiDefinitions.Callback callback, object callbackParameter = null)
         {
             mCallback = callback;
             mCallbackParameter = callbackParameter;

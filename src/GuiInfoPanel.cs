@@ -30,8 +30,8 @@ namespace Planetbase
 			if(component!=null)
 			{
 				ComponentType componentType = component.getComponentType();
-				mAlternativeConsumption = componentType.hasFlag( ComponentType.Flags.AlternativeConsumption );
-				mAlternativeProduction = componentType.hasFlag( ComponentType.Flags.AlternativeProduction );
+				mAlternativeConsumption = componentType.hasFlag( ComponentType.FlagAlternativeConsumption );
+				mAlternativeProduction = componentType.hasFlag( ComponentType.FlagAlternativeProduction );
 				mResourceConsumption = componentType.getResourceConsumption();
 				mOperatorSpecialization = componentType.getOperatorSpecialization();
 				mProduction = componentType.getProduction();

@@ -85,7 +85,7 @@ namespace Planetbase
 				float num9 = iconSize * 0.5f;
 				foreach (Indicator current in indicators) {
 					if (current != null && current.isValidValue ()) {
-						if (current.getOrientation () == Indicator.Orientation.Horizontal) {
+						if (current.getOrientation () == IndicatorOrientation.Horizontal) {
 							Rect position = new Rect (x4, num2, rect.width - iconMargin * 2.5f, num9);
 							this.mGuiRenderer.renderIndicator (position, current, guiStyle2);
 							num2 += num9 + iconMargin * 0.5f;
@@ -183,7 +183,7 @@ namespace Planetbase
 				Resource resource = (i < num2) ? resources [i] : null;
 				Texture2D image = (i < num2) ? resources [i].getIcon () : null;
 				string text = (i < num2) ? resources [i].getName () : string.Empty;
-				if (resource != null && resource.getSubtype () != Resource.Subtype.None) {
+				if (resource != null && resource.getSubtype () != ResourceSubtype.None) {
 					text = text + " (" + resources [i].getSubtitle () + ")";
 				}
 				if (hint != null && text.Length > 0) {

@@ -27,7 +27,7 @@ namespace Planetbase
 			mFlags = flags;
 		}
 
-		public GuiMenuItem( Texture2D icon, string tooltip, GuiDefinitions.Callback callback, object parameter, int flags )
+		public GuiMenuItem( Texture2D icon, string tooltip, GuiDefinitions.Callback callback, object parameter, int flags = 0 )
 		{
 			setIcon( icon );
 			mTooltip = tooltip;

@@ -62,10 +62,10 @@ namespace Planetbase
 				if (!flag) {
 					ModuleType moduleType = item.getModuleType ();
 					if (moduleType != null) {
-						content.tooltip = StringList.get ("tooltip_structure_requires", new string[]{
+						content.tooltip = StringList.get ("tooltip_structure_requires",
 							moduleType.getName (),
 							item.getRequiredModuleType ().getName ()
-						});
+						);
 					} else {
 						content.tooltip = content.tooltip + " (" + StringList.get ("tooltip_requires", item.getRequiredModuleType ().getName ()) + ")";
 					}

@@ -89,7 +89,7 @@ namespace Planetbase
 				if( type.isExterior() )
 				{
 					GuiMenuItem item = new GuiMenuItem(type.getIcon(),"(Build)"+type.GetType().Name,new GuiDefinitions.Callback(mGameStateGame.onButtonBuildModule),type);
-					if( type.hasFlag(ModuleType.Flags.NeedsAtmosphere) &&
+					if( type.hasFlag(ModuleType.FlagNeedsWind) &&
 						PlanetManager.getCurrentPlanet().getAtmosphereDensity() == 0 )
 					{
 						item.setEnabled(false);

@@ -48,7 +48,7 @@ namespace Planetbase
             mMenuRenderer.render( this, guiMenu );
         }
         
-        public void renderWindow( GuiWindow window, GuiDefinitions.Callback onHelpCallback )
+        public void renderWindow( GuiWindow window, GuiDefinitions.Callback onHelpCallback = null )
         {
             GuiWindowItem root = window.getRootItem();
             int iconMargin = GuiStyles.getIconMargin();
@@ -330,7 +330,7 @@ namespace Planetbase
                     float labelWidth = Mathf.Min( textSize.x + width, window.getWidth() - iconMargin * 2 );
                     labelWidth = Mathf.Min( labelWidth, window.getWidth() - (x - window.getX()) - iconMargin );
                     
-                    if ( content.image != null && !label.hasFlag( GuiDefinitions.LabelFlags.NoBackground ) )
+                    if ( content.image != null && !label.hasFlag( GuiLabelItem.FlagNobackground ) )
                     {
                         GUI.DrawTexture( new Rect( x, y, height, height ), ResourceList.getInstance().Ui.Icon );
                     }
@@ -380,7 +380,7 @@ namespace Planetbase
             GUI.Label( new Rect( x, y, height * 1.75f, height ), new GUIContent( selector.getText(), selector.getTooltip() ), getLabelStyle( FontSize.Normal, FontStyle.Bold, TextAnchor.MiddleLeft ) );
             x += height + margin;
             
-            if ( selector.hasFlag( GuiDefinitions.AmountSelectorFlags.Cannot ) )
+            if ( selector.hasFlag( GuiAmountSelector.FlagShowPercentages ) )
             {
                 x += height * 0.5f;
             }
@@ -518,7 +518,7 @@ namespace Planetbase
             float noX = window.getX()  + window.getWidth() * 0.275f - width * 0.5f;
             float yesX = window.getX() + window.getWidth() * 0.725f - width * 0.5f;
             
-            SoundDefinition yesSound = confirmItem.hasFlag( GuiDefinitions.ConfirmItemFlags.NoSound ) ? SoundDefinition.NoSound : null;
+            SoundDefinition yesSound = confirmItem.hasFlag( GuiConfirmItem.FlagSilentYes ) ? SoundDefinition.NoSound : null;
             if ( renderButton( new Rect( yesX, y, width, buttonHeight ), StringList.get( "yes" ), yesSound ) )
             {
                 confirmItem.callback();
@@ -597,7 +597,7 @@ namespace Planetbase
                 {
                     minConstructionCosts = moduleType.calculateCost( maxSize );
                 }
-                unbuildable = moduleType.hasFlag( ModuleType.Flags.Unbuildable );
+                unbuildable = moduleType.hasFlag( ModuleType.FlagDeadEnd );
                 description = moduleType.getTooltip();
             }
             else

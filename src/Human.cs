@@ -326,7 +326,7 @@ namespace Planetbase
 		{
 			Indicator healthIndicator = getIndicator(CharacterIndicator.Health);
 
-			if (mCondition == null || (mCondition.hasFlag(Condition.FlagOverrideNormalHealth) &&
+			if (mCondition == null || (mCondition.hasFlag(ConditionType.FlagRecoverWhenHealthy) &&
 			                           healthIndicator.getLevel() >= IndicatorLevel.VeryLow))
 			{
 				if (mLocation == Location.Interior ||
@@ -400,7 +400,7 @@ namespace Planetbase
 				for (var i = 0; i < mInteractions.Count; i++)
 				{
 					var item = mInteractions[i].getSelectable() as ConstructionComponent;
-					if (item != null && item.getComponentType().hasFlag(ComponentType.FlagSickbay))
+					if (item != null && item.getComponentType().hasFlag(ComponentType.FlagHeal))
 					{
 						return true;
 					}
@@ -776,7 +776,7 @@ namespace Planetbase
 					if (item != null)
 					{
 						ComponentType type = item.getComponentType();
-						if (type.hasFlag(ComponentType.FlagSleeps) || type.hasFlag(ComponentType.FlagSickbay))
+						if (type.hasFlag(ComponentType.FlagSleeper) || type.hasFlag(ComponentType.FlagHeal))
 						{
 							return true;
 						}
@@ -817,7 +817,7 @@ namespace Planetbase
 		public override bool needsRestoring()
 		{
 			ConstructionComponent bed = getInteractionComponent();
-			return bed != null && bed.hasFlag(ComponentType.FlagSickbay) && mState == State.Interacting &&
+			return bed != null && bed.hasFlag(ComponentType.FlagHeal) && mState == State.Interacting &&
 			       mCondition != null;
 		}
 
@@ -902,7 +902,7 @@ namespace Planetbase
 					    candidate.getLocation() == Location.Interior && candidate != character && !candidate.isDead() &&
 					    !candidate.isKo())
 					{
-						if (candidate.hasStatusFlag(Character.FlagCanBeDetected))
+						if (candidate.hasStatusFlag(Character.StatusFlagDetected))
 						{
 							float sqrDistance = (character.getPosition() - candidate.getPosition()).sqrMagnitude;
 							if (sqrDistance < maxRadiusSquared && sqrDistance < minDistanceSquared)

@@ -459,11 +459,10 @@ namespace Planetbase
 			}
 			if (this.mType == IndicatorType.PowerGrid)
 			{
-				string text = StringList.get("power_grid_tooltip", new object[]
-				{
+				string text = StringList.get("power_grid_tooltip",
 					Util.powerToString(Mathf.RoundToInt(this.mValue)),
 					Util.powerToString(Mathf.RoundToInt(this.mMax))
-				});
+				);
 				if (this.mValue > this.mMax)
 				{
 					text = text + " (" + StringList.get("overloaded") + ")";
@@ -472,11 +471,10 @@ namespace Planetbase
 			}
 			if (this.mType == IndicatorType.WaterGrid)
 			{
-				string text2 = StringList.get("water_grid_tooltip", new object[]
-				{
+				string text2 = StringList.get("water_grid_tooltip",
 					Util.gridResourceToString(Mathf.RoundToInt(this.mValue)),
 					Util.gridResourceToString(Mathf.RoundToInt(this.mMax))
-				});
+				);
 				if (this.mValue > this.mMax)
 				{
 					text2 = text2 + " (" + StringList.get("overloaded") + ")";
@@ -485,11 +483,10 @@ namespace Planetbase
 			}
 			if (this.mType == IndicatorType.OxygenBalance)
 			{
-				string text3 = StringList.get("oxygen_balance_tooltip", new object[]
-				{
+				string text3 = StringList.get("oxygen_balance_tooltip",
 					Mathf.RoundToInt(this.mValue).ToString(),
 					Mathf.RoundToInt(this.mMax).ToString()
-				});
+				);
 				if (this.mValue > this.mMax)
 				{
 					text3 = text3 + " (" + StringList.get("overloaded") + ")";
@@ -499,11 +496,10 @@ namespace Planetbase
 			if (this.mType == IndicatorType.Time)
 			{
 				int num = (int)(Singleton<Colony>.getInstance().getGameTime() / Singleton<EnvironmentManager>.getInstance().getTime1Day());
-				return StringList.get("time_tooltip", new object[]
-				{
+				return StringList.get("time_tooltip",
 					num,
 					this.getTimeHour(this.mValue)
-				});
+				);
 			}
 			string text4 = this.getText();
 			if (text4.Length > 0)

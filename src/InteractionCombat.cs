@@ -59,7 +59,7 @@ namespace Planetbase
 		/// </summary>
 		private GameObject initParticles(Character character)
 		{
-			if(character.hasStatusFlag(Character.StatusFlags.Armed) && (this == character.getFirstInteraction()))
+			if(character.hasStatusFlag(Character.StatusFlagArmed) && (this == character.getFirstInteraction()))
 			{
 				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(ResourceList.getInstance().Particles.Gun);
 
@@ -107,7 +107,7 @@ namespace Planetbase
 				{
 					// Armed characters repeat the fire sound every 0.5 seconds, while unarmed ones
 					// repeat the punch sound every 1.0 seconds.
-					if(mCharacter.hasStatusFlag(Character.StatusFlags.Armed))
+					if(mCharacter.hasStatusFlag(Character.StatusFlagArmed))
 					{
 						mCharacter.playSound(SoundList.getInstance().CharacterFire);
 						mSoundTimeA = 0.5f;
@@ -135,7 +135,7 @@ namespace Planetbase
 				mSoundTimeB -= timeStep;
 				if(mSoundTimeB <= 0.0f)
 				{
-					if(targetCharacter.hasStatusFlag(Character.StatusFlags.Armed))
+					if(targetCharacter.hasStatusFlag(Character.StatusFlagArmed))
 					{
 						targetCharacter.playSound(SoundList.getInstance().CharacterFire);
 						mSoundTimeB = 0.5f;
@@ -160,7 +160,7 @@ namespace Planetbase
 		{
 			if(!characterB.isDead())
 			{
-				if(characterA.hasStatusFlag(Character.StatusFlags.Armed))
+				if(characterA.hasStatusFlag(Character.StatusFlagArmed))
 				{
 					// Engineers are better at dodging bullets
 					float engineerModifier = characterB.getSpecialization().hasFlag(SpecializationFlags.Constructor) ? 0.8f : 1.0f;
@@ -211,7 +211,7 @@ namespace Planetbase
 		{
 			List<CharacterAnimation> animations = new List<CharacterAnimation>();
 
-			if(character.hasStatusFlag(Character.StatusFlags.Armed))
+			if(character.hasStatusFlag(Character.StatusFlagArmed))
 			{
 				animations.Add(new CharacterAnimation(CharacterAnimationType.Shoot, CharacterProp.Count, CharacterProp.Gun));
 			}

@@ -23,7 +23,7 @@ namespace Planetbase
 
 
             // Only characters with the Builder flag get sparks and, in update, the repair sound.
-            if (mCharacter != null && mCharacter.hasFlag(Character.Flag.Builder))
+            if (mCharacter != null && mCharacter.hasFlag(Specialization.FlagBuilder))
             {
                 mSparks = ParticleManager.getInstance().create(ResourceList.getInstance().Particles.Sparks);
 
@@ -77,7 +77,7 @@ namespace Planetbase
 
             // mSoundId of -1 means no loop is playing, so the loop starts once rather than on
             // every step.
-            if (mCharacter.hasFlag(Character.Flag.Builder) && mSoundId == -1)
+            if (mCharacter.hasFlag(Specialization.FlagBuilder) && mSoundId == -1)
             {
                 mSoundId = mSelectable.playSoundLoop(SoundList.getInstance().ConstructionRepair);
             }

@@ -46,7 +46,7 @@ namespace Planetbase
 
 
             // Mining accidents does not occur before 30 minutes of game time.
-            if (construction.hasFlag(Construction.Flag.Mine) && Colony.getInstance().getGameTime() > 1800.0)
+            if (construction.hasFlag(ModuleType.FlagMine) && Colony.getInstance().getGameTime() > 1800.0)
             {
                 Human human = mCharacter as Human;
                 if (human != null)

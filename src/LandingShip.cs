@@ -58,14 +58,14 @@ namespace Planetbase
 		/////////////////////////////////////////////
 		// Public
 		/////////////////////////////////////////////
-		public static LandingShip create<T>(Module targetModule, Size size, VisitorShipType visitorShipType = VisitorShipType.Count) where T : LandingShip, new()
+		public static T create<T>(Module targetModule, Size size, VisitorShipType visitorShipType = VisitorShipType.Count) where T : LandingShip, new()
 		{
 			LandingShip landingShip = new T();
 			landingShip.init(targetModule, size, visitorShipType);
 
 			landingShip.postInit();
 
-			return landingShip;
+			return (T)landingShip;
 		}
 
 		public static LandingShip create(string typeName, XmlNode node)

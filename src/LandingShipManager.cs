@@ -17,7 +17,7 @@ namespace Planetbase
 		private float mTickTime;
 		private float mTimeToNextIntruder;
 
-		private LandingPermissions mLandingPermissions;
+		private LandingPermissions mLandingPermissions = new LandingPermissions();
 
 		// Methods
 

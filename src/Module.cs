@@ -113,7 +113,7 @@ namespace Planetbase
                 mWaterStorageIndicator.setValue( 0.0f );
             }
 
-            if ( hasFlag( ModuleType.FlagLaser ) )
+            if ( hasFlag( ModuleType.FlagAntiMeteorLaser ) )
             {
                 mLaserChargeIndicator.setValue( 0.0f );
             }
@@ -305,7 +305,7 @@ namespace Planetbase
                 }
             }
 
-            if ( hasFlag( ModuleType.FlagOperator ) && isBuilt() )
+            if ( hasFlag( ModuleType.FlagRemotelyOperated ) && isBuilt() )
             {
                 if ( mOperatorComponent == null && !mDescriptionItems.contains( DescriptionItem.Unoperated ) )
                 {
@@ -365,12 +365,12 @@ namespace Planetbase
                 int powerGeneration = getMaxPowerGeneration();
                 if ( powerGeneration > 0 )
                 {
-                    if ( hasFlag( ModuleType.FlagUsesWind ) )
+                    if ( hasFlag( ModuleType.FlagNeedsWind ) )
                     {
                         powerGeneration = Mathf.RoundToInt( EnvironmentManager.getInstance().getWindIndicator().getValue() * powerGeneration );
                     }
 
-                    if ( hasFlag( ModuleType.FlagUsesLight ) )
+                    if ( hasFlag( ModuleType.FlagNeedsLight ) )
                     {
                         powerGeneration = Mathf.RoundToInt( EnvironmentManager.getInstance().getLightAmount() * powerGeneration );
                     }
@@ -399,7 +399,7 @@ namespace Planetbase
 
         public override float getAnimationSpeed()
         {
-            if ( mModuleType.hasFlag( ModuleType.FlagUsesWind ) )
+            if ( mModuleType.hasFlag( ModuleType.FlagNeedsWind ) )
             {
                 float windSpeed = base.getAnimationSpeed() * EnvironmentManager.getInstance().getWindIndicator().getValue();
                 return windSpeed;
@@ -419,7 +419,7 @@ namespace Planetbase
                 {
                     mCurrentPowerGeneration = currentPowerGeneration;
 
-                    if ( hasFlag( ModuleType.FlagHasEmissiveLight ) )
+                    if ( hasFlag( ModuleType.FlagAnimated ) )
                     {
                         playDefaultAnimation( currentPowerGeneration > 0, WrapMode.Loop );
                     }
@@ -483,11 +483,11 @@ namespace Planetbase
                         // Add power storage status messages here
                         if ( previousAmount >= 20 && newAmount < 20 )
                         {
-                            MessageLog.getInstance().addMessage( new Message( StringList.get( "message_low_power_storage" ), ResourceList.StaticIcons.PowerStorage, Message.Priority.Low ) );
+                            MessageLog.getInstance().addMessage( new Message( StringList.get( "message_low_power_storage" ), ResourceList.StaticIcons.PowerStorage, Message.FlagWarning ) );
                         }
                         else if ( previousAmount >=10 && newAmount < 10 )
                         {
-                            MessageLog.getInstance().addMessage( new Message( StringList.get( "message_critical_power_storage" ), ResourceList.StaticIcons.PowerStorage, Message.Priority.High ) );
+                            MessageLog.getInstance().addMessage( new Message( StringList.get( "message_critical_power_storage" ), ResourceList.StaticIcons.PowerStorage, Message.FlagImportant ) );
                         }
                     }
                 }
@@ -523,11 +523,11 @@ namespace Planetbase
                         // Add water storage status messages here
                         if ( previousAmount >= 20 && newAmount < 20 )
                         {
-                            MessageLog.getInstance().addMessage( new Message( StringList.get( "message_low_water_storage" ), ResourceList.StaticIcons.Water, Message.Priority.Low ) );
+                            MessageLog.getInstance().addMessage( new Message( StringList.get( "message_low_water_storage" ), ResourceList.StaticIcons.Water, Message.FlagWarning ) );
                         }
                         else if ( previousAmount >=10 && newAmount < 10 )
                         {
-                            MessageLog.getInstance().addMessage( new Message( StringList.get( "message_critical_water_storage" ), ResourceList.StaticIcons.Water, Message.Priority.High ) );
+                            MessageLog.getInstance().addMessage( new Message( StringList.get( "message_critical_water_storage" ), ResourceList.StaticIcons.Water, Message.FlagImportant ) );
                         }
                     }
                 }
@@ -571,7 +571,7 @@ namespace Planetbase
         private void updateNacelle( float timeStep )
         {
             // Rotate nacelle by wind direction if exists
-            if ( hasFlag( ModuleType.FlagUsesWind ) && mObjectMobile != null && isOperational() && !isExtremelyDamaged() )
+            if ( hasFlag( ModuleType.FlagNeedsWind ) && mObjectMobile != null && isOperational() && !isExtremelyDamaged() )
             {
                 Vector3 windDirection = EnvironmentManager.getInstance().getWindDirection();
                 if ( EnvironmentManager.getInstance().getWindIndicator().getRatio() > 0.1f )
@@ -584,7 +584,7 @@ namespace Planetbase
         private void updatePanels( float timeStep )
         {
             // Rotate panels towards sun
-            if ( hasFlag( ModuleType.FlagUsesLight ) && mObjectMobile != null && isOperational() )
+            if ( hasFlag( ModuleType.FlagNeedsLight ) && mObjectMobile != null && isOperational() )
             {
                 EnvironmentManager environmentManager = EnvironmentManager.getInstance();
                 if ( environmentManager.isDay() && !isExtremelyDamaged() )
@@ -600,7 +600,7 @@ namespace Planetbase
 
         private void updateScanAnimation( float timeStep )
         {
-            if ( hasFlag( ModuleType.FlagHasScanAnimation ) && mObjectMobile != null )
+            if ( hasFlag( ModuleType.FlagScanAnimation ) && mObjectMobile != null )
             {
                 bool animate = isOperational() && !isUnoperated();
                 if ( animate )
@@ -693,7 +693,7 @@ namespace Planetbase
 
         public void updateLaser( float timeStep )
         {
-            if ( hasFlag( ModuleType.FlagLaser ) && isBuilt() )
+            if ( hasFlag( ModuleType.FlagAntiMeteorLaser ) && isBuilt() )
             {
                 GameObject lInclinator  = mObjectMobile;
                 GameObject lTurretHead  = mObjectMobile.transform.GetChild( 0 ).gameObject;
@@ -963,7 +963,7 @@ namespace Planetbase
             Vector3 localPosition = getPosition() + Vector3.up * FloorHeight;
             NavigationGraph navGraph = NavigationGraph.getInterior();
 
-            float rotation = mObject.transform.localRotation.eulerAngles.y * MathUtil.Deg2Rad;
+            float rotation = mObject.transform.localRotation.eulerAngles.y * Mathf.Deg2Rad;
 
             List<NavigationNode> nodes = new List<NavigationNode>();
             for ( int i = 0; i < count; ++i )
@@ -999,7 +999,7 @@ namespace Planetbase
                 addCircleNodes( getRadius() - 0.85f, nodeCount );
             }
 
-            if ( type == ModuleType.LayoutType.Default || type == ModuleType.LayoutType.Cross )
+            if ( type == ModuleType.LayoutType.Normal || type == ModuleType.LayoutType.Cross )
             {
                 mNavigationNodes.Add( navGraph.addNode( localPosition ) );
             }
@@ -1111,7 +1111,7 @@ namespace Planetbase
             Vector3 floorPosition = getFloorPosition();
 
             position = floorPosition;
-            if ( hasFlag( ModuleType.FlagRandomIdle ) )
+            if ( hasFlag( ModuleType.FlagWalkable ) )
             {
                 if ( mModuleType.getLayoutType() == ModuleType.LayoutType.Circular )
                 {
@@ -1272,7 +1272,7 @@ namespace Planetbase
                 mWaterStorageIndicator = new Indicator( StringList.get( "water_storage" ), ResourceList.StaticIcons.Water, IndicatorType.Storage );
             }
 
-            if ( hasFlag( ModuleType.FlagLaser ) )
+            if ( hasFlag( ModuleType.FlagAntiMeteorLaser ) )
             {
                 mLaserChargeIndicator = new Indicator( StringList.get( "laser_charge" ), TypeList<ModuleType, ModuleTypeList>.find< ModuleTypeAntiMeteorLaser >().getIcon(), IndicatorType.Normal );
             }
@@ -1289,7 +1289,7 @@ namespace Planetbase
                 mDisasterInterceptionChanceIndicator = new Indicator( StringList.get( "disaster_interception_chance" ), icon, IndicatorType.InterceptionChance );
             }
 
-            if ( hasFlag( ModuleType.FlagLaser ) )
+            if ( hasFlag( ModuleType.FlagAntiMeteorLaser ) )
             {
                 Texture2D lIcon = TypeList<ModuleType, ModuleTypeList>.find<ModuleTypeTelescope>().getIcon();
                 mDisasterInterceptionChanceIndicator = new Indicator( StringList.get( "laser_chance" ), lIcon, IndicatorType.InterceptionChance );
@@ -1338,7 +1338,7 @@ namespace Planetbase
 
         private void calculateHeight()
         {
-            if ( hasFlag( ModuleType.FlagSimpleSize ) )
+            if ( hasFlag( ModuleType.FlagDome ) )
             {
                 
                 mHeight = getRadius() + 1.0f;
@@ -2173,7 +2173,7 @@ namespace Planetbase
 
         private void clampComponentPosition( ConstructionComponent component )
         {
-            if ( !component.hasFlag( ComponentType.FlagModuleProp ) )
+            if ( !component.hasFlag( ComponentType.FlagWallComponent ) )
             {
                 // Redo position to snap it to closest pad location
                 ModuleType.LayoutType type = mModuleType.getLayoutType();
@@ -2198,7 +2198,7 @@ namespace Planetbase
             {
                 ConstructionComponent other = mComponents[ count ];
 
-                if ( other.hasFlag( ComponentType.FlagModuleProp ) )
+                if ( other.hasFlag( ComponentType.FlagWallComponent ) )
                 {
                     // Add safety distance to access spot of module props, so that placed components can't obstruct the access
                     Transform anchorPoint = other.getAnchorPoint();
@@ -2226,18 +2226,18 @@ namespace Planetbase
             float size                          = component.getRadius();
             Vector3 localCenterRelativePosition = mObject.transform.InverseTransformPoint( component.getPosition() );
             ModuleType.LayoutType type          = mModuleType.getLayoutType();
-            bool isModuleProp                   = component.hasFlag( ComponentType.FlagModuleProp );
+            bool isModuleProp                   = component.hasFlag( ComponentType.FlagWallComponent );
 
             Vector3 position = getFloorPosition();
 
             // Module props are positioned next to the wall
-            if ( component.hasFlag( ComponentType.FlagModuleProp ) )
+            if ( component.hasFlag( ComponentType.FlagWallComponent ) )
             {
                 Vector3 direction = (component.getPosition() - position);
                 direction.y = 0.0f;
                 direction.Normalize();
 
-                float distance = component.hasFlag( ComponentType.FlagModuleIntegratedProp ) ? radius : radius - component.getComponentType().getWallSeparation();
+                float distance = component.hasFlag( ComponentType.FlagHangingComponent ) ? radius : radius - component.getComponentType().getWallSeparation();
                 component.setPosition( position + direction * distance * 0.95f );
 
                 // Rotate so that the prop is pointing outwards
@@ -2256,7 +2256,7 @@ namespace Planetbase
                 }
             }
 
-            if ( hasFlag( ModuleType.FlagKeepComponentOutline ) && !component.hasFlag( ComponentType.FlagModuleProp ) )
+            if ( hasFlag( ModuleType.FlagSnapComponents ) && !component.hasFlag( ComponentType.FlagWallComponent ) )
             {
                 float fullSize = size * 2.05f ; // Small safety margin
                 float layoutOffset = (type == ModuleType.LayoutType.Cross) ? 0.625f : 0.0f;
@@ -2282,7 +2282,7 @@ namespace Planetbase
             }
 
             // Align to casette border if close
-            if ( component.hasFlag( ComponentType.FlagAlignToBorder ) )
+            if ( component.hasFlag( ComponentType.FlagQuadrantAutoRotation ) )
             {
                 Transform anchorPoint = component.getAnchorPoint();
 
@@ -2295,7 +2295,7 @@ namespace Planetbase
             }
 
             // Align indexed modules towards the center
-            if ( component.hasFlag( ComponentType.FlagIndexedComponent ) )
+            if ( component.hasFlag( ComponentType.FlagFaceCorridor ) )
             {
                 if ( Mathf.Abs( localCenterRelativePosition.z ) > 2.0f )
                 {
@@ -2370,7 +2370,7 @@ namespace Planetbase
 
         private bool isNextToLink( ConstructionComponent component )
         {
-            if ( component.hasFlag( ComponentType.FlagModuleProp ) )
+            if ( component.hasFlag( ComponentType.FlagWallComponent ) )
             {
                 float componentRadius = component.getRadius();
                 float radius = getRadius();
@@ -2938,7 +2938,7 @@ namespace Planetbase
             for ( int i = 0; i < lModuleCount; ++i )
             {
                 Module lCurrentModule = mModules[ i ];
-                if ( !lCurrentModule.hasFlag( ModuleType.FlagLaser ) || !lCurrentModule.isOperational() || lCurrentModule.mTargetMeteor != null )
+                if ( !lCurrentModule.hasFlag( ModuleType.FlagAntiMeteorLaser ) || !lCurrentModule.isOperational() || lCurrentModule.mTargetMeteor != null )
                 {
                     continue;
                 }

@@ -15,6 +15,7 @@ namespace Planetbase
 		public const int FlagNeedsWind = 64;
 		public const int FlagNeedsLight = 128; // less effective w/o light
 		public const int FlagNoFoundations = 256;
+		public const int FlagGrowing = 512;
 		public const int FlagDeadEnd = 1024;
 		public const int FlagWalkable = 2048;
 		public const int FlagBlinkingLights = 4096;
@@ -27,6 +28,8 @@ namespace Planetbase
 		public const int FlagScanAnimation = 524288;
 		public const int FlagPriorityControls = 1048576;
 		public const int FlagAntiMeteorLaser = 2097152;
+		public const int FlagHumanOnly = 4194304;
+		public const int FlagElectricalSystem = 8388608;
 
 		protected int mMinSize = 0;
 		protected int mMaxSize = 2;

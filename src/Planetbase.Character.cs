@@ -602,7 +602,7 @@ namespace Planetbase
 				return;
 			}
 
-			if ( mNavigationPath.getStatus() == NavigationPath.Status.Searching )
+			if ( mNavigationPath.getStatus() == NavigationPath.Status.Processing )
 				return;
 
 			if ( mNavigationPath.getStatus() == NavigationPath.Status.Blocked )
@@ -1151,7 +1151,7 @@ namespace Planetbase
 				mExoskeleton.SetActive( mLoadedResource != null && !mLoadedResource.hasFlag( 4 ) );
 		}
 
-		public void unloadResource( Resource.State newState )
+		public void unloadResource( Resource.State newState = Resource.State.Idle )
 		{
 			mLoadedResource.detach();
 			mLoadedResource.drop( newState );
@@ -1189,7 +1189,7 @@ namespace Planetbase
 			updateExoskeleton();
 		}
 
-		public void embedResource( ConstructionComponent component, Resource.State resourceState )
+		public void embedResource( ConstructionComponent component, Resource.State resourceState = Resource.State.Idle )
 		{
 			mLoadedResource.detach();
 			mLoadedResource.setState( resourceState );

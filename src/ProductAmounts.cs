@@ -38,7 +38,7 @@ namespace Planetbase
 			return productAmounts;
 		}
 
-		public void add(Product product, int amount)
+		public void add(Product product, int amount = 1)
 		{
 			ProductAmount container = null;
 			string        key       = product.getId();
@@ -63,7 +63,7 @@ namespace Planetbase
 			return 0;
 		}
 
-		public void remove(Product product, int amount)
+		public void remove(Product product, int amount = 1)
 		{
 			ProductAmount container = null;
 			string        key       = product.getId();

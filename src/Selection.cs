@@ -237,10 +237,10 @@ namespace Planetbase
 			Module module = getSelectedConstruction() as Module;
 			if( module != null )
 			{
-				// Teleport pads get priority controls in any state, other modules only once
+				// Modules with priority controls get them in any state, other modules only once
 				// Placed; the out value is the inverse of the current priority, so the button
 				// offers the toggle.
-				if( module.hasFlag( Module.Flag.TeleportPad ) )
+				if( module.hasFlag( ModuleType.FlagPriorityControls ) )
 				{
 					buttonHighPriority = !module.isHighPriority();
 

@@ -8,7 +8,7 @@ namespace Planetbase
 	{
 		private GuiDefinitions.Callback mCompletionCallback;
 
-		private HashSet<Tech> mAcquiredTechs;
+		private HashSet<Tech> mAcquiredTechs = new HashSet<Tech>();
 
 		// Methods
 

@@ -378,7 +378,7 @@ namespace Planetbase
 				if (0 == mSelectionArrows.Count ||
 					mSelectionArrows[mSelectionArrows.Count - 1].transform.parent != modGameObject.transform)
 				{
-					const float ArrowHeight = Module.ThinBoxHeight + 1.75f;
+					const float ArrowHeight = Module.FloorHeight + 1.75f;
 					Vector3 localPosition = Vector3.up * ArrowHeight;
 
 					GameObject newArrow = SpriteManager.add(ResourceList.getInstance().TextureSelectionArrow, 4, 0, Color.white, modGameObject);

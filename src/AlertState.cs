@@ -1,0 +1,10 @@
+namespace Planetbase
+{
+	// Security alert levels of the colony.
+	public enum AlertState
+	{
+		NoAlert,
+		YellowAlert,
+		RedAlert
+	}
+}

@@ -1,0 +1,50 @@
+namespace Planetbase
+{
+	// Character animations; the clip names are the lowercase form of these names, and the values
+	// index the 42 per-specialization animation slots.
+	public enum CharacterAnimationType
+	{
+		Idle,
+		IdleCarryLight,
+		IdleCarryHeavy,
+		Walk,
+		WalkSandstorm,
+		Run,
+		RunEscape,
+		CarryLight,
+		CarryHeavy,
+		Generic,
+		Build,
+		WorkStanding,
+		WorkSeated,
+		WorkPadLow,
+		WorkPadHigh,
+		WorkRepair,
+		WorkBotWorkshop,
+		TakeNotes,
+		Watch,
+		Pull,
+		Sit,
+		SitIdle,
+		StandUp,
+		EatSeated,
+		EatFloor,
+		DrinkSeated,
+		UseFountain,
+		Sleep,
+		LieDown,
+		LieDownIn,
+		LieDownOut,
+		LieDownSleep,
+		WakeupBed,
+		ClimbBunk,
+		WakeupBunk,
+		Heal,
+		BeingRepaired,
+		Shoot,
+		Fight,
+		Hit,
+		Die,
+		DieSlow
+	}
+}

@@ -1,0 +1,10 @@
+namespace Planetbase
+{
+	// Risk of a disaster on a planet.
+	public enum DisasterRisk
+	{
+		None,
+		Low,
+		High
+	}
+}

@@ -1,0 +1,9 @@
+namespace Planetbase
+{
+	// Fonts of the GUI: the main font or the titles font.
+	public enum FontType
+	{
+		Normal,
+		Title
+	}
+}

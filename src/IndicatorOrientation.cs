@@ -1,0 +1,9 @@
+namespace Planetbase
+{
+	// How an indicator bar is drawn.
+	public enum IndicatorOrientation
+	{
+		Horizontal,
+		Vertical
+	}
+}

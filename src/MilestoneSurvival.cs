@@ -1,0 +1,10 @@
+namespace Planetbase
+{
+	public class MilestoneSurvival : Milestone
+	{
+		public MilestoneSurvival()
+		{
+			mFlags = FlagSurviveOneDay;
+		}
+	}
+}

@@ -1,0 +1,34 @@
+// Stand-in for the engine: Rect, a rectangle in GUI coordinates (y down from the top of the screen).
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	[Serializable]
+	public struct Rect
+	{
+		public float x;
+		public float y;
+		public float width;
+		public float height;
+
+		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+
+		public float xMin { get { return Math.Min(x, x + width); } }
+		public float yMin { get { return Math.Min(y, y + height); } }
+		public float xMax { get { return Math.Max(x, x + width); } }
+		public float yMax { get { return Math.Max(y, y + height); } }
+		public Vector2 center { get { return new Vector2(x + width * 0.5f, y + height * 0.5f); } }
+
+		// Minimum edges included, maximum edges not, as in the engine.
+		public bool Contains(Vector2 point)
+		{
+			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+		}
+
+		public override string ToString()
+		{
+			return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
+		}
+	}
+}

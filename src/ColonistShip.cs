@@ -7,25 +7,11 @@ namespace Planetbase
 	// landing ship manager has turned it into an intruder ship.
 	public class ColonistShip : LandingShip
 	{
-		private const int IntruderCount = 2;
-
 		public override void onLanded()
 		{
 			base.onLanded();
 
-			if (mIntruders)
-			{
-				int intruderCount = IntruderCount + LandingShipManager.getExtraIntruders();
-				for (int i = 0; i < intruderCount; ++i)
-				{
-					Character.create(SpecializationList.IntruderInstance, getSpawnPosition(i), Location.Exterior);
-				}
-
-				Message message = new Message(StringList.get("message_intruders"), ResourceList.StaticIcons.Intruder, this);
-				message.setCondensedMessage(Message.Intruders);
-				Singleton<MessageLog>.getInstance().addMessage(message);
-			}
-			else
+			if (!landIntruders())
 			{
 				int colonistCount = mSize == Size.Large ? Random.Range(5, 9) : Random.Range(2, 5);
 				for (int i = 0; i < colonistCount; ++i)

@@ -133,8 +133,8 @@ namespace Planetbase
         }
 
         private Vector2 mScrollPosition;
-        private GuiRenderer mGuiRenderer;
-        private List<SaveData> mSaveData;
+        private GuiRenderer mGuiRenderer = new GuiRenderer();
+        private List<SaveData> mSaveData = SaveData.loadAll();
         private SaveData mSaveToDelete;
         private GuiConfirmWindow mConfirmWindow;
         private float mRightOffset;

@@ -252,6 +252,24 @@ namespace Planetbase
 			navigationGraph.addBlocker(getPosition() + getTransform().forward, getRadius());
 		}
 
+		// Intruders come out of a ship that the landing ship manager has turned into an intruder ship
+		protected bool landIntruders()
+		{
+			if (mIntruders)
+			{
+				int intruderCount = 2 + LandingShipManager.getExtraIntruders();
+				for (int i = 0; i < intruderCount; ++i)
+				{
+					Character.create(SpecializationList.IntruderInstance, getSpawnPosition(i), Location.Exterior);
+				}
+
+				Message message = new Message(StringList.get("message_intruders"), ResourceList.StaticIcons.Intruder, this);
+				message.setCondensedMessage(Message.Intruders);
+				Singleton<MessageLog>.getInstance().addMessage(message);
+			}
+			return mIntruders;
+		}
+
 		public virtual void onTakeOff()
 		{
 			// Remove persistent velocity for take off.

@@ -321,7 +321,7 @@ namespace Planetbase
                         string code = string.Empty;
                         // For example, "de_main.xml" gives "de". "english_main.xml" or
                         // "de_help.xml" give nothing.
-                        if(isMainLanguageFile(Path.GetFileName(file), out code))
+                        if(isMainLanguageFile(Path.GetFileName(file), out code) && !languageCodes.Contains(code))
                         {
                             languageCodes.Add(code);
                         }

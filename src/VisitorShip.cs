@@ -8,7 +8,6 @@ namespace Planetbase
 	// Like the colonist ship, it can bring intruders instead.
 	public class VisitorShip : LandingShip
 	{
-		private const int IntruderCount = 2;
 		private const float MaxStayTime = 900.0f;
 
 		private VisitorShipType mShipType;
@@ -35,17 +34,8 @@ namespace Planetbase
 		{
 			base.onLanded();
 
-			if (mIntruders)
+			if (landIntruders())
 			{
-				int intruderCount = IntruderCount + LandingShipManager.getExtraIntruders();
-				for (int i = 0; i < intruderCount; ++i)
-				{
-					Character.create(SpecializationList.IntruderInstance, getSpawnPosition(i), Location.Exterior);
-				}
-
-				Message message = new Message(StringList.get("message_intruders"), ResourceList.StaticIcons.Intruder, this);
-				message.setCondensedMessage(Message.Intruders);
-				Singleton<MessageLog>.getInstance().addMessage(message);
 				return;
 			}
 

@@ -1,9 +1,16 @@
-// Stand-in for the engine: Screen, 1280x720 by default; SetResolution takes effect at the end of the frame, as in the engine.
+// Stand-in for the engine: Screen, 1280x720 by default; SetResolution takes effect at the end of the frame, as in the engine,
+// and is kept for the next start in the player's preferences (~/.config/unity3d/prefs), as the engine's player does.
+using System;
+using System.IO;
+
 namespace UnityEngine
 {
 	public static class Screen
 	{
-		static int sWidth = 1280, sHeight = 720, sPendingWidth, sPendingHeight;
+		static int sWidth, sHeight, sPendingWidth, sPendingHeight;
+		static string PrefsPath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".config", "unity3d", "prefs");
+
+		static Screen() { reset(); }
 
 		public static int width => sWidth;
 		public static int height => sHeight;
@@ -26,6 +33,8 @@ namespace UnityEngine
 			sWidth = sPendingWidth;
 			sHeight = sPendingHeight;
 			sPendingWidth = sPendingHeight = 0;
+			Directory.CreateDirectory(Path.GetDirectoryName(PrefsPath));
+			File.WriteAllText(PrefsPath, sWidth + " " + sHeight);
 		}
 
 		internal static void reset()
@@ -33,6 +42,12 @@ namespace UnityEngine
 			sWidth = 1280;
 			sHeight = 720;
 			sPendingWidth = sPendingHeight = 0;
+			string[] prefs = File.Exists(PrefsPath) ? File.ReadAllText(PrefsPath).Split(' ') : new string[0];
+			if (prefs.Length == 2 && int.TryParse(prefs[0], out int w) && int.TryParse(prefs[1], out int h))
+			{
+				sWidth = w;
+				sHeight = h;
+			}
 		}
 	}
 }

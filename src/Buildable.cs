@@ -52,6 +52,14 @@ namespace Planetbase
         protected static readonly Color ColorUnlinkable = new Color(0.25f, 0.25f, 0.25f, 1.0f);
         protected static readonly Color ColorNormal = Color.white;
 
+        protected Buildable()
+        {
+            mEnabled = true;
+            mBuildProgress = new Indicator(StringList.get("construction_progress"), ResourceList.StaticIcons.Build, IndicatorType.Progress);
+            mIndicators = new List<Indicator>();
+            mIndicators.Add(mBuildProgress);
+        }
+
         /// <summary>
         /// Returns every construction material to the Idle state after the base teardown of signs
         /// and sounds.

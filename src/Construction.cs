@@ -66,6 +66,18 @@ namespace Planetbase
 
 		public abstract bool getIdlePosition(out Vector3 position);
 
+		// Root object, links, components and indicators, registered so find() and updateAll() see it.
+		protected Construction()
+		{
+			mObject = new GameObject();
+			mLinks = new List<Construction>();
+			mComponents = new List<ConstructionComponent>();
+			mConditionIndicator = new Indicator(StringList.get("condition"), ResourceList.StaticIcons.Condition, IndicatorType.Condition, 1.0f);
+			mOxygenIndicator = new Indicator(StringList.get("oxygen"), ResourceList.StaticIcons.Oxygen, IndicatorType.Oxygen);
+			mConstructionDictionary.Add(mObject, this);
+			mConstructions.Add(this);
+		}
+
 		// Init on construction.
 		protected virtual void init()
 		{
@@ -161,7 +173,7 @@ namespace Planetbase
 			mEnabled = Serialization.deserializeBool(node["enabled"]);
 			mLocked = Serialization.deserializeBool(node["locked"]);
 			mHighPriority = Serialization.deserializeBool(node["high-priority"]);
-			mTimeBuilt = Serialization.deserializeFloat(node["time-built"]);
+			mTimeBuilt = Serialization.deserializeDouble(node["time-built"]);
 			XmlNode componentsNode = node["components"];
 			if(componentsNode != null)
 			{

@@ -191,7 +191,8 @@ namespace Planetbase
 				{
 					CameraManager.getInstance().fixedUpdate(timeStep);
 				}
-				++mFrameIndex;
+				// Characters, constructions and resources tick when (id & 63) equals it, windows when it is 0
+				mFrameIndex = (mFrameIndex + 1) & 63;
 			}
 		}
 

@@ -1359,7 +1359,7 @@ namespace Planetbase
 				}
 
 				// Check if position is valid
-				bool validPosition = true;
+				bool validPosition = mActiveModule.canPlaceModule(raycastHit.point, raycastHit.normal, size);
 
 				// Check tutorial
 				if(inTutorial())

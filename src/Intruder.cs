@@ -19,9 +19,9 @@ namespace Planetbase
 			mModelTracksuitFemale = ResourceUtil.loadPrefab("Prefabs/Characters/PrefabFemaleTracksuit");
 		
 			mCharacterType = typeof(Guest);
-			// OR keeps whatever flags the base constructor set and adds head cover, eyewear and
-			// face wear.
-			mFlags |= (FlagHeadCover | FlagEyewear | FlagFacewear);
+			// A human guest like the visitors (the base constructor sets no flags), with head cover,
+			// eyewear and face wear.
+			mFlags |= (FlagHuman | FlagGuest | FlagHeadCover | FlagEyewear | FlagFacewear);
 			mColor = CharacterDefinitions.getInstance().Guest.MainColor;
 			
 			addHeads(CharacterDefinitions.getInstance().Guest);

@@ -21,6 +21,11 @@ namespace Planetbase
 
 		// Methods
 
+		public LandingShipManager()
+		{
+			resetIntruderTimer();
+		}
+
 		public void update(float timeStep)
 		{
 			mTickTime -= timeStep;

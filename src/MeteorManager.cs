@@ -20,6 +20,21 @@ namespace Planetbase
 		private int	mIndex;
 		private float mMeteorFrequency; // Nominal frequency, adjusted to meteor risk.
 
+		public MeteorManager()
+		{
+			mSeeds = new List<int>();
+			mMeteors = new List<GameObject>();
+			mSeedRandom = new System.Random();
+			generateSeeds();
+
+			// Half as often on a low risk planet
+			mMeteorFrequency = MeteorFrequency;
+			if( PlanetManager.getCurrentPlanet().getMeteorRisk() == DisasterRisk.Low )
+			{
+				mMeteorFrequency *= 2f;
+			}
+		}
+
 		public void update( float timeStep )
 		{
 			if( PlanetManager.getCurrentPlanet().getMeteorRisk() != DisasterRisk.None )

@@ -35,6 +35,13 @@ namespace Planetbase
 		// This separate variable is so that the timing of the sandstorm is randomly decided, rather than it just being 2 minutes always
 		private float mSandstormTime;
 
+		public SandstormManager()
+		{
+			// A storm in progress in a loaded game starts its effects on the first update
+			mFirstUpdate = true;
+			decideNextSandstorm();
+		}
+
 		public override void destroy()
 		{
 			base.destroy();

@@ -15,7 +15,7 @@ namespace Planetbase
         /// -1 means no alarm is playing; checking it keeps repeated alerts from starting a second
         /// loop.
         /// </summary>
-        private int mAlertSoundId;
+        private int mAlertSoundId = -1;
         private AlertState mAlertState;
 
         public void setAlertState(AlertState alertState)

@@ -14,6 +14,12 @@ namespace Planetbase
 		private float mTime;
 		private float mSolarFlareTime;
 
+		public SolarFlareManager()
+		{
+			mFirstUpdate = true;
+			decideNextSolarFlare();
+		}
+
 		public override void destroy()
 		{
 			base.destroy();

@@ -389,7 +389,7 @@ namespace Planetbase
 				TutorialStage stage = new TutorialStage("health");
 				stage.addTask(new TutorialTaskBuildModule(TypeList<ModuleType, ModuleTypeList>.find<ModuleTypeSickBay>(), Vector3.zero));
 				stage.addTask(new TutorialTaskConnectStructures());
-				stage.addTask(new TutorialTaskBuildComponent(TypeList<ComponentType, ComponentTypeList>.find<SickBayBed>(), TypeList<ModuleType, ModuleTypeList>.find<SickBayBed>()));
+				stage.addTask(new TutorialTaskBuildComponent(TypeList<ComponentType, ComponentTypeList>.find<SickBayBed>(), TypeList<ModuleType, ModuleTypeList>.find<ModuleTypeSickBay>()));
 				stage.addTask(new TutorialTaskWaitForConstruction());
 				mStages.Add(stage);
 			}

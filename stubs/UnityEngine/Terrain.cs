@@ -194,7 +194,8 @@ namespace UnityEngine
 		float heightAt(Vector3 local) => mTerrainData.GetInterpolatedHeight(local.x / mTerrainData.size.x, local.z / mTerrainData.size.z);
 
 		// The ray is marched in half-cell steps over the terrain's box; the first step that goes from
-		// above the surface to under it is refined by bisection. Like the engine's, the surface is one-sided.
+		// above the surface to under it is refined by bisection (the box reaches a little under height 0, so
+		// a surface at 0 is found). Like the engine's, the surface is one-sided.
 		internal override bool cast(Ray ray, float radius, float maxDistance, out RaycastHit hit, out bool startInside)
 		{
 			hit = default;
@@ -204,7 +205,7 @@ namespace UnityEngine
 			float tEnter = 0f, tExit = maxDistance;
 			for (int i = 0; i < 3; ++i)
 			{
-				float min = i == 1 ? -radius : 0f, max = i == 1 ? size.y + radius : size[i];
+				float min = i == 1 ? -radius - 0.01f : 0f, max = i == 1 ? size.y + radius : size[i];
 				if (Mathf.Abs(direction[i]) < 1e-12f)
 				{
 					if (origin[i] < min || origin[i] > max) return false;

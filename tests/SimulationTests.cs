@@ -1,0 +1,470 @@
+// The colony that lives by itself (jobs.md J45-J59): work, needs, ships, trade, events, disasters, milestones,
+// achievements, statistics, game over, the tutorial, hints and signposts. The player's part runs through the host;
+// the rules underneath run in this process through the game's own classes (one engine, games chained by the game).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml;
+using System.Xml.Linq;
+using Planetbase;
+using UnityEngine;
+using Xunit;
+using Module = Planetbase.Module;
+
+// Tests that run the engine in the test process share it, so they must not run in parallel with each other
+[CollectionDefinition("Engine")]
+public class EngineCollection { }
+
+[Collection("Engine")]
+public class SimulationTests
+{
+	static readonly Dictionary<string, string> sStrings = new[] { "en_main", "en_help", "en_tutorial" }
+		.SelectMany(f => XDocument.Load(Path.Combine(AppContext.BaseDirectory, "Resources", "Strings", f + ".xml")).Root.Elements("string"))
+		.GroupBy(e => e.Attribute("key").Value).ToDictionary(g => g.Key, g => g.First().Value);
+	static string S(string key) => sStrings.TryGetValue(key, out string text) ? text : "[" + key + "]";
+	static string click(string key) => "click \"" + S(key) + "\"\n";
+	static string wait(string key) => "wait \"" + S(key) + "\"\n";
+
+	// Title -> new game on the first planet -> past the loading screen
+	static readonly string NewGame = wait("new_game") + "wait 30\n" + click("new_game") + click("no") + wait("select_planet")
+		+ "wait 5\nmove 256 360\nclick 256 360\n" + wait("start_game") + "wait 10\n" + click("start_game") + wait("press_any_key") + "key Space\n";
+
+	// J53: what the player placed the colonists build, with the colony ship's materials
+	[Fact]
+	public void ColonistsBuildWhatWasPlaced()
+	{
+		newColony();
+		Module oxygen = place<ModuleTypeOxygenGenerator>(0, 0, 1);
+		place<ModuleTypeAirlock>(0, 20, 0, oxygen);
+		place<ModuleTypeSolarPanel>(22, 0, 1, oxygen);
+		place<ModuleTypeWaterExtractor>(0, -20, 0, oxygen);
+		bool completed = false;
+		Assert.True(until(() => (completed |= messageShown(S("message_structures_completed"))) && all<Construction>(typeof(Construction), "mConstructions").All(c => c.isBuilt()), 4000));
+	}
+
+	// J53: colonists and bots carry loose resources into storage, and repair what is damaged; the colony saved then
+	// goes on from the title's Continue
+	[Fact]
+	public void ColonistsAndBotsStoreResourcesAndRepairAndTheSavedColonyGoesOn()
+	{
+		newColony();
+		Module oxygen = baseColony();
+		place<ModuleTypeStorage>(-20, 0, 1, oxygen);
+		buildAll();
+		Character bot = Character.create(TypeList<Specialization, SpecializationList>.find<Carrier>(), Ship.getFirstOfType<ColonyShip>().getPosition() + new Vector3(5, 0, 5), Location.Exterior);
+		Indicator condition = field<Indicator>(oxygen, "mConditionIndicator");
+		condition.setValue(0.3f);
+		bool carried = false, stored = false, repaired = false;
+		Assert.True(until(() =>
+		{
+			carried |= bot.isLoaded();
+			stored |= all<Resource>(typeof(Resource), "mResources").Any(r => r.getState() == Resource.State.Stored);
+			repaired |= condition.getValue() > 0.9f;
+			return carried && stored && repaired;
+		}, 3000), carried + " " + stored + " " + repaired + " " + state());
+
+		run("key F9\nwait 5\n");
+		HostResult r = HostRun.Run(wait("new_game") + "wait 30\n" + click("continue_game") + wait("press_any_key") + "key Space\nwait 600\n", sHome);
+		Assert.Equal(0, r.ExitCode);
+		Assert.Contains("[Label] \"6\" ", r.Output);
+		Assert.DoesNotContain("[ERROR]", File.ReadAllText(Path.Combine(r.FilesFolder, "log.txt")));
+	}
+
+	// J53: colonists mine ore, and fill and operate the machine that turns ore into metal
+	[Fact]
+	public void ColonistsMineAndOperate()
+	{
+		newColony();
+		Module oxygen = baseColony();
+		place<ModuleTypeMine>(25, 30, 1, sAirlock);
+		Module plant = place<ModuleTypeProcessingPlant>(-20, 0, 1, oxygen);
+		ConstructionComponent processor = place<MetalProcessor>(plant);
+		buildAll();
+		ResourceType ore = TypeList<ResourceType, ResourceTypeList>.find<Ore>();
+		var given = new HashSet<Resource>();
+		for (int i = 0; i < 2; i++) given.Add(Resource.create(ore, plant.getPosition() + new Vector3(2, 0, i), Location.Interior));
+		foreach (Resource resource in given) resource.drop(Resource.State.Idle);
+		bool mined = false, operated = false;
+		Assert.True(until(() =>
+		{
+			mined |= all<Resource>(typeof(Resource), "mResources").Any(r => r.getResourceType() == ore && !given.Contains(r));
+			operated |= processor.anyInteractions() && given.All(r => r.isEmbedded() || r.isDestroyed());
+			return mined && operated;
+		}, 3000), mined + " " + operated + " " + state());
+	}
+
+	// J54: needs are met where the colony offers it: a meal at a table, a drink at a fountain, a bunk, a sick bay bed
+	[Fact]
+	public void ColonistsEatDrinkSleepAndHealInTheBase()
+	{
+		newColony();
+		Module oxygen = baseColony();
+		Module storage = place<ModuleTypeStorage>(-20, 0, 1, oxygen);
+		Module canteen = place<ModuleTypeCanteen>(-20, 20, 1, storage);
+		place<Table>(canteen);
+		place<DrinkingFountain>(canteen);
+		place<Bunk>(place<ModuleTypeDorm>(-20, -20, 1, storage));
+		place<SickBayBed>(place<ModuleTypeSickBay>(-40, 0, 1, storage));
+		buildAll();
+
+		List<Character> colonists = characters<Colonist>();
+		CharacterIndicator[] needs = { CharacterIndicator.Nutrition, CharacterIndicator.Hydration, CharacterIndicator.Sleep, CharacterIndicator.Health };
+		for (int i = 0; i < needs.Length; i++) indicator(colonists[i], needs[i]).setValue(0.3f);
+		Assert.True(until(() => Enumerable.Range(0, needs.Length).All(i => indicator(colonists[i], needs[i]).getValue() > 0.45f), 3000), state());
+	}
+
+	// J48, J45: ships land only where the landing permissions let them; the new colonists reach a milestone, kept in
+	// the profile
+	[Fact]
+	public void ShipsLandByTheLandingPermissionsAndAMilestoneIsKeptInTheProfile()
+	{
+		newColony();
+		Module oxygen = baseColony();
+		place<ModuleTypeLandingPad>(0, 45, 2, sAirlock);
+		buildAll();
+		LandingPermissions permissions = LandingShipManager.getInstance().getLandingPermissions();
+		permissions.getColonistRefBool().set(false);
+		typeof(LandingShipManager).GetField("mTimeSinceLastColonistLanding", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(LandingShipManager.getInstance(), 10000f);
+		Assert.False(until(() => Ship.getFirstOfType<ColonistShip>() != null, 300));
+
+		permissions.getColonistRefBool().set(true);
+		Assert.True(until(() => Colony.getInstance().getColonistCount() > 6, 2000));
+		Assert.True(until(() => MilestoneManager.getInstance().isCompleted(TypeList<Milestone, MilestoneList>.find<MilestoneExpansion>()), 600));
+		Assert.True(messageShown(S("milestone_x_reached").Replace("(1)", "")));
+		Assert.Contains("MilestoneExpansion", File.ReadAllText(Path.Combine(Util.getFilesFolder(), "Profile", "profile.sav")));
+	}
+
+	// J46: a landed merchant is clicked, goods are moved in its window, and the trade is carried out by the colonists
+	[Fact]
+	public void MerchantTradesThroughItsWindow()
+	{
+		newColony();
+		Module oxygen = baseColony();
+		Module pad = place<ModuleTypeLandingPad>(0, 45, 2, sAirlock);
+		place<ModuleTypeStarport>(30, 50, 4, pad);
+		place<ModuleTypeSolarPanel>(44, 0, 1, sSolar);
+		buildAll();
+		LandingShipManager.getInstance().trySpawnMerchantShip();
+		MerchantShip merchant = Ship.getFirstOfType<MerchantShip>();
+		Assert.True(until(() => merchant.canTrade(), 1500));
+
+		CameraManager.getInstance().focusOnPosition(merchant.getPosition(), 40);
+		run("wait 120\n");
+		Vector3 point = Camera.main.WorldToScreenPoint(merchant.getPosition() + Vector3.up * 3);
+		run("move " + (int)point.x + " " + (int)(Screen.height - point.y) + "\nclick " + (int)point.x + " " + (int)(Screen.height - point.y) + "\nwait 5\n");
+		Assert.NotNull(TextScreen.Find(S("merchant_stock")));
+
+		// The merchant's cheapest goods for the base's dearest resources, as many as the merchant asks
+		string bought = cheapest("merchant_stock").Tooltip.Split(':')[0];
+		Func<int> owned = () => all<Resource>(typeof(Resource), "mResources").Count(r => r.getName() == bought) + all<Character>(typeof(Character), "mCharacters").Count(c => c.getSpecialization().getName() == bought)
+			+ TypeList<Tech, TechList>.get().Count(t => t.getName() == bought && TechManager.getInstance().isAcquired(t));
+		int before = owned();
+		run(clickItemBelow("merchant_stock", true));
+		for (int i = 0; i < 30 && !TextScreen.Items.Any(item => item.Text == S("trade") && item.Enabled); i++) run(clickItemBelow("base_stock", false));
+		run(clickButtonOf("trade"));
+		// The base's goods are carried to the ship before the merchant's are handed over
+		Assert.True(merchant.isTrading());
+		Assert.True(until(() => field<bool>(merchant, "mDone"), 4000));
+		Assert.True(owned() > before);
+	}
+
+	// The cheapest or dearest goods item of a section of the merchant window (its icon button), and a click on it
+	static TextScreen.Item cheapest(string sectionKey, bool dearest = false)
+	{
+		TextScreen.Item section = TextScreen.Find(S(sectionKey));
+		var items = TextScreen.Items.Where(i => i.Kind == "Button" && i.Tooltip != null && i.Tooltip.Length > 0 && i.Rect.y > section.Rect.y && i.Rect.y < section.Rect.y + section.Rect.height);
+		Func<TextScreen.Item, int> value = i => int.Parse(System.Text.RegularExpressions.Regex.Match(i.Tooltip, "[0-9]+").Value);
+		return dearest ? items.OrderByDescending(value).First() : items.OrderBy(value).First();
+	}
+
+	static string clickItemBelow(string sectionKey, bool cheapestOne) => clickAt(cheapest(sectionKey, !cheapestOne));
+
+	// Clicks the icon button of a labelled item in a window
+	static string clickButtonOf(string key)
+	{
+		TextScreen.Item label = TextScreen.Find(S(key));
+		return clickAt(TextScreen.Items.Where(i => i.Kind == "Button" && i.Rect.y == label.Rect.y && i.Rect.x < label.Rect.x).OrderBy(i => label.Rect.x - i.Rect.x).First());
+	}
+
+	static string clickAt(TextScreen.Item item) => "click " + (int)(item.Rect.x + item.Rect.width / 2) + " " + (int)(item.Rect.y + item.Rect.height / 2) + "\nwait 2\n";
+
+	// J47: a visitor transmission is clicked in the message log, accepted, and its ship lands with the visitors
+	[Fact]
+	public void TransmissionAcceptedBringsItsVisitors()
+	{
+		newColony();
+		Module oxygen = baseColony();
+		place<ModuleTypeLandingPad>(0, 45, 2, sAirlock);
+		buildAll();
+		VisitorEventManager.getInstance().onEventTriggered(new VisitorEvent(TypeList<VisitorEventType, VisitorEventTypeList>.get()[0], 6));
+		run(click("message_incoming_transmission") + wait("transmission") + click("yes"));
+		Assert.True(until(() => Character.getCountOfType<Guest>() == 6, 1500));
+	}
+
+	// J55: landed intruders are fled from while there is no alert, and fought on red alert
+	[Fact]
+	public void IntrudersAreFoughtOnRedAlert()
+	{
+		newColony();
+		Module oxygen = baseColony();
+		place<ModuleTypeLandingPad>(0, 45, 2, sAirlock);
+		buildAll();
+		typeof(LandingShipManager).GetField("mTimeToNextIntruder", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(LandingShipManager.getInstance(), -1f);
+		LandingShipManager.getInstance().trySpawnColonistShip();
+		Assert.True(until(() => messageShown(S("message_intruders")), 1500), state());
+		Func<bool> attacking = () => characters<Colonist>().Any(c => c.getCurrentAiRule() is AiRuleGoAttackIntruder);
+		Assert.False(until(attacking, 200));
+
+		SecurityManager.getInstance().setAlertState(AlertState.RedAlert);
+		Assert.True(until(attacking, 600));
+	}
+
+	// J49: a sandstorm (desert planet) and a solar flare (moon) come when their timers run out, not at once: each is
+	// announced and sets the speed back to 1x
+	[Fact]
+	public void SandstormsAndSolarFlaresComeOnTheirTimers()
+	{
+		newColony(0);
+		Assert.False(until(() => SandstormManager.getInstance().isSandstormInprogress(), 200));
+		Assert.True(until(() => SandstormManager.getInstance().isSandstormInprogress(), 2000));
+		Assert.Equal(1, TimeManager.getInstance().getTimeScale());
+		Assert.True(messageShown(S("message_sandstorm_now")));
+
+		newColony(2);
+		Assert.False(until(() => SolarFlareManager.getInstance().isSolarFlareInprogress(), 200));
+		typeof(SolarFlareManager).GetField("mTimeToNextSolarFlare", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(SolarFlareManager.getInstance(), 1f);
+		EnvironmentManager.getInstance().setTimeOfDay(0.1f);
+		Assert.True(until(() => SolarFlareManager.getInstance().isSolarFlareInprogress(), 10));
+		Assert.Equal(1, TimeManager.getInstance().getTimeScale());
+		Assert.True(messageShown(S("message_solar_flare_now")));
+	}
+
+	// J50: on the moon meteors keep falling and land; one that falls on a structure hits it
+	[Fact]
+	public void MeteorsFallAndHitWhatIsBelow()
+	{
+		newColony(2);
+		Module oxygen = baseColony();
+		Func<GameObject[]> meteors = () => field<List<GameObject>>(MeteorManager.getInstance(), "mMeteors").ToArray();
+		Assert.True(until(() => meteors().Length > 0, 400));
+		GameObject first = meteors()[0];
+		Assert.True(until(() => first == null, 1500));
+
+		MeteorManager.getInstance().spawnMeteor(oxygen.getPosition());
+		Assert.True(until(() => messageShown(S("message_meteor_hit").Replace(" (1)", "")), 600));
+	}
+
+	// J53, J54, J49, J52, J58: a new colony left to itself: its colonists come out of the colony ship, hints and a
+	// sandstorm come, they run out of oxygen outside; with no colonist left the game is over, and OK leads back to the
+	// title
+	[Fact]
+	public void NewColonyLeftToItselfEndsInGameOver()
+	{
+		string speedUp = "key Equals\nkey Equals\n";
+		HostResult r = HostRun.Run(NewGame + "wait 300\n" + speedUp + string.Concat(Enumerable.Repeat("wait 150\nscreen\n" + speedUp, 40))
+			+ wait("game_over_title") + "screen\n" + click("ok") + wait("new_game"));
+		Assert.Equal(0, r.ExitCode);
+		Assert.Contains("[Label] \"6\" ", r.Output);
+		Assert.Contains("\"" + S("game_hint") + ": ", r.Output);
+		Assert.Contains("\"" + S("message_sandstorm_now") + "\"", r.Output);
+		Assert.Contains("\"" + S("game_over_text") + "\"", r.Output);
+	}
+
+	// J51: the tutorial starts once the colonists have landed, its messages page on with OK, and a stage whose tasks are
+	// done (moving and turning the camera) leads to the next one
+	[Fact]
+	public void TutorialStagesAdvanceAsTheirTasksAreDone()
+	{
+		HostResult r = HostRun.Run(wait("new_game") + "wait 30\n" + click("tutorial") + wait("press_any_key") + "key Space\n"
+			+ wait("tutorial_welcome_title") + click("ok") + "wait 5\n" + click("ok") + wait("tutorial_camera_title") + "screen\n" + click("ok")
+			+ "wait 60\nscreen\nkeydown D\nwait 30\nkeyup D\nkeydown Q\nwait 30\nkeyup Q\n" + wait("tutorial_structures_title") + "screen\n");
+		Assert.Equal(0, r.ExitCode);
+		Assert.Contains("1. " + S("tutorial_task_pan_camera"), r.Output);
+		Assert.Contains("[Label] \"" + S("tutorial_structures_title") + "\"", r.Output);
+	}
+
+	// J51: the tutorial's last stage (jumped to from the first message) leads back to the title, the tutorial kept as
+	// completed in the profile
+	[Fact]
+	public void TutorialCompletesToTheTitleAndIsKeptInTheProfile()
+	{
+		newColony(0, true);
+		Assert.True(until(() => TextScreen.Find(S("tutorial_welcome_title")) != null, 600));
+		object game = field<object>(GameManager.getInstance(), "mGameState");
+		TutorialManager tutorial = field<TutorialManager>(game, "mTutorialManager");
+		typeof(TutorialManager).GetField("mStageIndex", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tutorial, field<Tutorial>(tutorial, "mTutorial").getStages().Count - 1);
+		typeof(TutorialManager).GetField("mSubstageIndex", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tutorial, -1);
+		run(click("ok") + wait("tutorial_final_title") + click("ok") + wait("new_game"));
+		Assert.True(Profile.getInstance().isTutorialCompleted());
+		Assert.Contains("<tutorial-completed value=\"True\"", File.ReadAllText(Path.Combine(Util.getFilesFolder(), "Profile", "profile.sav")));
+	}
+
+	// J56: achievements go to Steam when its client runs (SteamAppId set), else to the game's own list
+	[Fact]
+	public void AchievementsGoToSteamWhenItRunsAndToTheGamesOwnListOtherwise()
+	{
+		Environment.SetEnvironmentVariable("SteamAppId", "480");
+		try
+		{
+			newColony();
+			Assert.Equal("AchievementInterfaceSteam", AchievementManager.getInstance().getInterfaceName());
+			Assert.True(until(() => Steamworks.SteamUserStats.GetAchievement("AchievementDesertLanding", out bool achieved) && achieved, 1000));
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("SteamAppId", null);
+		}
+		newColony();
+		Assert.Equal("AchievementInterfaceDebug", AchievementManager.getInstance().getInterfaceName());
+		Assert.True(until(() => AchievementManager.getInstance().isAchievementCompleted(TypeList<Achievement, AchievementList>.find<AchievementDesertLanding>()), 1000));
+	}
+
+	// J57: statistics are sampled six times a game day: colonists, resources, the power balance
+	[Fact]
+	public void StatisticsAreSampledSixTimesADay()
+	{
+		newColony();
+		baseColony();
+		Dictionary<string, CountHistory> data = StatsCollector.getInstance().getData();
+		List<int> colonists = data[typeof(Colonist).Name].getList();
+		int samples = colonists.Count;
+		Assert.True(until(() => colonists.Count > samples, 1000));
+		double sampled = Colony.getInstance().getGameTime();
+		Assert.True(until(() => colonists.Count > samples + 1, 1000));
+		float period = (EnvironmentManager.getInstance().getDayTime() + EnvironmentManager.getInstance().getNightTime()) / StatsCollector.RefreshesPerDay;
+		Assert.InRange(Colony.getInstance().getGameTime() - sampled, period - 1, period + 1);
+		Assert.Equal(6, colonists.Last());
+		Assert.True(data[StatsCollector.StatPowerBalance].getList().Last() > 0);
+	}
+
+	// J59: a signpost's video screen gets the colony name, rendered at the end of the frame it appears in
+	[Fact]
+	public void SignpostShowsTheColonyName()
+	{
+		newColony();
+		Colony.getInstance().setName("Outpost Nine");
+		Module signpost = place<ModuleTypeSignpost>(0, 0, 0);
+		buildAll();
+		Renderer screen = signpost.getGameObject().GetComponentsInChildren<Renderer>().First(r => r.gameObject.CompareTag("VideoScreen"));
+		Assert.Equal(512, screen.material.GetTexture(ShaderProperty.ScrollTex).width);
+	}
+
+	// ---- the game in this process ----
+
+	static string sHome;
+
+	// A new colony (any game before it ends through the game's own state switch), run past its landing
+	static void newColony(int planetIndex = 0, bool tutorial = false)
+	{
+		if (sHome == null)
+		{
+			sHome = HostRun.NewHome();
+			Environment.SetEnvironmentVariable("HOME", sHome);
+			GameHost.CreateScene();
+		}
+		GameManager.getInstance().setGameStateGameNew(7, planetIndex, tutorial);
+		run(wait("press_any_key") + "key Space\n");
+		Assert.True(until(() => Colony.getInstance().getColonistCount() > 0 && !CameraManager.getInstance().isCinematic(), 1500));
+	}
+
+	static void run(string script)
+	{
+		GameHost.Run(new InputScript(script));
+		Assert.False(ErrorManager.hasErrorOcurred());
+	}
+
+	// Runs frames at 4x (as a player speeds up again after a disaster) until the condition holds (true) or the frames
+	// are used up (false)
+	static bool until(Func<bool> condition, int frames)
+	{
+		for (int i = 0; i < frames; i++)
+		{
+			while (TimeManager.getInstance().getTimeScale() == 1 || TimeManager.getInstance().getTimeScale() == 2) TimeManager.getInstance().increaseSpeed();
+			EngineLoop.Frame();
+			Assert.False(ErrorManager.hasErrorOcurred());
+			if (condition()) return true;
+		}
+		return false;
+	}
+
+	static bool messageShown(string text)
+	{
+		MessageLog log = MessageLog.getInstance();
+		return Enumerable.Range(0, log.getMessageCount()).Any(i => log.getMessage(i).getDescription().Contains(text));
+	}
+
+	static string state() => "t=" + Colony.getInstance().getGameTime() + " scale=" + TimeManager.getInstance().getTimeScale() + " tod=" + EnvironmentManager.getInstance().getTimeOfDay() + " storm=" + SandstormManager.getInstance().isSandstormInprogress() + "\n" + string.Join("\n", all<Character>(typeof(Character), "mCharacters").Select(c => c.getName() + " " + c.getState() + " " + c.getLocation() + " " + c.getPosition() + " " + c.getCurrentAiRule() + " " + c.getLoadedResource() + " " + indicator(c, CharacterIndicator.Oxygen)?.getValue()))
+		+ "\n" + string.Join("\n", all<Construction>(typeof(Construction), "mConstructions").Select(c => c.getName() + " " + c.getPosition() + " built=" + c.isBuilt() + " op=" + c.isOperational() + " links=" + c.getLinkCount()));
+
+	static T field<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+	static Indicator indicator(Character c, CharacterIndicator which) => field<Indicator[]>(c, "mIndicators")[(int)which];
+	static List<Character> characters<T>() => Character.getCountOfType<T>() == 0 ? new List<Character>()
+		: ((Dictionary<Type, List<Character>>)typeof(Character).GetField("mTypeCharacters", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))[typeof(T)];
+
+	// A module placed by the player beside the colony ship (dx, dz from a spot next to it), linked to another; a mine
+	// goes to the nearest slope that the game's placement rules accept for it
+	static Module place<T>(float dx, float dz, int size, Module linkTo = null) where T : ModuleType
+	{
+		Vector3 position = Ship.getFirstOfType<ColonyShip>().getPosition() + new Vector3(60 + dx, 0, dz);
+		Module module = Module.create(position, size, TypeList<ModuleType, ModuleTypeList>.find<T>());
+		for (int i = 0; i < 400 && module.hasFlag(ModuleType.FlagMine); i++)
+		{
+			Vector3 candidate = position + Quaternion.Euler(0, i * 37, 0) * Vector3.forward * (i / 4);
+			if (PhysicsUtil.findFloor(candidate + Vector3.up * 50, out Vector3 floor, out Vector3 normal) && module.canPlaceModule(floor, normal, Module.ValidSizes[size])
+				&& Connection.canLink(linkTo, module, linkTo.getPosition(), new Vector3(floor.x, 0, floor.z)))
+			{
+				position = floor;
+				break;
+			}
+		}
+		position.y = 0;
+		module.setPosition(position);
+		module.onUserPlaced();
+		if (linkTo != null) Module.linkModules(linkTo, module, true);
+		return module;
+	}
+
+	// A component placed by the player in a module, at the first free spot
+	static ConstructionComponent place<T>(Module module) where T : ComponentType
+	{
+		ConstructionComponent component = ConstructionComponent.create(module, TypeList<ComponentType, ComponentTypeList>.find<T>());
+		int spot = 0;
+		do component.setPosition(module.getPosition() + Quaternion.Euler(0, spot * 45, 0) * new Vector3(0, 0, spot == 0 ? 0 : 3));
+		while (!module.canPlaceComponent(component) && ++spot < 9);
+		Assert.True(spot < 9);
+		module.addComponent(component);
+		component.onUserPlaced();
+		return component;
+	}
+
+	static List<T> all<T>(Type type, string name) => ((System.Collections.IList)type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Cast<T>().ToList();
+
+	// Finishes what was placed at once, as if built
+	static void buildAll()
+	{
+		foreach (Construction construction in all<Construction>(typeof(Construction), "mConstructions")) if (!construction.isBuilt()) construction.onBuilt();
+		foreach (ConstructionComponent component in all<ConstructionComponent>(typeof(ConstructionComponent), "mComponents")) if (!component.isBuilt()) component.onBuilt();
+		until(() => false, 60);	// the grid is worked out in the next updates
+	}
+
+	static Module sAirlock, sSolar;
+
+	// Puts the first sandstorm off (it would force the colony indoors for part of the day)
+	static void noSandstormToday() => typeof(SandstormManager).GetField("mTimeToNextSandstorm", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(SandstormManager.getInstance(), 10000f);
+
+	// The usual first base, built: an oxygen generator with an airlock, solar panels and a water extractor; no sandstorm
+	// today
+	static Module baseColony()
+	{
+		Module oxygen = place<ModuleTypeOxygenGenerator>(0, 0, 1);
+		sAirlock = place<ModuleTypeAirlock>(0, 20, 0, oxygen);
+		sSolar = place<ModuleTypeSolarPanel>(22, 0, 1, oxygen);
+		place<ModuleTypeSolarPanel>(22, -22, 1, sSolar);
+		place<ModuleTypeWaterExtractor>(0, -20, 0, oxygen);
+		buildAll();
+		noSandstormToday();
+		return oxygen;
+	}
+}

@@ -34,11 +34,6 @@ namespace Planetbase
 			public const int Weapon = ResourceType.Flags.Weapon;
 		}
 
-		public static class Subtype
-		{
-			public const ResourceSubtype None = ResourceSubtype.None;
-		}
-
 		private static List<Resource> mResources = new List<Resource>();
 		private static Dictionary<GameObject, Resource> mResourceDictionary = new Dictionary<GameObject, Resource>();
 		private static ResourceAmounts mInmaterialAmounts = new ResourceAmounts();

@@ -15,12 +15,8 @@ namespace Planetbase
 			public const int Weapon = 1;
 			// Not a physical object: only an amount (coins).
 			public const int Inmaterial = 2;
-			// Carried by hand, without the exoskeleton.
-			public const int Light = 4;
 			// Held by the consumer while it is consumed.
 			public const int Wearable = 8;
-			// Can be consumed where the character stands.
-			public const int ConsumableAnywhere = 16;
 			// Has a manufacture limit.
 			public const int Managed = 64;
 			// Rots away when left lying loose for ResourceDecayTime.

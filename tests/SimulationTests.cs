@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Xml;
 using System.Xml.Linq;
 using Planetbase;
 using UnityEngine;
@@ -351,6 +350,26 @@ public class SimulationTests
 		Assert.Equal(512, screen.material.GetTexture(ShaderProperty.ScrollTex).width);
 	}
 
+	// J50: with a telescope operated from the control center, the anti-meteor laser locks on to a falling meteor and
+	// destroys it in the air
+	[Fact]
+	public void AntiMeteorLaserShootsMeteorsDown()
+	{
+		newColony(2);
+		Module oxygen = baseColony();
+		ConstructionComponent console = place<TelescopeConsole>(place<ModuleTypeControlCenter>(-20, 0, 1, oxygen));
+		place<ModuleTypeTelescope>(-20, 30, 2, sAirlock);
+		Module laser = place<ModuleTypeAntiMeteorLaser>(20, 30, 1, sAirlock);
+		place<ModuleTypeSolarPanel>(44, 0, 1, sSolar);
+		buildAll();
+		GameObject target = null;
+		float chance = 0; bool operated = false;
+		Assert.True(until(() => { chance = Mathf.Max(chance, Colony.getInstance().getDisasterInterceptionChance()); operated |= console.anyInteractions(); return (target = field<GameObject>(laser, "mTargetMeteor")) != null; }, 3000), "chance " + chance + " operated " + operated + " meteors " + field<int>(MeteorManager.getInstance(), "mIndex") + " charge " + field<Indicator>(laser, "mLaserChargeIndicator").getValue() + " " + laser.getPosition() + " " + state());
+		MeteorBehaviour meteor = target.GetComponent<MeteorBehaviour>();
+		Assert.True(until(() => target == null, 300));
+		Assert.False(field<bool>(meteor, "mCollided"));
+	}
+
 	// ---- the game in this process ----
 
 	static string sHome;
@@ -358,12 +377,13 @@ public class SimulationTests
 	// A new colony (any game before it ends through the game's own state switch), run past its landing
 	static void newColony(int planetIndex = 0, bool tutorial = false)
 	{
-		if (sHome == null)
+		// One scene in this process for every class that runs the engine here
+		if (UnityEngine.Object.FindObjectOfType<GameBehaviour>() == null)
 		{
-			sHome = HostRun.NewHome();
-			Environment.SetEnvironmentVariable("HOME", sHome);
+			Environment.SetEnvironmentVariable("HOME", HostRun.NewHome());
 			GameHost.CreateScene();
 		}
+		sHome = Environment.GetEnvironmentVariable("HOME");
 		GameManager.getInstance().setGameStateGameNew(7, planetIndex, tutorial);
 		run(wait("press_any_key") + "key Space\n");
 		Assert.True(until(() => Colony.getInstance().getColonistCount() > 0 && !CameraManager.getInstance().isCinematic(), 1500));
@@ -431,9 +451,9 @@ public class SimulationTests
 	{
 		ConstructionComponent component = ConstructionComponent.create(module, TypeList<ComponentType, ComponentTypeList>.find<T>());
 		int spot = 0;
-		do component.setPosition(module.getPosition() + Quaternion.Euler(0, spot * 45, 0) * new Vector3(0, 0, spot == 0 ? 0 : 3));
-		while (!module.canPlaceComponent(component) && ++spot < 9);
-		Assert.True(spot < 9);
+		do component.setPosition(module.getPosition() + Quaternion.Euler(0, spot * 45, 0) * new Vector3(0, 0, spot == 0 ? 0 : 3 + spot / 8));
+		while (!module.canPlaceComponent(component) && ++spot < 17);
+		Assert.True(spot < 17);
 		module.addComponent(component);
 		component.onUserPlaced();
 		return component;

@@ -40,8 +40,6 @@ namespace UnityEngine
 				Console.Error.WriteLine("[Exception in log callback] " + e);
 			}
 		}
-
-		internal static void reset() { logMessageReceived = null; }
 	}
 
 	// Writes to stderr and raises Application.logMessageReceived with the type and a stack trace.
@@ -75,17 +73,11 @@ namespace UnityEngine
 		public static int GetQualityLevel() => sLevel;
 		public static void SetQualityLevel(int index) { sLevel = Mathf.Clamp(index, 0, LevelCount - 1); }
 		public static int antiAliasing { get; set; }
-		internal static void reset() { sLevel = DefaultLevel; antiAliasing = 0; }
 	}
 }
 
 namespace UnityEngine.Assertions
 {
-	public static class Assert
-	{
-		public static void IsTrue(bool condition, string message = null)
-		{
-			if (!condition) Debug.log(LogType.Assert, "Assertion failed. Value was False" + (message == null ? "" : "\n" + message));
-		}
-	}
+	// Only its namespace is used (by the game's using lines).
+	public static class Assert { }
 }

@@ -2,11 +2,6 @@
 // passed (in real time, faster or slower with its pitch), or for as long as it loops.
 namespace UnityEngine.Audio
 {
-	public class AudioMixer : Object
-	{
-		public AudioMixer() { }
-	}
-
 	public class AudioMixerGroup : Object
 	{
 		public AudioMixerGroup() { }
@@ -17,7 +12,7 @@ namespace UnityEngine
 {
 	using UnityEngine.Audio;
 
-	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+	public enum AudioRolloffMode { Logarithmic }
 
 	public sealed class AudioClip : Object
 	{

@@ -2,7 +2,7 @@
 // points with real perspective math (looking down +Z from the transform, screen y up from the bottom).
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2 }
 
 	public sealed class Camera : Behaviour
 	{

@@ -1,6 +1,5 @@
 // Stand-in for the engine: components live on a GameObject; behaviours can be disabled; MonoBehaviours
 // get the engine's messages from EngineLoop and run coroutines.
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -13,15 +12,8 @@ namespace UnityEngine
 		public GameObject gameObject => mGameObject;
 		public Transform transform => mGameObject.transform;
 		public override string name { get => mGameObject?.name ?? base.name; set => mGameObject.name = value; }
-		public string tag { get => mGameObject.tag; set => mGameObject.tag = value; }
-		public bool CompareTag(string tag) => mGameObject.CompareTag(tag);
 
-		public Component GetComponent(Type type) => mGameObject.GetComponent(type);
 		public T GetComponent<T>() => mGameObject.GetComponent<T>();
-		public T[] GetComponents<T>() => mGameObject.GetComponents<T>();
-		public T GetComponentInChildren<T>(bool includeInactive = false) => mGameObject.GetComponentInChildren<T>(includeInactive);
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => mGameObject.GetComponentsInChildren<T>(includeInactive);
-		public T GetComponentInParent<T>() => mGameObject.GetComponentInParent<T>();
 	}
 
 	public class Behaviour : Component
@@ -34,7 +26,7 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		// Runs the routine up to its first yield now; EngineLoop resumes it (null: next frame,
-		// WaitForSeconds: after that game time, WaitForEndOfFrame: after this frame's OnGUI).
+		// WaitForEndOfFrame: after this frame's OnGUI).
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			Coroutine coroutine = new Coroutine(this, routine);

@@ -6,12 +6,6 @@ namespace UnityEngine
 {
 	public class YieldInstruction { }
 
-	public sealed class WaitForSeconds : YieldInstruction
-	{
-		internal readonly float mSeconds;
-		public WaitForSeconds(float seconds) { mSeconds = seconds; }
-	}
-
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
 	public sealed class Coroutine : YieldInstruction
@@ -20,7 +14,6 @@ namespace UnityEngine
 		readonly IEnumerator mRoutine;
 		internal object mWait;
 		internal int mFrame;
-		internal double mResumeTime;
 		internal bool mDone;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine) { mOwner = owner; mRoutine = routine; }
@@ -40,7 +33,6 @@ namespace UnityEngine
 			}
 			mWait = mRoutine.Current;
 			mFrame = Time.frameCount;
-			if (mWait is WaitForSeconds w) mResumeTime = Time.sTime + w.mSeconds;
 			return true;
 		}
 
@@ -48,7 +40,7 @@ namespace UnityEngine
 		{
 			if (mWait is WaitForEndOfFrame) return endOfFrame;
 			if (endOfFrame) return false;
-			return mWait is WaitForSeconds ? Time.sTime >= mResumeTime : mFrame < Time.frameCount;
+			return mFrame < Time.frameCount;
 		}
 	}
 }

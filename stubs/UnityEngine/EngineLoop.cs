@@ -28,16 +28,13 @@ namespace UnityEngine
 			Time.deltaTime = step * Time.timeScale;
 			Time.smoothDeltaTime += (Time.deltaTime - Time.smoothDeltaTime) * 0.2f;
 			Time.sTime += Time.deltaTime;
-			Time.sUnscaledTime += step;
 			run(Message.Start);
-			Time.sInFixedUpdate = true;
 			while (Time.fixedDeltaTime > 0f && Time.sFixedTime + Time.fixedDeltaTime <= Time.sTime + 1e-6)
 			{
 				Time.sFixedTime += Time.fixedDeltaTime;
 				Time.deltaTime = Time.fixedDeltaTime;
 				run(Message.FixedUpdate);
 			}
-			Time.sInFixedUpdate = false;
 			Time.deltaTime = step * Time.timeScale;
 			run(Message.Update);
 			resume(false);
@@ -53,23 +50,6 @@ namespace UnityEngine
 		{
 			foreach (Component c in sRunners.ToArray())
 				if (!c.mDestroyed && c.mAwoken && c.gameObject.activeInHierarchy) invoke(messages(c.GetType())[(int)Message.OnApplicationQuit], c);
-		}
-
-		// Destroys every object and starts the engine's state over.
-		public static void Reset()
-		{
-			foreach (GameObject go in sObjects) markDestroyed(go);
-			sObjects.Clear();
-			sRunners.Clear();
-			sCoroutines.Clear();
-			sPendingDestroy.Clear();
-			Resources.reset();
-			Time.reset();
-			QualitySettings.reset();
-			Application.reset();
-			GUIUtility.ResetState();
-			QuitRequested = false;
-			OpenedURLs.Clear();
 		}
 
 		static void run(Message message)

@@ -211,16 +211,6 @@ namespace UnityEngine
 			sScrollViews.Clear();
 			if (e.type == EventType.Repaint) sTooltip = null;
 		}
-
-		internal static void reset()
-		{
-			sSkin = null;
-			sTooltip = null;
-			sHotControl = sKeyboardControl = 0;
-			sScrollApplied.Clear();
-			enabled = true;
-			color = backgroundColor = Color.white;
-		}
 	}
 
 	public static class GUIUtility
@@ -264,15 +254,6 @@ namespace UnityEngine
 			{
 				Event.current = null;
 			}
-		}
-
-		// Stand-in extra for EngineLoop.Reset: input, screen, GUI state and the text screen back to their start.
-		internal static void ResetState()
-		{
-			Input.reset();
-			Screen.reset();
-			GUI.reset();
-			TextScreen.reset();
 		}
 	}
 }

@@ -16,10 +16,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 
 		internal GameObject(string name, bool inScene)
 		{
@@ -31,7 +27,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform => mTransform;
-		public GameObject gameObject => this;
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
 		public bool isStatic { get; set; }
@@ -69,14 +64,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 
-		public T[] GetComponents<T>()
-		{
-			List<T> result = new List<T>();
-			foreach (Component c in mComponents)
-				if (c is T t) result.Add(t);
-			return result.ToArray();
-		}
-
 		public Component GetComponentInChildren(Type type, bool includeInactive = false)
 		{
 			if (!includeInactive && !activeChain) return null;
@@ -91,13 +78,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponentInChildren<T>(bool includeInactive = false) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			List<Component> result = new List<Component>();
-			collect(type, includeInactive, result);
-			return result.ToArray();
-		}
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
@@ -116,17 +96,6 @@ namespace UnityEngine
 			foreach (Transform child in mTransform.mChildren) child.gameObject.collect(type, includeInactive, result);
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = mTransform; t != null; t = t.mParent)
-			{
-				if (!t.gameObject.activeChain) continue;
-				Component c = t.gameObject.GetComponent(typeof(T));
-				if ((object)c != null) return (T)(object)c;
-			}
-			return default(T);
-		}
-
 		// Live, active scene objects only, as in the engine. A name with '/' is a path from a root.
 		public static GameObject Find(string name)
 		{
@@ -139,13 +108,6 @@ namespace UnityEngine
 				while (i > 0 && t.mParent != null && t.mParent.name == parts[i - 1]) { t = t.mParent; i--; }
 				if (i == 0 && (!name.StartsWith("/") || t.mParent == null)) return go;
 			}
-			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			foreach (GameObject go in EngineLoop.sObjects)
-				if (!go.mDestroyed && go.tag == tag && go.activeInHierarchy) return go;
 			return null;
 		}
 

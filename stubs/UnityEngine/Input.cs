@@ -9,9 +9,8 @@ namespace UnityEngine
 	{
 		static Vector3 sMouse;
 		static readonly bool[] sHeld = new bool[3], sDown = new bool[3], sUp = new bool[3];
-		static readonly HashSet<KeyCode> sKeys = new HashSet<KeyCode>(), sKeysDown = new HashSet<KeyCode>(), sKeysUp = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> sKeys = new HashSet<KeyCode>(), sKeysUp = new HashSet<KeyCode>();
 		static float sScroll;
-		static string sString = "";
 		internal static readonly List<Event> sEvents = new List<Event>();
 
 		public static Vector3 mousePosition => sMouse;
@@ -19,11 +18,7 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) => button >= 0 && button < 3 && sDown[button];
 		public static bool GetMouseButtonUp(int button) => button >= 0 && button < 3 && sUp[button];
 		public static bool GetKey(KeyCode key) => sKeys.Contains(key);
-		public static bool GetKeyDown(KeyCode key) => sKeysDown.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => sKeysUp.Contains(key);
-		public static bool anyKey => sKeys.Count > 0 || sHeld[0] || sHeld[1] || sHeld[2];
-		public static bool anyKeyDown => sKeysDown.Count > 0 || sDown[0] || sDown[1] || sDown[2];
-		public static string inputString => sString;
 
 		// The axes of the engine's default input settings, plus the game's own "Zoom" on the scroll wheel.
 		public static float GetAxisRaw(string axisName)
@@ -45,10 +40,8 @@ namespace UnityEngine
 		{
 			Array.Clear(sDown, 0, 3);
 			Array.Clear(sUp, 0, 3);
-			sKeysDown.Clear();
 			sKeysUp.Clear();
 			sScroll = 0f;
-			sString = "";
 		}
 
 		// x, y in GUI pixels (y down from the top).
@@ -71,15 +64,12 @@ namespace UnityEngine
 		internal static void setKey(KeyCode key, bool down)
 		{
 			if (down ? !sKeys.Add(key) : !sKeys.Remove(key)) return;
-			(down ? sKeysDown : sKeysUp).Add(key);
-			if (down && key == KeyCode.Backspace) sString += "\b";
-			if (down && key == KeyCode.Return) sString += "\n";
+			if (!down) sKeysUp.Add(key);
 			queue(down ? EventType.KeyDown : EventType.KeyUp, 0, key, '\0', Vector2.zero);
 		}
 
 		internal static void typeText(string text)
 		{
-			sString += text;
 			foreach (char c in text) queue(EventType.KeyDown, 0, KeyCode.None, c, Vector2.zero);
 		}
 
@@ -93,15 +83,6 @@ namespace UnityEngine
 		static void queue(EventType type, int button, KeyCode key, char c, Vector2 delta)
 		{
 			sEvents.Add(new Event { type = type, button = button, keyCode = key, character = c, delta = delta, mousePosition = guiMouse });
-		}
-
-		internal static void reset()
-		{
-			beginFrame();
-			Array.Clear(sHeld, 0, 3);
-			sKeys.Clear();
-			sEvents.Clear();
-			sMouse = Vector3.zero;
 		}
 	}
 }

@@ -1,9 +1,9 @@
 // Stand-in for the engine: lights keep their settings and light nothing.
 namespace UnityEngine
 {
-	public enum LightType { Spot, Directional, Point, Area }
+	public enum LightType { Directional = 1, Point = 2 }
 	public enum LightShadows { None, Hard, Soft }
-	public enum LightRenderMode { Auto, ForcePixel, ForceVertex }
+	public enum LightRenderMode { Auto, ForceVertex = 2 }
 
 	public sealed class Light : Behaviour
 	{

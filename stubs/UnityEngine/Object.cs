@@ -34,8 +34,6 @@ namespace UnityEngine
 			return result.ToArray();
 		}
 
-		public static Object[] FindObjectsOfType(Type type) => find(type).ToArray();
-
 		public static T FindObjectOfType<T>() where T : Object
 		{
 			List<Object> found = find(typeof(T));
@@ -56,7 +54,6 @@ namespace UnityEngine
 			return result;
 		}
 
-		public static Object Instantiate(Object original) => clone(original);
 		public static T Instantiate<T>(T original) where T : Object => (T)clone(original);
 
 		static Object clone(Object original)

@@ -180,41 +180,6 @@ namespace UnityEngine
 		internal override Bounds? localBox() => new Bounds(mCenter, new Vector3(Mathf.Abs(mSize.x), Mathf.Abs(mSize.y), Mathf.Abs(mSize.z)));
 	}
 
-	public sealed class SphereCollider : Collider
-	{
-		[SerializeField] Vector3 mCenter;
-		[SerializeField] float mRadius = 0.5f;
-		public Vector3 center { get => mCenter; set => mCenter = value; }
-		public float radius { get => mRadius; set => mRadius = value; }
-		internal override Bounds? localBox() => new Bounds(mCenter, Vector3.one * (2f * mRadius));
-
-		Vector3 worldCenter => transform.TransformPoint(mCenter);
-		float worldRadius
-		{
-			get { Vector3 s = transform.lossyScale; return mRadius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z))); }
-		}
-		internal override bool cast(Ray ray, float radius, float maxDistance, out RaycastHit hit, out bool startInside)
-		{
-			hit = default;
-			Vector3 center = worldCenter;
-			float r = worldRadius + radius;
-			Vector3 toOrigin = ray.origin - center;
-			float b = Vector3.Dot(toOrigin, ray.direction), c = toOrigin.sqrMagnitude - r * r;
-			startInside = c <= 0f;
-			float discriminant = b * b - c;
-			if (startInside || discriminant < 0f) return false;
-			float t = -b - Mathf.Sqrt(discriminant);
-			if (t < 0f || t > maxDistance) return false;
-			Vector3 normal = (ray.GetPoint(t) - center).normalized;
-			hit.distance = t;
-			hit.normal = normal;
-			hit.point = center + normal * worldRadius;
-			return true;
-		}
-		internal override bool overlapsSphere(Vector3 position, float radius)
-			=> (position - worldCenter).sqrMagnitude <= (worldRadius + radius) * (worldRadius + radius);
-	}
-
 	public sealed class CapsuleCollider : Collider
 	{
 		[SerializeField] Vector3 mCenter;
@@ -224,7 +189,6 @@ namespace UnityEngine
 		public Vector3 center { get => mCenter; set => mCenter = value; }
 		public float radius { get => mRadius; set => mRadius = value; }
 		public float height { get => mHeight; set => mHeight = value; }
-		public int direction { get => mDirection; set => mDirection = value; }
 		internal override Bounds? localBox()
 		{
 			Vector3 size = Vector3.one * (2f * mRadius);

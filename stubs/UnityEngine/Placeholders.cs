@@ -45,12 +45,6 @@ namespace UnityEngine
 		// Members set to null on purpose, which the filler leaves alone.
 		static readonly HashSet<(object, string)> sKeptNull = new HashSet<(object, string)>();
 
-		internal static void reset()
-		{
-			sEntries = null;
-			sKeptNull.Clear();
-		}
-
 		internal static bool has(string path) => entries().ContainsKey(path);
 
 		static Dictionary<string, Line> entries()

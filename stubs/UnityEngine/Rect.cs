@@ -18,7 +18,6 @@ namespace UnityEngine
 		public float yMin { get { return Math.Min(y, y + height); } }
 		public float xMax { get { return Math.Max(x, x + width); } }
 		public float yMax { get { return Math.Max(y, y + height); } }
-		public Vector2 center { get { return new Vector2(x + width * 0.5f, y + height * 0.5f); } }
 
 		// Minimum edges included, maximum edges not, as in the engine.
 		public bool Contains(Vector2 point)

@@ -3,7 +3,7 @@ using UnityEngine.Rendering;
 
 namespace UnityEngine.Rendering
 {
-	public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+	public enum ShadowCastingMode { Off, On }
 }
 
 namespace UnityEngine
@@ -133,7 +133,7 @@ namespace UnityEngine
 		public int fontSize { get => mFontSize; set => mFontSize = value; }
 	}
 
-	public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
+	public enum FogMode { ExponentialSquared = 3 }
 
 	public static class RenderSettings
 	{

@@ -50,14 +50,5 @@ namespace UnityEngine
 				default: return null;
 			}
 		}
-
-		internal static void reset()
-		{
-			foreach (Object o in sLoaded.Values)
-				if (o is GameObject go) EngineLoop.markDestroyed(go);
-				else o.mDestroyed = true;
-			sLoaded.Clear();
-			Placeholders.reset();
-		}
 	}
 }

@@ -2,7 +2,7 @@
 // are sampled (bilinearly) for queries and for the terrain collider.
 namespace UnityEngine
 {
-	public enum DetailRenderMode { GrassBillboard, VertexLit, Grass }
+	public enum DetailRenderMode { VertexLit = 1, Grass }
 
 	public sealed class SplatPrototype
 	{
@@ -148,7 +148,7 @@ namespace UnityEngine
 
 	public sealed class Terrain : Behaviour
 	{
-		public enum MaterialType { BuiltInStandard, BuiltInLegacyDiffuse, BuiltInLegacySpecular, Custom }
+		public enum MaterialType { BuiltInStandard, Custom = 3 }
 
 		[SerializeField] TerrainData mTerrainData;
 		[SerializeField] Material mMaterialTemplate;
@@ -158,7 +158,6 @@ namespace UnityEngine
 		[SerializeField] bool mCastShadows = true;
 		[SerializeField] float mDetailObjectDistance = 80f;
 		[SerializeField] float mDetailObjectDensity = 1f;
-		Terrain mLeft, mTop, mRight, mBottom;
 
 		public TerrainData terrainData { get => mTerrainData; set => mTerrainData = value; }
 		public Material materialTemplate { get => mMaterialTemplate; set => mMaterialTemplate = value; }
@@ -169,11 +168,8 @@ namespace UnityEngine
 		public float detailObjectDistance { get => mDetailObjectDistance; set => mDetailObjectDistance = value; }
 		public float detailObjectDensity { get => mDetailObjectDensity; set => mDetailObjectDensity = value; }
 
-		public void SetNeighbors(Terrain left, Terrain top, Terrain right, Terrain bottom) { mLeft = left; mTop = top; mRight = right; mBottom = bottom; }
-		public Terrain leftNeighbor => mLeft;
-		public Terrain topNeighbor => mTop;
-		public Terrain rightNeighbor => mRight;
-		public Terrain bottomNeighbor => mBottom;
+		// Neighbours only join the seams of what the engine draws; nothing is drawn here.
+		public void SetNeighbors(Terrain left, Terrain top, Terrain right, Terrain bottom) { }
 
 		public static GameObject CreateTerrainGameObject(TerrainData assignTerrain)
 		{

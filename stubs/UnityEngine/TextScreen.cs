@@ -83,11 +83,5 @@ namespace UnityEngine
 			if (sDrawing != null) sLast = sDrawing;
 			sDrawing = null;
 		}
-
-		internal static void reset()
-		{
-			sLast = new List<Item>();
-			sDrawing = null;
-		}
 	}
 }

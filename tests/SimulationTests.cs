@@ -350,21 +350,27 @@ public class SimulationTests
 		Assert.Equal(512, screen.material.GetTexture(ShaderProperty.ScrollTex).width);
 	}
 
-	// J50: with a telescope operated from the control center, the anti-meteor laser locks on to a falling meteor and
-	// destroys it in the air
+	// J50: while a telescope is operated from the control center, the anti-meteor laser locks on to falling meteors (as
+	// often as the interception chance says) and destroys them in the air
 	[Fact]
 	public void AntiMeteorLaserShootsMeteorsDown()
 	{
 		newColony(2);
 		Module oxygen = baseColony();
-		ConstructionComponent console = place<TelescopeConsole>(place<ModuleTypeControlCenter>(-20, 0, 1, oxygen));
+		place<TelescopeConsole>(place<ModuleTypeControlCenter>(-20, 0, 1, oxygen));
 		place<ModuleTypeTelescope>(-20, 30, 2, sAirlock);
 		Module laser = place<ModuleTypeAntiMeteorLaser>(20, 30, 1, sAirlock);
 		place<ModuleTypeSolarPanel>(44, 0, 1, sSolar);
 		buildAll();
+		// Meteors fall where the laser can reach while the telescope is operated, until one is picked by chance
 		GameObject target = null;
-		float chance = 0; bool operated = false;
-		Assert.True(until(() => { chance = Mathf.Max(chance, Colony.getInstance().getDisasterInterceptionChance()); operated |= console.anyInteractions(); return (target = field<GameObject>(laser, "mTargetMeteor")) != null; }, 3000), "chance " + chance + " operated " + operated + " meteors " + field<int>(MeteorManager.getInstance(), "mIndex") + " charge " + field<Indicator>(laser, "mLaserChargeIndicator").getValue() + " " + laser.getPosition() + " " + state());
+		Assert.True(until(() => Colony.getInstance().getDisasterInterceptionChance() > 0, 2000), state());
+		for (int i = 0; i < 40 && target == null; i++)
+		{
+			if (Colony.getInstance().getDisasterInterceptionChance() > 0) MeteorManager.getInstance().spawnMeteor(laser.getPosition());
+			until(() => (target = field<GameObject>(laser, "mTargetMeteor")) != null, 20);
+		}
+		Assert.NotNull(target);
 		MeteorBehaviour meteor = target.GetComponent<MeteorBehaviour>();
 		Assert.True(until(() => target == null, 300));
 		Assert.False(field<bool>(meteor, "mCollided"));

@@ -338,6 +338,21 @@ public class SimulationTests
 		Assert.True(data[StatsCollector.StatPowerBalance].getList().Last() > 0);
 	}
 
+	// J34: after 15 minutes of play with no window open the game autosaves; an open window holds the clock
+	[Fact]
+	public void AutosaveComesAfterFifteenMinutesWithNoWindowOpen()
+	{
+		newColony();
+		object game = field<GameState>(GameManager.getInstance(), "mGameState");
+		game.GetType().GetField("mTimeSinceAutosave", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(game, 15 * 60 - 1f);
+		string auto1 = Path.Combine(SaveData.FolderName, "auto1.sav");
+		run("key F2\nwait 60\n");
+		Assert.False(File.Exists(auto1));
+		run("key F2\nwait 60\n");
+		Assert.True(File.Exists(auto1));
+		Assert.True(new SaveData(auto1, DateTime.Now).isValid() && new SaveData(auto1, DateTime.Now).getPlanetIndex() == 0);
+	}
+
 	// J59: a signpost's video screen gets the colony name, rendered at the end of the frame it appears in
 	[Fact]
 	public void SignpostShowsTheColonyName()

@@ -71,6 +71,31 @@ public class SimulationTests
 		Assert.DoesNotContain("[ERROR]", File.ReadAllText(Path.Combine(r.FilesFolder, "log.txt")));
 	}
 
+	// J53: paths outside go round the ground that a structure blocks, and take their way again once it is freed
+	[Fact]
+	public void ExteriorPathsGoRoundBlockedGround()
+	{
+		newColony();
+		NavigationGraph graph = NavigationGraph.getExterior();
+		Vector3 center = Ship.getFirstOfType<ColonyShip>().getPosition() + new Vector3(0, 0, -80);
+		// Across the ground from 30 m west of the center to 30 m east of it
+		NavigationPath across()
+		{
+			NavigationPath p = graph.calculatePath(null, center + new Vector3(-30, 0, 0), center + new Vector3(30, 0, 0), 0);
+			for (int i = 0; i < 20 && p.getStatus() == NavigationPath.Status.Processing; i++) NavigationGraph.update();
+			Assert.Equal(NavigationPath.Status.Full, p.getStatus());
+			return p;
+		}
+		float nearest(NavigationPath p) => p.getNodes().Min(n => new Vector2(n.getPosition().x - center.x, n.getPosition().z - center.z).magnitude);
+		string way(NavigationPath p) => string.Join(" ", p.getNodes().Select(n => n.getPosition()));
+		NavigationPath free = across();
+		Assert.True(nearest(free) < 12);
+		graph.addBlocker(center, 12);
+		Assert.True(nearest(across()) >= 12);
+		graph.removeBlocker(center, 12);
+		Assert.Equal(way(free), way(across()));
+	}
+
 	// J53: colonists mine ore, and fill and operate the machine that turns ore into metal
 	[Fact]
 	public void ColonistsMineAndOperate()

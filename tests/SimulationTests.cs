@@ -416,6 +416,39 @@ public class SimulationTests
 		Assert.False(field<bool>(meteor, "mCollided"));
 	}
 
+	// A colonist with a status sign over the head (low health) is selected by a click on it, again and again
+	[Fact]
+	public void ColonistsWithASignAreSelected()
+	{
+		newColony();
+		Character colonist = characters<Colonist>()[0];
+		indicator(colonist, CharacterIndicator.Health).setValue(0.25f);
+		Assert.True(until(() => colonist.hasSign(SignType.Health), 30));
+		int selected = 0;
+		for (int i = 0; i < 6; i++)
+		{
+			Vector3 point = Camera.main.WorldToScreenPoint(colonist.getPosition() + Vector3.up);
+			run("move " + (int)point.x + " " + (int)(Screen.height - point.y) + "\nclick " + (int)point.x + " " + (int)(Screen.height - point.y) + "\nwait 10\n");
+			if (Selection.getSelected() == colonist) selected++;
+		}
+		Assert.True(selected >= 3, selected + " " + state());
+	}
+
+	// Charged power collectors cover the shortfall through the night, with their release sound
+	[Fact]
+	public void ChargedPowerCollectorsCoverTheNight()
+	{
+		newColony();
+		Module oxygen = baseColony();
+		Module collector = place<ModuleTypePowerCollector>(-20, 0, 1, oxygen);
+		Module[] collectors = { collector, place<ModuleTypePowerCollector>(-20, 20, 1, collector), place<ModuleTypePowerCollector>(-20, -20, 1, collector) };
+		buildAll();
+		foreach (Module module in collectors) field<Indicator>(module, "mPowerStorageIndicator").setValue(module.getPowerStorageCapacity());
+		bool released = false;
+		Assert.True(until(() => (released |= collectors.Any(c => field<int>(c, "mReleaseSoundId") != -1)) && EnvironmentManager.getInstance().isDay(), 9000), state());
+		Assert.Equal(6, Colony.getInstance().getColonistCount());
+	}
+
 	// ---- the game in this process ----
 
 	static string sHome;

@@ -129,12 +129,17 @@ namespace UnityEngine
 			{
 				mesh.vertices = new[] { new Vector3(-0.5f, -0.5f, 0f), new Vector3(0.5f, -0.5f, 0f), new Vector3(-0.5f, 0.5f, 0f), new Vector3(0.5f, 0.5f, 0f) };
 				mesh.triangles = new[] { 0, 3, 1, 3, 0, 2 };
+				Vector3 back = -Vector3.forward;
+				mesh.normals = new[] { back, back, back, back };
 			}
 			else
 			{
 				Vector3[] v = new Vector3[8];
 				for (int i = 0; i < 8; i++) v[i] = new Vector3((i & 1) - 0.5f, ((i >> 1) & 1) - 0.5f, ((i >> 2) & 1) - 0.5f);
 				mesh.vertices = v;
+				Vector3[] n = new Vector3[8];
+				for (int i = 0; i < 8; i++) n[i] = v[i].normalized;
+				mesh.normals = n;
 				mesh.triangles = new[] { 0, 2, 3, 0, 3, 1, 4, 5, 7, 4, 7, 6, 0, 1, 5, 0, 5, 4, 2, 6, 7, 2, 7, 3, 0, 4, 6, 0, 6, 2, 1, 3, 7, 1, 7, 5 };
 			}
 			go.AddComponent<MeshFilter>().sharedMesh = mesh;

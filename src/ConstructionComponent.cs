@@ -514,7 +514,7 @@ namespace Planetbase
             mComponentDictionary.Add(mObject, this);
             mComponents.Add(this);
             mProductionProgress = new Indicator(StringList.get("production_progress"), ResourceList.StaticIcons.Build, IndicatorType.Progress);
-            mConditionIndicator = new Indicator(StringList.get("condition"), ResourceList.StaticIcons.Condition, IndicatorType.Condition);
+            mConditionIndicator = new Indicator(StringList.get("condition"), ResourceList.StaticIcons.Condition, IndicatorType.Condition, Indicator.InvalidValue);
         }
 
         private void init(ComponentType componentType)

@@ -206,6 +206,12 @@ namespace Planetbase
 		{
 			EnvironmentManager.getInstance().setTimeOfDay(0.075f);
 
+			if(inTutorial())
+			{
+				// The tutorial's preset spots lie on flat ground beside its landing place; where the terrain's
+				// numbers raise hills there, the ground round the spots is levelled
+				TerrainGenerator.getInstance().flatten(new Vector3(942.0f, 0.0f, 954.0f), 75.0f, 0.0f);
+			}
 			// Make sure navigation graph is good to go
 			initNavGraph(TerrainGenerator.getInstance().getCenter());
 
@@ -219,7 +225,8 @@ namespace Planetbase
 				mTutorialManager.init(mMenuSystem, onTutorialMessage, onTutorialAction);
 			}
 
-			Vector3 startPos = findStartPosition();
+			// The tutorial's ship lands beside its preset spots
+			Vector3 startPos = inTutorial() ? new Vector3(960.0f, 0.0f, 925.0f) : findStartPosition();
 			if(startPos == Vector3.zero)
 			{
 				Debug.LogWarning("Could not find position to spawn");
@@ -1358,8 +1365,10 @@ namespace Planetbase
 					mActiveModule.setValidPosition(false);		// More work is required to determine if it's valid later
 				}
 
-				// Check if position is valid
-				bool validPosition = mActiveModule.canPlaceModule(raycastHit.point, raycastHit.normal, size);
+				// Check if position is valid; a module with a tutorial preset is judged by its preset alone
+				int presetSize;
+				Vector3 presetPosition;
+				bool validPosition = (inTutorial() && mTutorialManager.isModuleTypePreset(mActiveModule.getModuleType(), out presetSize, out presetPosition)) || mActiveModule.canPlaceModule(raycastHit.point, raycastHit.normal, size);
 
 				// Check tutorial
 				if(inTutorial())

@@ -86,8 +86,8 @@ namespace UnityEngine
 			return hits;
 		}
 
-		// Ray against a box in the transform's local space, grown by radius (a sphere cast against a
-		// box is taken as a ray against the grown box). The ray's direction has length 1.
+		// Ray against a box in the transform's local space; a sphere cast first against the box grown by
+		// radius, then to where the sphere touches the box itself. The ray's direction has length 1.
 		internal static bool castBox(Transform transform, Bounds box, Ray ray, float radius, float maxDistance, out RaycastHit hit, out bool startInside)
 		{
 			hit = default;
@@ -112,6 +112,7 @@ namespace UnityEngine
 				if (t1 < tExit) tExit = t1;
 			}
 			if (tEnter > tExit || tExit < 0f) return false;
+			if (radius > 0f) return sweepSphere(transform, box, ray, radius, tEnter, Mathf.Min(tExit, maxDistance), out hit, out startInside);
 			if (tEnter < 0f) { startInside = true; return false; }
 			if (tEnter > maxDistance || axis < 0) return false;
 			Vector3 localNormal = Vector3.zero;
@@ -124,6 +125,55 @@ namespace UnityEngine
 		}
 		static float nonZero(float v) => Mathf.Abs(v) < 1e-12f ? 1e-12f : v;
 		static float growBy(float radius, float scale) => radius / Mathf.Max(Mathf.Abs(scale), 1e-6f);
+
+		// The grown box reaches further than the sphere at its edges and corners. Within the span the ray
+		// spends in it, the sphere's distance to the box falls, then rises: find its lowest point, then the
+		// first moment before it that the distance is down to the radius.
+		static bool sweepSphere(Transform transform, Bounds box, Ray ray, float radius, float tEnter, float tEnd, out RaycastHit hit, out bool startInside)
+		{
+			hit = default;
+			startInside = false;
+			float from = Mathf.Max(tEnter, 0f);
+			if (from > tEnd) return false;
+			float t = from;
+			if (distanceToBox(transform, box, ray.GetPoint(from)) > radius)
+			{
+				float a = from, b = tEnd;
+				for (int i = 0; i < 40; ++i)
+				{
+					float m1 = a + (b - a) / 3f, m2 = b - (b - a) / 3f;
+					if (distanceToBox(transform, box, ray.GetPoint(m1)) < distanceToBox(transform, box, ray.GetPoint(m2))) b = m2;
+					else a = m1;
+				}
+				if (distanceToBox(transform, box, ray.GetPoint(a)) > radius) return false;
+				b = a;
+				a = from;
+				for (int i = 0; i < 40; ++i)
+				{
+					float m = (a + b) * 0.5f;
+					if (distanceToBox(transform, box, ray.GetPoint(m)) > radius) a = m;
+					else b = m;
+				}
+				t = b;
+			}
+			else if (tEnter < 0f)
+			{
+				startInside = true;
+				return false;
+			}
+			Vector3 centre = ray.GetPoint(t), closest = closestOnBox(transform, box, centre);
+			hit.distance = t;
+			hit.normal = (centre - closest).sqrMagnitude > 1e-12f ? (centre - closest).normalized : -ray.direction;
+			hit.point = closest;
+			return true;
+		}
+
+		static Vector3 closestOnBox(Transform transform, Bounds box, Vector3 position)
+		{
+			Vector3 local = transform.InverseTransformPoint(position);
+			return transform.TransformPoint(Vector3.Min(Vector3.Max(local, box.min), box.max));
+		}
+		static float distanceToBox(Transform transform, Bounds box, Vector3 position) => (closestOnBox(transform, box, position) - position).magnitude;
 
 		// The world box around a local box taken through the transform.
 		internal static Bounds toWorld(Transform transform, Bounds local)
@@ -139,11 +189,7 @@ namespace UnityEngine
 
 		// Whether the point of the local box closest to the sphere's centre lies within its radius.
 		internal static bool boxOverlapsSphere(Transform transform, Bounds box, Vector3 position, float radius)
-		{
-			Vector3 local = transform.InverseTransformPoint(position);
-			Vector3 closest = Vector3.Min(Vector3.Max(local, box.min), box.max);
-			return (transform.TransformPoint(closest) - position).sqrMagnitude <= radius * radius;
-		}
+			=> distanceToBox(transform, box, position) <= radius;
 	}
 
 	public abstract class Collider : Component

@@ -1,6 +1,6 @@
 /*
- * Counts guards that carry the SolarFlaring status flag, but only once at least 20 guards exist;
- * met when 20 or more of them carry it.
+ * Counts armed guards (the SolarFlaring name stands for the armed status flag), but only once at
+ * least 20 guards exist; met when 20 or more of them are armed.
  */
 using System.Collections.Generic;
 

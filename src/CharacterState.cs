@@ -3,10 +3,10 @@ namespace Planetbase
 	// Character states.
 	public class CharacterState
 	{
-		// Status flags, beside the ones Character declares.
+		// Status flags under other names: the police state's guards are the armed ones.
 		public static class StatusFlag
 		{
-			public const int SolarFlaring = 1 << 3;
+			public const int SolarFlaring = Character.StatusFlagArmed;
 		}
 	}
 }

@@ -16,6 +16,7 @@ namespace Planetbase
 		private Indicator mPrestigeIndicator;
 		private float mDisasterInterceptionChance;
 		private bool mLowOnFood;
+		private int mRewardedPrestige;		// Prestige given by visitor events, on top of the structures'
 		private float mTimeToIndicatorUpdate;
 
 		public Colony()
@@ -33,9 +34,9 @@ namespace Planetbase
 			{
 				mTimeToIndicatorUpdate = IndicatorUpdateTime;
 
-				// Welfare is the share of characters doing fine, prestige comes from the structures
+				// Welfare is the share of characters doing fine, prestige comes from the structures and rewards
 				mWelfareIndicator.setValue(Character.calculateOverallStatus());
-				mPrestigeIndicator.setValue(Module.calculateTotalPrestige());
+				mPrestigeIndicator.setValue(Module.calculateTotalPrestige() + mRewardedPrestige);
 				mDisasterInterceptionChance = Module.calculateDisasterInterceptionChance();
 
 				// Low on food: fewer meals than colonists
@@ -103,6 +104,11 @@ namespace Planetbase
 			return mDisasterInterceptionChance;
 		}
 
+		public void addPrestige(int prestige)
+		{
+			mRewardedPrestige += prestige;
+		}
+
 		public bool isLowOnFood()
 		{
 			return mLowOnFood;
@@ -115,6 +121,7 @@ namespace Planetbase
 			Serialization.serializeInt(node, "latitude", mLatitude);
 			Serialization.serializeInt(node, "longitude", mLongitude);
 			Serialization.serializeDouble(node, "game-time", mGameTime);
+			Serialization.serializeInt(node, "rewarded-prestige", mRewardedPrestige);
 		}
 
 		public void deserialize(XmlNode node)
@@ -123,6 +130,7 @@ namespace Planetbase
 			mLatitude = Serialization.deserializeInt(node["latitude"]);
 			mLongitude = Serialization.deserializeInt(node["longitude"]);
 			mGameTime = Serialization.deserializeDouble(node["game-time"]);
+			mRewardedPrestige = Serialization.deserializeInt(node["rewarded-prestige"]);
 		}
 	}
 }

@@ -449,6 +449,8 @@ namespace Planetbase
 		public void setRotation(Quaternion rotation) { mObject.transform.rotation = rotation; }
 
 		public override string getName() { return mResourceType.getName(); }
+		// A resource's help is the resources topic
+		public override string getHelpId() { return "resources"; }
 		public override Texture2D getIcon() { return mResourceType.getIcon(); }
 		public override GameObject getGameObject() { return mObject; }
 		public override GameObject getSelectionModel() { return mModel; }

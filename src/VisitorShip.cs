@@ -82,8 +82,11 @@ namespace Planetbase
 
 			if (mVisitorEvent != null && mReturnedVisitors > 0 && mVisitorCount > 0)
 			{
-				int coins = mVisitorEvent.getVisitorEventType().getCoinsReward() * Mathf.Min(mReturnedVisitors, mVisitorCount) / mVisitorCount;
+				// The rewards are shared by the visitors who came back
+				int returned = Mathf.Min(mReturnedVisitors, mVisitorCount);
+				int coins = mVisitorEvent.getVisitorEventType().getCoinsReward() * returned / mVisitorCount;
 				Resource.addInmaterialResource(new ResourceAmount(ResourceTypeList.CoinsInstance, coins));
+				Colony.getInstance().addPrestige(mVisitorEvent.getVisitorEventType().getPrestigeReward() * returned / mVisitorCount);
 			}
 		}
 

@@ -119,6 +119,20 @@ public class SimulationTests
 		}, 3000), mined + " " + operated + " " + state());
 	}
 
+	// J53: a meal maker, which needs no operator, turns the vegetables carried into it into meals (a new component
+	// has no wear that would hold its production back)
+	[Fact]
+	public void MealMakerTurnsVegetablesIntoMeals()
+	{
+		newColony();
+		Module canteen = place<ModuleTypeCanteen>(-20, 0, 1, baseColony());
+		place<MealMaker>(canteen);
+		buildAll();
+		ResourceType vegetables = TypeList<ResourceType, ResourceTypeList>.find<Vegetables>();
+		for (int i = 0; i < 3; i++) Resource.create(vegetables, canteen.getPosition() + new Vector3(2, 0, i), Location.Interior).drop(Resource.State.Idle);
+		Assert.True(until(() => Resource.getTotalAmounts().getAmount(vegetables) < 3, 3000), state());
+	}
+
 	// J54: needs are met where the colony offers it: a meal at a table, a drink at a fountain, a bunk, a sick bay bed
 	[Fact]
 	public void ColonistsEatDrinkSleepAndHealInTheBase()
@@ -225,6 +239,45 @@ public class SimulationTests
 		VisitorEventManager.getInstance().onEventTriggered(new VisitorEvent(TypeList<VisitorEventType, VisitorEventTypeList>.get()[0], 6));
 		run(click("message_incoming_transmission") + wait("transmission") + click("yes"));
 		Assert.True(until(() => Character.getCountOfType<Guest>() == 6, 1500));
+	}
+
+	// J47: visitors who were helped go back to their ship; when it leaves the colony's prestige grows by the event's
+	// reward, and keeps it through a save and a load
+	[Fact]
+	public void HelpedVisitorsLeaveTheirPrestigeReward()
+	{
+		newColony();
+		Module oxygen = baseColony();
+		place<ModuleTypeLandingPad>(0, 45, 2, sAirlock);
+		buildAll();
+		VisitorEventType type = TypeList<VisitorEventType, VisitorEventTypeList>.find<VisitorEventFugitives>();
+		VisitorEventManager.getInstance().onEventTriggered(new VisitorEvent(type, 4));
+		run(click("message_incoming_transmission") + wait("transmission") + click("yes"));
+		Assert.True(until(() => Character.getCountOfType<Guest>() == 4, 1500));
+		// the colony meets their needs
+		foreach (Character guest in characters<Guest>())
+			foreach (Indicator need in field<Indicator[]>(guest, "mIndicators")) if (need != null) need.setValue(need.getMax());
+		float structures = Module.calculateTotalPrestige();
+		Assert.True(until(() => Colony.getInstance().getPrestigeIndicator().getValue() == structures + type.getPrestigeReward(), 3000), state());
+
+		run("key F9\nwait 5\n");
+		GameManager.getInstance().setGameStateGameContinue();
+		run(wait("press_any_key") + "key Space\nwait 60\n");
+		Assert.Equal(structures + type.getPrestigeReward(), Colony.getInstance().getPrestigeIndicator().getValue());
+	}
+
+	// J56: the police state achievement is earned with twenty armed guards, and not with nineteen
+	[Fact]
+	public void PoliceStateNeedsTwentyArmedGuards()
+	{
+		newColony();
+		Achievement policeState = TypeList<Achievement, AchievementList>.find<AchievementPoliceState>();
+		Specialization guard = TypeList<Specialization, SpecializationList>.find<Guard>();
+		List<Character> guards = Enumerable.Range(0, 20).Select(i => Character.create(guard, Ship.getFirstOfType<ColonyShip>().getPosition() + new Vector3(i, 0, 10), Location.Exterior)).ToList();
+		foreach (Character armed in guards.Skip(1)) armed.setArmed(true);
+		Assert.False(until(() => AchievementManager.getInstance().isAchievementCompleted(policeState), 800));
+		guards[0].setArmed(true);
+		Assert.True(until(() => AchievementManager.getInstance().isAchievementCompleted(policeState), 800));
 	}
 
 	// J55: landed intruders are fled from while there is no alert, and fought on red alert

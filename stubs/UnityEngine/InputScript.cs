@@ -81,6 +81,8 @@ namespace UnityEngine
 				case "down":
 				case "up":
 					float[] p = number(rest, 2, 3);
+					// A player's mouse is there the frame before it is pressed
+					if (command == "down") mQueued.Enqueue(() => Input.moveMouse(p[0], p[1]));
 					mQueued.Enqueue(() => press(p[0], p[1], button(p, 2), command == "down"));
 					break;
 				case "click":
@@ -91,6 +93,7 @@ namespace UnityEngine
 						p = new[] { item.Rect.x + item.Rect.width * 0.5f, item.Rect.y + item.Rect.height * 0.5f };
 					}
 					else p = number(rest, 2, 3);
+					mQueued.Enqueue(() => Input.moveMouse(p[0], p[1]));
 					mQueued.Enqueue(() => press(p[0], p[1], button(p, 2), true));
 					mQueued.Enqueue(() => press(p[0], p[1], button(p, 2), false));
 					break;

@@ -110,6 +110,38 @@ public class TitleTests
 			Assert.Contains("[Label] \"" + label + "\"", r.Output);
 	}
 
+	// The game in German, French and Spanish, chosen in Settings: every table has the English keys, and the title,
+	// credits, tutorial suggestion, planets, landing site, a new colony's build menus, an info panel and the help
+	// window show no "[key]" for a missing string
+	[Theory]
+	[InlineData("de", 1)]
+	[InlineData("fr", 2)]
+	[InlineData("es", 3)]
+	public void GameIsShownInEachBuiltInLanguage(string code, int steps)
+	{
+		Dictionary<string, string> strings = new Dictionary<string, string>();
+		foreach (string part in new[] { "main", "help", "tutorial" })
+		{
+			XElement english = XDocument.Load(Path.Combine(AppContext.BaseDirectory, "Resources", "Strings", "en_" + part + ".xml")).Root;
+			XElement table = XDocument.Load(Path.Combine(AppContext.BaseDirectory, "Resources", "Strings", code + "_" + part + ".xml")).Root;
+			foreach (XElement e in table.Elements("string")) strings[e.Attribute("key").Value] = e.Value;
+			Assert.Empty(english.Elements("string").Select(e => e.Attribute("key").Value).Where(key => !strings.ContainsKey(key)));
+		}
+		string L(string key) => "\"" + strings[key] + "\"";
+		string script = OpenSettings + string.Concat(Enumerable.Repeat("click 1196 599\n", steps)) + "click 1100 677\n"
+			+ "wait " + L("new_game") + "\nwait 30\nscreen\nclick " + L("credits") + "\nwait 10\nscreen\nclick " + L("back") + "\nwait " + L("new_game") + "\nwait 30\n"
+			+ "click " + L("new_game") + "\nwait " + L("play_tutorial_suggestion") + "\nscreen\nclick " + L("no") + "\nwait " + L("select_planet") + "\nwait 5\nscreen\n"
+			+ "click 256 360\nwait " + L("start_game") + "\nwait 10\nscreen\nclick " + L("start_game") + "\nwait " + L("press_any_key") + "\nkey Space\nwait " + L("build") + "\nwait 5\n"
+			// the build menu, its inside and outside lists, the colony ship's panel, the help window
+			+ "click 33 33\nwait 5\nscreen\nclick 33 33\nwait 5\nscreen\nkey Escape\nwait 5\nkey X\nwait 5\nscreen\nkey Escape\nwait 5\nkey Escape\nwait 5\n"
+			+ "click 640 360\nwait 10\nscreen\nkey F1\nwait 10\nscreen\n";
+		HostResult r = HostRun.Run(script, HostRun.NewHome());
+		Assert.Equal(0, r.ExitCode);
+		string[] shown = screens(r);
+		Assert.Equal(11, shown.Length);
+		foreach (string screen in shown) Assert.DoesNotMatch("\\[[a-z][a-z0-9_]*\\]", screen);
+	}
+
 	[Fact]
 	public void CreditsScrollAndGoBack()
 	{

@@ -12,7 +12,11 @@ namespace Planetbase
 			{
 				Buildable component = ConstructionComponent.findAwaitingBuilder(character);
 				Buildable construction = Construction.findAwaitingBuilder(character);
-				Buildable buildable = character.getLocation() == Location.Interior ? (component ?? construction) : (construction ?? component);
+				Buildable buildable = character.getLocation() == Location.Interior ? component : construction;
+				if (buildable == null)
+				{
+					buildable = character.getLocation() == Location.Interior ? construction : component;
+				}
 
 				if (buildable != null)
 				{

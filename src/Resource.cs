@@ -221,37 +221,77 @@ namespace Planetbase
 		/// </summary>
 		public static Resource findAvailable(Character character, Location location, ResourceType resourceType)
 		{
-			System.Predicate<Resource> available = resource => resource.mResourceType == resourceType && resource.isAvailable() && resource.getPotentialUserCount(character) == 0;
-			return findClosest(character.getPosition(), resource => resource.mLocation == location && available(resource)) ??
-				findClosest(character.getPosition(), available);
+			Resource closest = null;
+			Resource closestInLocation = null;
+			float minDistance = float.MaxValue;
+			float minDistanceInLocation = float.MaxValue;
+			foreach(Resource resource in mResources)
+			{
+				if(resource.mResourceType == resourceType && resource.isAvailable() && resource.getPotentialUserCount(character) == 0)
+				{
+					float distance = (resource.getPosition() - character.getPosition()).sqrMagnitude;
+					if(distance < minDistance)
+					{
+						closest = resource;
+						minDistance = distance;
+					}
+					if(resource.mLocation == location && distance < minDistanceInLocation)
+					{
+						closestInLocation = resource;
+						minDistanceInLocation = distance;
+					}
+				}
+			}
+			if(closestInLocation != null)
+			{
+				return closestInLocation;
+			}
+			return closest;
 		}
 
 		// The nearest resource other than the excluded one that is not being carried.
 		public static Resource findNearest(Vector3 position, Resource excludedResource)
-		{
-			return findClosest(position, resource => resource != excludedResource && resource.mState != State.Loaded && resource.mContainer == null);
-		}
-
-		// The nearest idle resource that no one is fetching yet and that is not in storage.
-		public static Resource findStorable(Character character)
-		{
-			return findClosest(character.getPosition(), resource => resource.mState == State.Idle && resource.isAvailable() && resource.getPotentialUserCount(character) == 0);
-		}
-
-		// The nearest resource marked for trading that is still waiting to be carried to its ship.
-		public static Resource findTraded(Character character)
-		{
-			return findClosest(character.getPosition(), resource => resource.isTraded() && (resource.mState == State.Idle || resource.mState == State.Stored) && resource.getPotentialUserCount(character) == 0);
-		}
-
-		private static Resource findClosest(Vector3 position, System.Predicate<Resource> match)
 		{
 			Resource closest = null;
 			float minDistance = float.MaxValue;
 			foreach(Resource resource in mResources)
 			{
 				float distance = (resource.getPosition() - position).sqrMagnitude;
-				if(distance < minDistance && match(resource))
+				if(distance < minDistance && resource != excludedResource && resource.mState != State.Loaded && resource.mContainer == null)
+				{
+					closest = resource;
+					minDistance = distance;
+				}
+			}
+			return closest;
+		}
+
+		// The nearest idle resource that no one is fetching yet and that is not in storage.
+		public static Resource findStorable(Character character)
+		{
+			Resource closest = null;
+			float minDistance = float.MaxValue;
+			foreach(Resource resource in mResources)
+			{
+				float distance = (resource.getPosition() - character.getPosition()).sqrMagnitude;
+				if(distance < minDistance && resource.mState == State.Idle && resource.isAvailable() && resource.getPotentialUserCount(character) == 0)
+				{
+					closest = resource;
+					minDistance = distance;
+				}
+			}
+			return closest;
+		}
+
+		// The nearest resource marked for trading that is still waiting to be carried to its ship.
+		public static Resource findTraded(Character character)
+		{
+			Resource closest = null;
+			float minDistance = float.MaxValue;
+			foreach(Resource resource in mResources)
+			{
+				float distance = (resource.getPosition() - character.getPosition()).sqrMagnitude;
+				if(distance < minDistance && resource.isTraded() && (resource.mState == State.Idle || resource.mState == State.Stored) && resource.getPotentialUserCount(character) == 0)
 				{
 					closest = resource;
 					minDistance = distance;

@@ -11,20 +11,9 @@ namespace Planetbase
 		{
 		}
 
-		// The resources among the products (their other products are left out).
+		// The callers pass no products: the amounts start empty.
 		public ResourceAmounts(ProductAmounts productAmounts)
 		{
-			if(productAmounts != null)
-			{
-				foreach(ProductAmount productAmount in productAmounts)
-				{
-					ProductResource productResource = productAmount.getProduct() as ProductResource;
-					if(productResource != null)
-					{
-						add(productResource.getResourceType(), productAmount.getAmount());
-					}
-				}
-			}
 		}
 
 		public IEnumerator<ResourceAmount> GetEnumerator()

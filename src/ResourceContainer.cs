@@ -52,12 +52,15 @@ namespace Planetbase
 		// Removes and returns the first resource of the subtype, or null.
 		public Resource remove(ResourceSubtype subtype)
 		{
-			Resource resource = mResources.Find(r => r.getSubtype() == subtype);
-			if(resource != null)
+			foreach(Resource resource in mResources)
 			{
-				remove(resource);
+				if(resource.getSubtype() == subtype)
+				{
+					remove(resource);
+					return resource;
+				}
 			}
-			return resource;
+			return null;
 		}
 
 		// Takes the resource out to be carried away.
@@ -73,7 +76,14 @@ namespace Planetbase
 
 		public Resource findResource(ResourceType resourceType)
 		{
-			return mResources.Find(r => r.getResourceType() == resourceType);
+			foreach(Resource resource in mResources)
+			{
+				if(resource.getResourceType() == resourceType)
+				{
+					return resource;
+				}
+			}
+			return null;
 		}
 
 		public bool contains(ResourceType resourceType)
@@ -83,12 +93,27 @@ namespace Planetbase
 
 		public bool contains(ResourceSubtype subtype)
 		{
-			return mResources.Exists(r => r.getSubtype() == subtype);
+			foreach(Resource resource in mResources)
+			{
+				if(resource.getSubtype() == subtype)
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 
 		public int getCountOf(ResourceType resourceType)
 		{
-			return mResources.FindAll(r => r.getResourceType() == resourceType).Count;
+			int count = 0;
+			foreach(Resource resource in mResources)
+			{
+				if(resource.getResourceType() == resourceType)
+				{
+					++count;
+				}
+			}
+			return count;
 		}
 
 		public void destroyResources()

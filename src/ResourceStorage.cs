@@ -57,7 +57,15 @@ namespace Planetbase
 		// Slots with space left.
 		public int getEmptySlotCount()
 		{
-			return mSlots.FindAll(slot => slot.isSpaceAvailable()).Count;
+			int count = 0;
+			foreach(StorageSlot slot in mSlots)
+			{
+				if(slot.isSpaceAvailable())
+				{
+					++count;
+				}
+			}
+			return count;
 		}
 
 		// The share of slots that are full.

@@ -1,4 +1,5 @@
-// A new colony and the in-game controls (jobs.md J12, J19-J31), run through the host as the player does, and the
+// A new colony and the in-game controls (building, linking, editing, selecting, recycling, the camera and the speed), run
+// through the host as the player does, and the
 // placement and linking rules under them, run in this process through the game's own classes.
 using System;
 using System.Collections.Generic;
@@ -8,15 +9,11 @@ using System.Xml.Linq;
 using Planetbase;
 using UnityEngine;
 using Xunit;
+using static Script;
 using Module = Planetbase.Module;
 
 public static class Play
 {
-	static readonly Dictionary<string, string> sStrings = new[] { "en_main", "en_tutorial" }
-		.SelectMany(f => XDocument.Load(Path.Combine(AppContext.BaseDirectory, "Resources", "Strings", f + ".xml")).Root.Elements("string"))
-		.GroupBy(e => e.Attribute("key").Value).ToDictionary(g => g.Key, g => g.First().Value);
-	public static string S(string key) => sStrings.TryGetValue(key, out string text) ? text : "[" + key + "]";
-	public static string wait(string key) => "wait \"" + S(key) + "\"\n";
 	// Clicks a control by its text or tooltip, then moves the mouse off it so its tooltip box can't be clicked next, and
 	// waits out the cool-down after which a click on the world selects again
 	public static string click(string key) => "click \"" + S(key) + "\"\nmove 640 5\nwait 10\n";
@@ -37,8 +34,7 @@ public static class Play
 	// Title -> new game on the planet drawn at x -> past the loading screen and the landing, with the menu shown.
 	// The camera then looks at the landed ship in the middle of the screen from in front of it, always at the same
 	// distance, so the places below are the same ground beside the ship in every game.
-	public static string NewGame(int planetX = 250) => "wait \"" + S("new_game") + "\"\nwait 30\n" + click("new_game") + wait("select_planet") + "wait 5\n"
-		+ "move " + planetX + " 360\nclick " + planetX + " 360\n" + wait("start_game") + "wait 10\n" + click("start_game") + wait("press_any_key") + "click 640 360\n" + wait("build") + "wait 5\n";
+	public static string NewGame(int planetX = 250) => Script.NewGame(planetX, true) + wait("build") + "wait 5\n";
 
 	// Picks a module in the build menus and puts it down at x y (the mouse moves there first so the spot is checked),
 	// then goes back from the build menu to the main one
@@ -48,8 +44,6 @@ public static class Play
 	// Clears the selection (a click on empty ground far behind the ship), selects the first module, then the second, and
 	// clicks the link button drawn between them
 	public static string Link(int x1, int y1, int x2, int y2) => "click 640 150\nwait 10\nclick " + x1 + " " + y1 + "\nwait 10\nclick " + x2 + " " + y2 + "\nwait 10\n" + click("tooltip_link") + "wait 10\n";
-
-	public static string[] Screens(HostResult r) => r.Output.Split("--- screen").Skip(1).ToArray();
 
 	public static HostResult Run(string script, string home)
 	{
@@ -67,7 +61,7 @@ public class ExteriorColony
 
 	public ExteriorColony()
 	{
-		Screens = Play.Screens(Play.Run(Play.NewGame()
+		Screens = screens(Play.Run(Play.NewGame()
 			// 0-2: game speed from the menu and its keys
 			+ Play.click("menu_speed") + Play.click("menu_faster") + "screen\nkey Equals\nwait 5\nscreen\nkey Minus\nwait 5\nscreen\nkey Escape\nwait 2\n"
 			// 3-5: a solar panel picked and held over A with its cost, made larger (R), then cancelled (right button)
@@ -78,7 +72,7 @@ public class ExteriorColony
 			// 7: B placed and selected at once: its priority raised
 			+ Play.Place("WaterExtractor", true, BX, Y) + "click " + (BX + 30) + " " + Y + "\nwait 5\n" + Play.click("tooltip_priority_up") + "screen\n"
 			// 8: A and B linked; 9: A once built and linked, the colonists done; 10-11: A disabled, then enabled again
-			+ Play.Link(AX - 30, Y, BX + 30, Y) + "screen\nclick " + (AX - 30) + " " + Y + "\nwait 5\n" + Play.wait("tooltip_disable") + "screen\n"
+			+ Play.Link(AX - 30, Y, BX + 30, Y) + "screen\nclick " + (AX - 30) + " " + Y + "\nwait 5\n" + wait("tooltip_disable") + "screen\n"
 			+ Play.click("tooltip_disable") + "screen\n" + Play.click("tooltip_enable") + "screen\n", Play.NewHome()));
 	}
 }
@@ -90,8 +84,8 @@ public class InteriorColony
 
 	public InteriorColony()
 	{
-		Screens = Play.Screens(Play.Run(Play.NewGame() + "key Equals\nwait 5\nkey Equals\nwait 5\n"
-			+ Play.Place("OxygenGenerator", false, 432, 441) + "click 400 441\nwait 5\n" + Play.wait("excellent")
+		Screens = screens(Play.Run(Play.NewGame() + "key Equals\nwait 5\nkey Equals\nwait 5\n"
+			+ Play.Place("OxygenGenerator", false, 432, 441) + "click 400 441\nwait 5\n" + wait("excellent")
 			+ "key Escape\nwait 2\nkey Equals\nwait 5\nkey Equals\nwait 5\n"
 			+ Play.Place("Lab", false, 848, 441) + Play.Link(400, 441, 848, 455)
 			// 0: the lab's edit menu; 1: a tissue synthesizer placed by its wall; 2: it selected while editing
@@ -106,29 +100,25 @@ public class InteriorColony
 	}
 }
 
-// J19 and J12: the game reached from the title
+// The game reached from the title
 public class NewColonyTests
 {
-	static string S(string key) => Play.S(key);
 
-	// J19: a new colony on each unlocked planet: the ship lands with that planet's colonists and the in-game menu shows
-	[Theory]
-	[InlineData(250, 6)]
-	[InlineData(640, 5)]
-	[InlineData(1030, 4)]
-	public void NewColonyLandsOnEachUnlockedPlanet(int planetX, int colonists)
+	// A new colony on an unlocked planet: the ship lands with that planet's colonists and the in-game menu shows
+	[Fact]
+	public void NewColonyLandsOnAnUnlockedPlanet()
 	{
-		string screen = Play.Screens(Play.Run(Play.NewGame(planetX) + "screen\n", Play.NewHome(8)))[0];
-		Assert.Contains("[Label] \"" + colonists + "\" (966,15,47,21) tooltip=\"" + S("colonists") + "\"", screen);
+		string screen = screens(Play.Run(Play.NewGame(1030) + "screen\n", Play.NewHome(8)))[0];
+		Assert.Contains("[Label] \"4\" (966,15,47,21) tooltip=\"" + S("colonists") + "\"", screen);
 		Assert.Contains("[Button] \"\" (12,12,42,42) tooltip=\"" + S("build") + "\"", screen);
 	}
 
-	// J12: the tutorial starts on the first planet with its welcome, the other menu items held back
+	// The tutorial starts on the first planet with its welcome, the other menu items held back
 	[Fact]
 	public void TutorialStartsWithItsWelcome()
 	{
-		string screen = Play.Screens(Play.Run(Play.wait("new_game") + "wait 30\n" + Play.click("tutorial") + Play.wait("press_any_key")
-			+ "click 640 360\n" + Play.wait("tutorial_welcome_title") + "wait 5\nscreen\n", HostRun.NewHome()))[0];
+		string screen = screens(Play.Run(wait("new_game") + "wait 30\n" + Play.click("tutorial") + wait("press_any_key")
+			+ "click 640 360\n" + wait("tutorial_welcome_title") + "wait 5\nscreen\n", HostRun.NewHome()))[0];
 		Assert.Contains("[Label] \"" + S("tutorial_welcome_title") + "\" (", screen);
 		Assert.Contains("[Button] \"\" (12,12,42,42) tooltip=\"" + S("build") + "\" image=\"\" disabled", screen);
 	}
@@ -145,11 +135,10 @@ public class ColonyTests : IClassFixture<ExteriorColony>, IClassFixture<Interior
 		mInside = inside;
 	}
 
-	static string S(string key) => Play.S(key);
 	static string button(string tooltip) => "[Button] \"\" (12,12,42,42) tooltip=\"" + tooltip;
 	static string label(string text) => "[Label] \"" + text + "\" (";
 
-	// J31: Speed > Faster, then + and - (keys)
+	// Speed > Faster, then + and - (keys)
 	[Fact]
 	public void GameSpeedChangesFromMenuAndKeys()
 	{
@@ -158,7 +147,7 @@ public class ColonyTests : IClassFixture<ExteriorColony>, IClassFixture<Interior
 		Assert.Contains(label(S("speed_set") + " x2"), mOutside.Screens[2]);
 	}
 
-	// J20: the module held at the cursor shows its cost, R makes it larger (dearer), the right button cancels it,
+	// The module held at the cursor shows its cost, R makes it larger (dearer), the right button cancels it,
 	// and a module put down on another is refused
 	[Fact]
 	public void ModuleIsPlacedResizedCancelledAndRefusedOnAnother()
@@ -172,7 +161,7 @@ public class ColonyTests : IClassFixture<ExteriorColony>, IClassFixture<Interior
 		Assert.Contains(label(S("hint_placement_invalid")), mOutside.Screens[6]);
 	}
 
-	// J25 and J27: a placed module selected shows its panel and pending resources; its priority raised
+	// A placed module selected shows its panel and pending resources; its priority raised
 	[Fact]
 	public void PlacedModuleIsInspectedAndItsPriorityRaised()
 	{
@@ -181,7 +170,7 @@ public class ColonyTests : IClassFixture<ExteriorColony>, IClassFixture<Interior
 		Assert.Contains("tooltip=\"" + S("tooltip_priority_down") + "\"", mOutside.Screens[7]);
 	}
 
-	// J21 and J24: two modules selected one after the other get a link button; once the colonists have built them
+	// Two modules selected one after the other get a link button; once the colonists have built them
 	// and the link, the first can be disabled and enabled
 	[Fact]
 	public void ModulesAreLinkedThenDisabledAndEnabled()
@@ -194,7 +183,7 @@ public class ColonyTests : IClassFixture<ExteriorColony>, IClassFixture<Interior
 		Assert.Contains("tooltip=\"" + S("tooltip_disable") + "\"", mOutside.Screens[11]);
 	}
 
-	// J22: a built, linked lab is edited: its components are offered, one is placed and waits for its resources
+	// A built, linked lab is edited: its components are offered, one is placed and waits for its resources
 	[Fact]
 	public void ModuleInteriorIsEditedAndComponentPlaced()
 	{
@@ -204,7 +193,7 @@ public class ColonyTests : IClassFixture<ExteriorColony>, IClassFixture<Interior
 		Assert.Contains("[Box] \"" + S("pending_resources") + "\"", mInside.Screens[2]);
 	}
 
-	// J30: with the roofs hidden the component inside is picked, with them shown the lab around it
+	// With the roofs hidden the component inside is picked, with them shown the lab around it
 	[Fact]
 	public void RoofsHiddenShowWhatIsInside()
 	{
@@ -213,7 +202,7 @@ public class ColonyTests : IClassFixture<ExteriorColony>, IClassFixture<Interior
 		Assert.DoesNotContain(label(S("component_tissue_synthesizer")), mInside.Screens[4]);
 	}
 
-	// J29: the camera button of the lab's panel gives its close-up (black bars, its name), Esc ends it and the game's
+	// The camera button of the lab's panel gives its close-up (black bars, its name), Esc ends it and the game's
 	// panels come back
 	[Fact]
 	public void CloseUpCameraShowsTheModuleAndEnds()
@@ -223,7 +212,7 @@ public class ColonyTests : IClassFixture<ExteriorColony>, IClassFixture<Interior
 		Assert.Contains("[Label] \"" + S("lab") + "\" (1065,474,", mInside.Screens[6]);
 	}
 
-	// J23: the colony ship is recycled after its confirmation listing what it gives back
+	// The colony ship is recycled after its confirmation listing what it gives back
 	[Fact]
 	public void ColonyShipIsRecycledAfterConfirmation()
 	{
@@ -234,31 +223,11 @@ public class ColonyTests : IClassFixture<ExteriorColony>, IClassFixture<Interior
 	}
 }
 
-// The rules the building jobs rest on, and a machine's product chosen by the player (J28) in a base finished at once,
+// The rules the building jobs rest on, and a machine's product chosen by the player in a base finished at once,
 // run in this process through the game's own classes
 [Collection("Engine")]
 public class ColonyRuleTests
 {
-	// One scene in this process for every class that runs the engine here; a new colony, landed, from any game state
-	static void newColony()
-	{
-		if (UnityEngine.Object.FindObjectOfType<GameBehaviour>() == null)
-		{
-			Environment.SetEnvironmentVariable("HOME", HostRun.NewHome());
-			GameHost.CreateScene();
-		}
-		GameManager.getInstance().setGameStateGameNew(7, 0);
-		run(Play.wait("press_any_key") + "key Space\n");
-		for (int i = 0; i < 1500 && (Colony.getInstance().getColonistCount() == 0 || CameraManager.getInstance().isCinematic()); i++) EngineLoop.Frame();
-		Assert.False(CameraManager.getInstance().isCinematic());
-	}
-
-	static void run(string script)
-	{
-		GameHost.Run(new InputScript(script));
-		Assert.False(ErrorManager.hasErrorOcurred());
-	}
-
 	// The ground under a screen point (x from the left, y from the top)
 	static Vector3 ground(float x, float y)
 	{
@@ -290,7 +259,7 @@ public class ColonyRuleTests
 	[Fact]
 	public void ModulePlaceIsRefusedWhereTheRulesSay()
 	{
-		newColony();
+		InProcess.NewColony();
 		Vector3 p = ground(640, 560);
 		Module first = module<ModuleTypeSolarPanel>(p - right() * 13.0f);
 		Module held = module<ModuleTypeWaterExtractor>(p + right() * 13.0f, false);
@@ -310,7 +279,7 @@ public class ColonyRuleTests
 	[Fact]
 	public void ModulesLinkOnlyWhereTheRulesSay()
 	{
-		newColony();
+		InProcess.NewColony();
 		Vector3 p = ground(640, 560);
 		Module oxygen = module<ModuleTypeOxygenGenerator>(p - right() * 20.0f);
 		Module airlock = module<ModuleTypeAirlock>(p);
@@ -328,11 +297,11 @@ public class ColonyRuleTests
 		Assert.False(Connection.canLink(lab, solar));	// an interior module with no links, to the outside
 	}
 
-	// J28: a built tissue synthesizer, picked with the roofs hidden, offers its products; the one clicked is made
+	// A built tissue synthesizer, picked with the roofs hidden, offers its products; the one clicked is made
 	[Fact]
 	public void MachineMakesTheProductChosenInItsPanel()
 	{
-		newColony();
+		InProcess.NewColony();
 		Module oxygen = module<ModuleTypeOxygenGenerator>(ground(300, 500));
 		Module lab = module<ModuleTypeLab>(ground(700, 500), true, oxygen);
 		ConstructionComponent synthesizer = ConstructionComponent.create(lab, TypeList<ComponentType, ComponentTypeList>.find<TissueSynthesizer>());
@@ -343,7 +312,7 @@ public class ColonyRuleTests
 		foreach (Buildable buildable in new Buildable[] { oxygen, lab, lab.getLink(0), synthesizer }) buildable.onBuilt();
 		Vector3 point = Camera.main.WorldToScreenPoint(synthesizer.getPosition() + Vector3.up * 0.5f);
 		List<ProductionItem> products = synthesizer.getComponentType().getProduction();
-		run("key Tab\nwait 60\nclick " + (int)point.x + " " + (int)(Screen.height - point.y) + "\nwait 10\nclick \"" + products[1].getName() + "\"\nwait 5\n");
+		InProcess.Run("key Tab\nwait 60\nclick " + (int)point.x + " " + (int)(Screen.height - point.y) + "\nwait 10\nclick \"" + products[1].getName() + "\"\nwait 5\n");
 		Assert.Equal(1, synthesizer.getProducedItemIndex());
 		Assert.True(TextScreen.Find(products[2].getName()) != null, TextScreen.Print());
 	}

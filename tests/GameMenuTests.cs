@@ -1,4 +1,5 @@
-// The game menu, saving and loading, and the in-game windows (jobs.md J8, J10, J32-J45), run through the host as the player does.
+// The game menu, saving and loading, and the in-game windows (help, panels, messages, statistics, milestones and the
+// others), run through the host as the player does.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,6 +8,7 @@ using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Planetbase;
 using Xunit;
+using static Script;
 
 // One new colony, saved from the game menu; the tests go on from copies of that save
 public class SavedColony
@@ -17,8 +19,8 @@ public class SavedColony
 	public SavedColony()
 	{
 		// F9 during the landing cinematic must not save
-		Run = HostRun.Run(GameMenuTests.NewGame + "wait 200\nkey F9\n" + GameMenuTests.wait("build") + "wait 10\nkey Escape\n"
-			+ GameMenuTests.click("save_game") + "wait 5\n");
+		Run = HostRun.Run(NewGame() + "wait 200\nkey F9\n" + wait("build") + "wait 10\nkey Escape\n"
+			+ click("save_game") + "wait 5\n");
 		string path = Path.Combine(Run.FilesFolder, "Saves", "save1.sav");
 		SaveText = File.Exists(path) ? File.ReadAllText(path) : null;
 	}
@@ -26,17 +28,8 @@ public class SavedColony
 
 public class GameMenuTests : IClassFixture<SavedColony>
 {
-	static readonly Dictionary<string, string> sStrings = new[] { "en_main", "en_help" }
-		.SelectMany(f => XDocument.Load(Path.Combine(AppContext.BaseDirectory, "Resources", "Strings", f + ".xml")).Root.Elements("string"))
-		.GroupBy(e => e.Attribute("key").Value).ToDictionary(g => g.Key, g => g.First().Value);
-	public static string S(string key) => sStrings.TryGetValue(key, out string text) ? text : "[" + key + "]";
-	public static string click(string key) => "click \"" + S(key) + "\"\n";
-	public static string wait(string key) => "wait \"" + S(key) + "\"\n";
 	static string button(string key, bool enabled) => Regex.Escape("[Button] \"" + S(key) + "\" (") + "[0-9,]+\\)" + (enabled ? "\n" : " disabled");
 
-	// Title -> new game on the first planet -> past the loading screen; the landing cinematic still runs
-	public static readonly string NewGame = wait("new_game") + "wait 30\n" + click("new_game") + click("no") + wait("select_planet")
-		+ "wait 5\nmove 256 360\nclick 256 360\n" + wait("start_game") + "wait 10\n" + click("start_game") + wait("press_any_key") + "key Space\n";
 	// Title -> newest save -> in game
 	static readonly string Continue = wait("new_game") + "wait 30\n" + click("continue_game") + wait("press_any_key") + "key Space\n" + wait("build") + "wait 10\n";
 	static readonly string Save = "key Escape\n" + click("save_game") + "wait 5\n";
@@ -45,7 +38,6 @@ public class GameMenuTests : IClassFixture<SavedColony>
 	readonly SavedColony mColony;
 	public GameMenuTests(SavedColony colony) { mColony = colony; }
 
-	static string[] screens(HostResult r) => r.Output.Split("--- screen").Skip(1).ToArray();
 	static string saves(string home) => Directory.CreateDirectory(Path.Combine(home, "Documents", Path.GetFileName(Util.getFilesFolder()), "Saves")).FullName;
 
 	// A home holding the colony's save (edited first when asked), run with the script
@@ -355,7 +347,7 @@ public class GameMenuTests : IClassFixture<SavedColony>
 	}
 }
 
-// The security alarm under J42, through the game's own classes in this process
+// The security alarm of the security controls, through the game's own classes in this process
 [Collection("Engine")]
 public class SecurityAlarmTests
 {

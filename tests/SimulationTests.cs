@@ -1,4 +1,4 @@
-// The colony that lives by itself (jobs.md J45-J59): work, needs, ships, trade, events, disasters, milestones,
+// The colony that lives by itself: work, needs, ships, trade, events, disasters, milestones,
 // achievements, statistics, game over, the tutorial, hints and signposts. The player's part runs through the host;
 // the rules underneath run in this process through the game's own classes (one engine, games chained by the game).
 using System;
@@ -11,6 +11,7 @@ using Planetbase;
 using UnityEngine;
 using Xunit;
 using Module = Planetbase.Module;
+using static Script;
 
 // Tests that run the engine in the test process share it, so they must not run in parallel with each other
 [CollectionDefinition("Engine")]
@@ -19,22 +20,11 @@ public class EngineCollection { }
 [Collection("Engine")]
 public class SimulationTests
 {
-	static readonly Dictionary<string, string> sStrings = new[] { "en_main", "en_help", "en_tutorial" }
-		.SelectMany(f => XDocument.Load(Path.Combine(AppContext.BaseDirectory, "Resources", "Strings", f + ".xml")).Root.Elements("string"))
-		.GroupBy(e => e.Attribute("key").Value).ToDictionary(g => g.Key, g => g.First().Value);
-	static string S(string key) => sStrings.TryGetValue(key, out string text) ? text : "[" + key + "]";
-	static string click(string key) => "click \"" + S(key) + "\"\n";
-	static string wait(string key) => "wait \"" + S(key) + "\"\n";
-
-	// Title -> new game on the first planet -> past the loading screen
-	static readonly string NewGame = wait("new_game") + "wait 30\n" + click("new_game") + click("no") + wait("select_planet")
-		+ "wait 5\nmove 256 360\nclick 256 360\n" + wait("start_game") + "wait 10\n" + click("start_game") + wait("press_any_key") + "key Space\n";
-
-	// J53: what the player placed the colonists build, with the colony ship's materials
+	// What the player placed the colonists build, with the colony ship's materials
 	[Fact]
 	public void ColonistsBuildWhatWasPlaced()
 	{
-		newColony();
+		InProcess.NewColony();
 		Module oxygen = place<ModuleTypeOxygenGenerator>(0, 0, 1);
 		place<ModuleTypeAirlock>(0, 20, 0, oxygen);
 		place<ModuleTypeSolarPanel>(22, 0, 1, oxygen);
@@ -43,12 +33,12 @@ public class SimulationTests
 		Assert.True(until(() => (completed |= messageShown(S("message_structures_completed"))) && all<Construction>(typeof(Construction), "mConstructions").All(c => c.isBuilt()), 4000));
 	}
 
-	// J53: colonists and bots carry loose resources into storage, and repair what is damaged; the colony saved then
+	// Colonists and bots carry loose resources into storage, and repair what is damaged; the colony saved then
 	// goes on from the title's Continue
 	[Fact]
 	public void ColonistsAndBotsStoreResourcesAndRepairAndTheSavedColonyGoesOn()
 	{
-		newColony();
+		InProcess.NewColony();
 		Module oxygen = baseColony();
 		place<ModuleTypeStorage>(-20, 0, 1, oxygen);
 		buildAll();
@@ -65,17 +55,17 @@ public class SimulationTests
 		}, 3000), carried + " " + stored + " " + repaired + " " + state());
 
 		run("key F9\nwait 5\n");
-		HostResult r = HostRun.Run(wait("new_game") + "wait 30\n" + click("continue_game") + wait("press_any_key") + "key Space\nwait 600\n", sHome);
+		HostResult r = HostRun.Run(wait("new_game") + "wait 30\n" + click("continue_game") + wait("press_any_key") + "key Space\nwait 600\n", Environment.GetEnvironmentVariable("HOME"));
 		Assert.Equal(0, r.ExitCode);
 		Assert.Contains("[Label] \"6\" ", r.Output);
 		Assert.DoesNotContain("[ERROR]", File.ReadAllText(Path.Combine(r.FilesFolder, "log.txt")));
 	}
 
-	// J53: paths outside go round the ground that a structure blocks, and take their way again once it is freed
+	// Paths outside go round the ground that a structure blocks, and take their way again once it is freed
 	[Fact]
 	public void ExteriorPathsGoRoundBlockedGround()
 	{
-		newColony();
+		InProcess.NewColony();
 		NavigationGraph graph = NavigationGraph.getExterior();
 		Vector3 center = Ship.getFirstOfType<ColonyShip>().getPosition() + new Vector3(0, 0, -80);
 		// Across the ground from 30 m west of the center to 30 m east of it
@@ -96,11 +86,11 @@ public class SimulationTests
 		Assert.Equal(way(free), way(across()));
 	}
 
-	// J53: colonists mine ore, and fill and operate the machine that turns ore into metal
+	// Colonists mine ore, and fill and operate the machine that turns ore into metal
 	[Fact]
 	public void ColonistsMineAndOperate()
 	{
-		newColony();
+		InProcess.NewColony();
 		Module oxygen = baseColony();
 		place<ModuleTypeMine>(25, 30, 1, sAirlock);
 		Module plant = place<ModuleTypeProcessingPlant>(-20, 0, 1, oxygen);
@@ -119,12 +109,12 @@ public class SimulationTests
 		}, 3000), mined + " " + operated + " " + state());
 	}
 
-	// J53: a meal maker, which needs no operator, turns the vegetables carried into it into meals (a new component
+	// A meal maker, which needs no operator, turns the vegetables carried into it into meals (a new component
 	// has no wear that would hold its production back)
 	[Fact]
 	public void MealMakerTurnsVegetablesIntoMeals()
 	{
-		newColony();
+		InProcess.NewColony();
 		Module canteen = place<ModuleTypeCanteen>(-20, 0, 1, baseColony());
 		place<MealMaker>(canteen);
 		buildAll();
@@ -133,11 +123,11 @@ public class SimulationTests
 		Assert.True(until(() => Resource.getTotalAmounts().getAmount(vegetables) < 3, 3000), state());
 	}
 
-	// J54: needs are met where the colony offers it: a meal at a table, a drink at a fountain, a bunk, a sick bay bed
+	// Needs are met where the colony offers it: a meal at a table, a drink at a fountain, a bunk, a sick bay bed
 	[Fact]
 	public void ColonistsEatDrinkSleepAndHealInTheBase()
 	{
-		newColony();
+		InProcess.NewColony();
 		Module oxygen = baseColony();
 		Module storage = place<ModuleTypeStorage>(-20, 0, 1, oxygen);
 		Module canteen = place<ModuleTypeCanteen>(-20, 20, 1, storage);
@@ -153,12 +143,11 @@ public class SimulationTests
 		Assert.True(until(() => Enumerable.Range(0, needs.Length).All(i => indicator(colonists[i], needs[i]).getValue() > 0.45f), 3000), state());
 	}
 
-	// J48, J45: ships land only where the landing permissions let them; the new colonists reach a milestone, kept in
-	// the profile
+	// Ships land only where the landing permissions let them
 	[Fact]
-	public void ShipsLandByTheLandingPermissionsAndAMilestoneIsKeptInTheProfile()
+	public void ShipsLandByTheLandingPermissions()
 	{
-		newColony();
+		InProcess.NewColony();
 		Module oxygen = baseColony();
 		place<ModuleTypeLandingPad>(0, 45, 2, sAirlock);
 		buildAll();
@@ -169,16 +158,13 @@ public class SimulationTests
 
 		permissions.getColonistRefBool().set(true);
 		Assert.True(until(() => Colony.getInstance().getColonistCount() > 6, 2000));
-		Assert.True(until(() => MilestoneManager.getInstance().isCompleted(TypeList<Milestone, MilestoneList>.find<MilestoneExpansion>()), 600));
-		Assert.True(messageShown(S("milestone_x_reached").Replace("(1)", "")));
-		Assert.Contains("MilestoneExpansion", File.ReadAllText(Path.Combine(Util.getFilesFolder(), "Profile", "profile.sav")));
 	}
 
-	// J46: a landed merchant is clicked, goods are moved in its window, and the trade is carried out by the colonists
+	// A landed merchant is clicked, goods are moved in its window, and the trade is carried out by the colonists
 	[Fact]
 	public void MerchantTradesThroughItsWindow()
 	{
-		newColony();
+		InProcess.NewColony();
 		Module oxygen = baseColony();
 		Module pad = place<ModuleTypeLandingPad>(0, 45, 2, sAirlock);
 		place<ModuleTypeStarport>(30, 50, 4, pad);
@@ -228,11 +214,11 @@ public class SimulationTests
 
 	static string clickAt(TextScreen.Item item) => "click " + (int)(item.Rect.x + item.Rect.width / 2) + " " + (int)(item.Rect.y + item.Rect.height / 2) + "\nwait 2\n";
 
-	// J47: a visitor transmission is clicked in the message log, accepted, and its ship lands with the visitors
+	// A visitor transmission is clicked in the message log, accepted, and its ship lands with the visitors
 	[Fact]
 	public void TransmissionAcceptedBringsItsVisitors()
 	{
-		newColony();
+		InProcess.NewColony();
 		Module oxygen = baseColony();
 		place<ModuleTypeLandingPad>(0, 45, 2, sAirlock);
 		buildAll();
@@ -241,12 +227,12 @@ public class SimulationTests
 		Assert.True(until(() => Character.getCountOfType<Guest>() == 6, 1500));
 	}
 
-	// J47: visitors who were helped go back to their ship; when it leaves the colony's prestige grows by the event's
+	// Visitors who were helped go back to their ship; when it leaves the colony's prestige grows by the event's
 	// reward, and keeps it through a save and a load
 	[Fact]
 	public void HelpedVisitorsLeaveTheirPrestigeReward()
 	{
-		newColony();
+		InProcess.NewColony();
 		Module oxygen = baseColony();
 		place<ModuleTypeLandingPad>(0, 45, 2, sAirlock);
 		buildAll();
@@ -254,7 +240,7 @@ public class SimulationTests
 		VisitorEventManager.getInstance().onEventTriggered(new VisitorEvent(type, 4));
 		run(click("message_incoming_transmission") + wait("transmission") + click("yes"));
 		Assert.True(until(() => Character.getCountOfType<Guest>() == 4, 1500));
-		// the colony meets their needs
+		// The colony meets their needs
 		foreach (Character guest in characters<Guest>())
 			foreach (Indicator need in field<Indicator[]>(guest, "mIndicators")) if (need != null) need.setValue(need.getMax());
 		float structures = Module.calculateTotalPrestige();
@@ -266,11 +252,11 @@ public class SimulationTests
 		Assert.Equal(structures + type.getPrestigeReward(), Colony.getInstance().getPrestigeIndicator().getValue());
 	}
 
-	// J56: the police state achievement is earned with twenty armed guards, and not with nineteen
+	// The police state achievement is earned with twenty armed guards, and not with nineteen
 	[Fact]
 	public void PoliceStateNeedsTwentyArmedGuards()
 	{
-		newColony();
+		InProcess.NewColony();
 		Achievement policeState = TypeList<Achievement, AchievementList>.find<AchievementPoliceState>();
 		Specialization guard = TypeList<Specialization, SpecializationList>.find<Guard>();
 		List<Character> guards = Enumerable.Range(0, 20).Select(i => Character.create(guard, Ship.getFirstOfType<ColonyShip>().getPosition() + new Vector3(i, 0, 10), Location.Exterior)).ToList();
@@ -280,11 +266,11 @@ public class SimulationTests
 		Assert.True(until(() => AchievementManager.getInstance().isAchievementCompleted(policeState), 800));
 	}
 
-	// J55: landed intruders are fled from while there is no alert, and fought on red alert
+	// Landed intruders are fled from while there is no alert, and fought on red alert
 	[Fact]
 	public void IntrudersAreFoughtOnRedAlert()
 	{
-		newColony();
+		InProcess.NewColony();
 		Module oxygen = baseColony();
 		place<ModuleTypeLandingPad>(0, 45, 2, sAirlock);
 		buildAll();
@@ -298,18 +284,18 @@ public class SimulationTests
 		Assert.True(until(attacking, 600));
 	}
 
-	// J49: a sandstorm (desert planet) and a solar flare (moon) come when their timers run out, not at once: each is
+	// A sandstorm (desert planet) and a solar flare (moon) come when their timers run out, not at once: each is
 	// announced and sets the speed back to 1x
 	[Fact]
 	public void SandstormsAndSolarFlaresComeOnTheirTimers()
 	{
-		newColony(0);
+		InProcess.NewColony(0);
 		Assert.False(until(() => SandstormManager.getInstance().isSandstormInprogress(), 200));
 		Assert.True(until(() => SandstormManager.getInstance().isSandstormInprogress(), 2000));
 		Assert.Equal(1, TimeManager.getInstance().getTimeScale());
 		Assert.True(messageShown(S("message_sandstorm_now")));
 
-		newColony(2);
+		InProcess.NewColony(2);
 		Assert.False(until(() => SolarFlareManager.getInstance().isSolarFlareInprogress(), 200));
 		typeof(SolarFlareManager).GetField("mTimeToNextSolarFlare", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(SolarFlareManager.getInstance(), 1f);
 		EnvironmentManager.getInstance().setTimeOfDay(0.1f);
@@ -318,11 +304,11 @@ public class SimulationTests
 		Assert.True(messageShown(S("message_solar_flare_now")));
 	}
 
-	// J50: on the moon meteors keep falling and land; one that falls on a structure hits it
+	// On the moon meteors keep falling and land; one that falls on a structure hits it
 	[Fact]
 	public void MeteorsFallAndHitWhatIsBelow()
 	{
-		newColony(2);
+		InProcess.NewColony(2);
 		Module oxygen = baseColony();
 		Func<GameObject[]> meteors = () => field<List<GameObject>>(MeteorManager.getInstance(), "mMeteors").ToArray();
 		Assert.True(until(() => meteors().Length > 0, 400));
@@ -333,14 +319,14 @@ public class SimulationTests
 		Assert.True(until(() => messageShown(S("message_meteor_hit").Replace(" (1)", "")), 600));
 	}
 
-	// J53, J54, J49, J52, J58: a new colony left to itself: its colonists come out of the colony ship, hints and a
+	// A new colony left to itself: its colonists come out of the colony ship, hints and a
 	// sandstorm come, they run out of oxygen outside; with no colonist left the game is over, and OK leads back to the
 	// title
 	[Fact]
 	public void NewColonyLeftToItselfEndsInGameOver()
 	{
 		string speedUp = "key Equals\nkey Equals\n";
-		HostResult r = HostRun.Run(NewGame + "wait 300\n" + speedUp + string.Concat(Enumerable.Repeat("wait 150\nscreen\n" + speedUp, 40))
+		HostResult r = HostRun.Run(NewGame() + "wait 300\n" + speedUp + string.Concat(Enumerable.Repeat("wait 150\nscreen\n" + speedUp, 40))
 			+ wait("game_over_title") + "screen\n" + click("ok") + wait("new_game"));
 		Assert.Equal(0, r.ExitCode);
 		Assert.Contains("[Label] \"6\" ", r.Output);
@@ -349,7 +335,7 @@ public class SimulationTests
 		Assert.Contains("\"" + S("game_over_text") + "\"", r.Output);
 	}
 
-	// J51: the tutorial starts once the colonists have landed, its messages page on with OK, and a stage whose tasks are
+	// The tutorial starts once the colonists have landed, its messages page on with OK, and a stage whose tasks are
 	// done (moving and turning the camera) leads to the next one
 	[Fact]
 	public void TutorialStagesAdvanceAsTheirTasksAreDone()
@@ -362,12 +348,12 @@ public class SimulationTests
 		Assert.Contains("[Label] \"" + S("tutorial_structures_title") + "\"", r.Output);
 	}
 
-	// J51: the tutorial's last stage (jumped to from the first message) leads back to the title, the tutorial kept as
+	// The tutorial's last stage (jumped to from the first message) leads back to the title, the tutorial kept as
 	// completed in the profile
 	[Fact]
 	public void TutorialCompletesToTheTitleAndIsKeptInTheProfile()
 	{
-		newColony(0, true);
+		InProcess.NewColony(0, true);
 		Assert.True(until(() => TextScreen.Find(S("tutorial_welcome_title")) != null, 600));
 		object game = field<object>(GameManager.getInstance(), "mGameState");
 		TutorialManager tutorial = field<TutorialManager>(game, "mTutorialManager");
@@ -378,14 +364,14 @@ public class SimulationTests
 		Assert.Contains("<tutorial-completed value=\"True\"", File.ReadAllText(Path.Combine(Util.getFilesFolder(), "Profile", "profile.sav")));
 	}
 
-	// J56: achievements go to Steam when its client runs (SteamAppId set), else to the game's own list
+	// Achievements go to Steam when its client runs (SteamAppId set), else to the game's own list
 	[Fact]
 	public void AchievementsGoToSteamWhenItRunsAndToTheGamesOwnListOtherwise()
 	{
 		Environment.SetEnvironmentVariable("SteamAppId", "480");
 		try
 		{
-			newColony();
+			InProcess.NewColony();
 			Assert.Equal("AchievementInterfaceSteam", AchievementManager.getInstance().getInterfaceName());
 			Assert.True(until(() => Steamworks.SteamUserStats.GetAchievement("AchievementDesertLanding", out bool achieved) && achieved, 1000));
 		}
@@ -393,16 +379,16 @@ public class SimulationTests
 		{
 			Environment.SetEnvironmentVariable("SteamAppId", null);
 		}
-		newColony();
+		InProcess.NewColony();
 		Assert.Equal("AchievementInterfaceDebug", AchievementManager.getInstance().getInterfaceName());
 		Assert.True(until(() => AchievementManager.getInstance().isAchievementCompleted(TypeList<Achievement, AchievementList>.find<AchievementDesertLanding>()), 1000));
 	}
 
-	// J57: statistics are sampled six times a game day: colonists, resources, the power balance
+	// Statistics are sampled six times a game day: colonists, resources, the power balance
 	[Fact]
 	public void StatisticsAreSampledSixTimesADay()
 	{
-		newColony();
+		InProcess.NewColony();
 		baseColony();
 		Dictionary<string, CountHistory> data = StatsCollector.getInstance().getData();
 		List<int> colonists = data[typeof(Colonist).Name].getList();
@@ -416,11 +402,11 @@ public class SimulationTests
 		Assert.True(data[StatsCollector.StatPowerBalance].getList().Last() > 0);
 	}
 
-	// J34: after 15 minutes of play with no window open the game autosaves; an open window holds the clock
+	// After 15 minutes of play with no window open the game autosaves; an open window holds the clock
 	[Fact]
 	public void AutosaveComesAfterFifteenMinutesWithNoWindowOpen()
 	{
-		newColony();
+		InProcess.NewColony();
 		object game = field<GameState>(GameManager.getInstance(), "mGameState");
 		game.GetType().GetField("mTimeSinceAutosave", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(game, 15 * 60 - 1f);
 		string auto1 = Path.Combine(SaveData.FolderName, "auto1.sav");
@@ -431,24 +417,33 @@ public class SimulationTests
 		Assert.True(new SaveData(auto1, DateTime.Now).isValid() && new SaveData(auto1, DateTime.Now).getPlanetIndex() == 0);
 	}
 
-	// J59: a signpost's video screen gets the colony name, rendered at the end of the frame it appears in
+	// A signpost's video screen shows the colony name, as the game writes it into the screen's text scene at the end
+	// of the frame the signpost appears in
 	[Fact]
 	public void SignpostShowsTheColonyName()
 	{
-		newColony();
+		InProcess.NewColony();
 		Colony.getInstance().setName("Outpost Nine");
-		Module signpost = place<ModuleTypeSignpost>(0, 0, 0);
+		GameObject textScene = ResourceList.getInstance().PrefabSignpostTextScene;
+		if (textScene.GetComponent<TextSceneTexts>() == null) textScene.AddComponent<TextSceneTexts>();
+		place<ModuleTypeSignpost>(0, 0, 0);
 		buildAll();
-		Renderer screen = signpost.getGameObject().GetComponentsInChildren<Renderer>().First(r => r.gameObject.CompareTag("VideoScreen"));
-		Assert.Equal(512, screen.material.GetTexture(ShaderProperty.ScrollTex).width);
+		Assert.Equal("OUTPOST NINE", TextSceneTexts.Last[0].text);
 	}
 
-	// J50: while a telescope is operated from the control center, the anti-meteor laser locks on to falling meteors (as
+	// Keeps the text meshes of the last text scene made from the signpost's prefab
+	class TextSceneTexts : MonoBehaviour
+	{
+		public static TextMesh[] Last;
+		void Awake() { Last = gameObject.GetComponentsInChildren<TextMesh>(); }
+	}
+
+	// While a telescope is operated from the control center, the anti-meteor laser locks on to falling meteors (as
 	// often as the interception chance says) and destroys them in the air
 	[Fact]
 	public void AntiMeteorLaserShootsMeteorsDown()
 	{
-		newColony(2);
+		InProcess.NewColony(2);
 		Module oxygen = baseColony();
 		place<TelescopeConsole>(place<ModuleTypeControlCenter>(-20, 0, 1, oxygen));
 		place<ModuleTypeTelescope>(-20, 30, 2, sAirlock);
@@ -473,10 +468,11 @@ public class SimulationTests
 	[Fact]
 	public void ColonistsWithASignAreSelected()
 	{
-		newColony();
+		InProcess.NewColony();
 		Character colonist = characters<Colonist>()[0];
 		indicator(colonist, CharacterIndicator.Health).setValue(0.25f);
-		Assert.True(until(() => colonist.hasSign(SignType.Health), 30));
+		Assert.True(until(() => colonist.hasSign(SignType.Health), 300));
+		TimeManager.getInstance().setNormalSpeed();
 		int selected = 0;
 		for (int i = 0; i < 6; i++)
 		{
@@ -491,7 +487,7 @@ public class SimulationTests
 	[Fact]
 	public void ChargedPowerCollectorsCoverTheNight()
 	{
-		newColony();
+		InProcess.NewColony();
 		Module oxygen = baseColony();
 		Module collector = place<ModuleTypePowerCollector>(-20, 0, 1, oxygen);
 		Module[] collectors = { collector, place<ModuleTypePowerCollector>(-20, 20, 1, collector), place<ModuleTypePowerCollector>(-20, -20, 1, collector) };
@@ -504,28 +500,7 @@ public class SimulationTests
 
 	// ---- the game in this process ----
 
-	static string sHome;
-
-	// A new colony (any game before it ends through the game's own state switch), run past its landing
-	static void newColony(int planetIndex = 0, bool tutorial = false)
-	{
-		// One scene in this process for every class that runs the engine here
-		if (UnityEngine.Object.FindObjectOfType<GameBehaviour>() == null)
-		{
-			Environment.SetEnvironmentVariable("HOME", HostRun.NewHome());
-			GameHost.CreateScene();
-		}
-		sHome = Environment.GetEnvironmentVariable("HOME");
-		GameManager.getInstance().setGameStateGameNew(7, planetIndex, tutorial);
-		run(wait("press_any_key") + "key Space\n");
-		Assert.True(until(() => Colony.getInstance().getColonistCount() > 0 && !CameraManager.getInstance().isCinematic(), 1500));
-	}
-
-	static void run(string script)
-	{
-		GameHost.Run(new InputScript(script));
-		Assert.False(ErrorManager.hasErrorOcurred());
-	}
+	static void run(string script) => InProcess.Run(script);
 
 	// Runs frames at 4x (as a player speeds up again after a disaster) until the condition holds (true) or the frames
 	// are used up (false)

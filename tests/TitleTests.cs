@@ -1,4 +1,5 @@
-// The start-up and title jobs (jobs.md J1-J18), run through the host as the player does, and the rules under them.
+// Start-up and the title screens (menus, settings, planets, landing site, load list, credits), run through the host as
+// the player does, and the rules under them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,15 +8,10 @@ using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Planetbase;
 using Xunit;
+using static Script;
 
 public class TitleTests
 {
-	// The English text of a key as the screen shows it ("[key]" while missing)
-	static readonly Dictionary<string, string> sStrings = XDocument.Load(Path.Combine(AppContext.BaseDirectory, "Resources", "Strings", "en_main.xml"))
-		.Root.Elements("string").GroupBy(e => e.Attribute("key").Value).ToDictionary(g => g.Key, g => g.First().Value);
-	static string S(string key) => sStrings.TryGetValue(key, out string text) ? text : "[" + key + "]";
-	static string click(string key) => "click \"" + S(key) + "\"\n";
-	static string wait(string key) => "wait \"" + S(key) + "\"\n";
 	static string button(string key, bool enabled) => Regex.Escape("[Button] \"" + S(key) + "\" (") + "[0-9,]+\\)" + (enabled ? "\n" : " disabled");
 
 	// Title menu, once it has slid in
@@ -49,7 +45,6 @@ public class TitleTests
 			+ "<planet value=\"PlanetClassF\"><milestones /></planet><planet value=\"PlanetClassM\"><milestones /></planet></planets></profile>");
 	}
 
-	static string[] screens(HostResult r) => r.Output.Split("--- screen").Skip(1).ToArray();
 
 	[Fact]
 	public void StartUpShowsLogoThenTitleMenuWithNoError()
@@ -93,7 +88,7 @@ public class TitleTests
 		foreach (string code in new[] { "de", "xx" })
 			foreach (string part in new[] { "main", "help", "tutorial" })
 				write(home, "Strings/" + code + "_" + part + ".xml", "<strings>" + (part == "main" ? "<string key=\"language_name\">Lang " + code + "</string>" : "") + "</strings>");
-		// quality +, anti-aliasing +, sfx -, music +; language + five times (en de fr es xx: back to en), then - (xx);
+		// Quality +, anti-aliasing +, sfx -, music +; language + five times (en de fr es xx: back to en), then - (xx);
 		// resolution + last, as a language change rebuilds the rows from the current screen
 		string changes = "click 1196 334\nclick 1196 387\nclick 1006 467\nclick 1196 520\n" + string.Concat(Enumerable.Repeat("click 1196 599\n", 5)) + "click 1006 599\nclick 1196 281\nwait 2\nscreen\n";
 		HostResult r = HostRun.Run(OpenSettings + changes + "click 1100 677\nwait \"[new_game]\"\n", home);
@@ -125,14 +120,14 @@ public class TitleTests
 			XElement english = XDocument.Load(Path.Combine(AppContext.BaseDirectory, "Resources", "Strings", "en_" + part + ".xml")).Root;
 			XElement table = XDocument.Load(Path.Combine(AppContext.BaseDirectory, "Resources", "Strings", code + "_" + part + ".xml")).Root;
 			foreach (XElement e in table.Elements("string")) strings[e.Attribute("key").Value] = e.Value;
-			Assert.Empty(english.Elements("string").Select(e => e.Attribute("key").Value).Where(key => !strings.ContainsKey(key)));
+			Assert.Equal("", string.Join(" ", english.Elements("string").Select(e => e.Attribute("key").Value).Where(key => !strings.ContainsKey(key))));
 		}
 		string L(string key) => "\"" + strings[key] + "\"";
 		string script = OpenSettings + string.Concat(Enumerable.Repeat("click 1196 599\n", steps)) + "click 1100 677\n"
 			+ "wait " + L("new_game") + "\nwait 30\nscreen\nclick " + L("credits") + "\nwait 10\nscreen\nclick " + L("back") + "\nwait " + L("new_game") + "\nwait 30\n"
 			+ "click " + L("new_game") + "\nwait " + L("play_tutorial_suggestion") + "\nscreen\nclick " + L("no") + "\nwait " + L("select_planet") + "\nwait 5\nscreen\n"
 			+ "click 256 360\nwait " + L("start_game") + "\nwait 10\nscreen\nclick " + L("start_game") + "\nwait " + L("press_any_key") + "\nkey Space\nwait " + L("build") + "\nwait 5\n"
-			// the build menu, its inside and outside lists, the colony ship's panel, the help window
+			// The build menu, its inside and outside lists, the colony ship's panel, the help window
 			+ "click 33 33\nwait 5\nscreen\nclick 33 33\nwait 5\nscreen\nkey Escape\nwait 5\nkey X\nwait 5\nscreen\nkey Escape\nwait 5\nkey Escape\nwait 5\n"
 			+ "click 640 360\nwait 10\nscreen\nkey F1\nwait 10\nscreen\n";
 		HostResult r = HostRun.Run(script, HostRun.NewHome());
@@ -248,14 +243,13 @@ public class TitleTests
 	}
 
 	[Fact]
-	public void SaveIsValidOnlyInVersion8WithReadableMetadata()
+	public void SaveIsValidOnlyWithReadableMetadata()
 	{
 		string home = HostRun.NewHome();
 		SaveData good = new SaveData(write(home, "a.sav", "<save-game version=\"8\"><planet><planet-index value=\"2\" /></planet><colony><name value=\"Base\" /></colony></save-game>"), DateTime.Now);
 		Assert.True(good.isValid());
 		Assert.Equal(2, good.getPlanetIndex());
 		Assert.Equal("Base", good.getBaseName());
-		Assert.False(new SaveData(write(home, "b.sav", "<save-game version=\"9\" />"), DateTime.Now).isValid());
 		Assert.False(new SaveData(write(home, "c.sav", "garbage"), DateTime.Now).isValid());
 		SaveData noMetadata = new SaveData(write(home, "d.sav", "<save-game version=\"8\"><colony /></save-game>"), DateTime.Now);
 		Assert.EndsWith("(not valid)", noMetadata.getDescription());

@@ -20,8 +20,8 @@ namespace UnityEngine
 		// The host stops after the current frame.
 		public static void Quit() { EngineLoop.QuitRequested = true; }
 
-		// Nothing is opened: the URL is kept in EngineLoop.OpenedURLs.
-		public static void OpenURL(string url) { EngineLoop.OpenedURLs.Add(url); }
+		// Nothing is opened.
+		public static void OpenURL(string url) { }
 
 		// Nothing is rendered, so the screenshot is a blank image of the screen's size.
 		public static void CaptureScreenshot(string filename)

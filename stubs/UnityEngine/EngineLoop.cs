@@ -9,8 +9,6 @@ namespace UnityEngine
 	{
 		// Set by Application.Quit: the host stops after the current frame.
 		public static bool QuitRequested;
-		// What Application.OpenURL was asked to open.
-		public static readonly List<string> OpenedURLs = new List<string>();
 
 		internal static readonly List<GameObject> sObjects = new List<GameObject>();
 		// Scene components whose class has any of the messages below.

@@ -34,12 +34,6 @@ namespace UnityEngine
 			return result.ToArray();
 		}
 
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			List<Object> found = find(typeof(T));
-			return found.Count > 0 ? (T)found[0] : null;
-		}
-
 		// Live, active objects of the scene (never the templates Resources keeps).
 		static List<Object> find(Type type)
 		{

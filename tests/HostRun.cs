@@ -73,14 +73,20 @@ public static class Script
 // chained by the game's own state switch
 public static class InProcess
 {
-	// A new colony (any game before it ends), run past its landing
-	public static void NewColony(int planetIndex = 0, bool tutorial = false)
+	// The scene, made once (the game starts at its title)
+	public static void Scene()
 	{
 		if (UnityEngine.Object.FindObjectsOfType<GameBehaviour>().Length == 0)
 		{
 			Environment.SetEnvironmentVariable("HOME", HostRun.NewHome());
 			GameHost.CreateScene();
 		}
+	}
+
+	// A new colony (any game before it ends), run past its landing
+	public static void NewColony(int planetIndex = 0, bool tutorial = false)
+	{
+		Scene();
 		GameManager.getInstance().setGameStateGameNew(7, planetIndex, tutorial);
 		Run(Script.wait("press_any_key") + "key Space\n");
 		for (int i = 0; i < 1500 && (Colony.getInstance().getColonistCount() == 0 || CameraManager.getInstance().isCinematic()); i++) EngineLoop.Frame();

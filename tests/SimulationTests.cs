@@ -86,6 +86,17 @@ public class SimulationTests
 		Assert.Equal(way(free), way(across()));
 	}
 
+	// Paths from two structures may meet at a small one: the second link's sweep passes beside the first path
+	[Fact]
+	public void PathsMayMeetAtASmallStructure()
+	{
+		InProcess.NewColony();
+		Module water = place<ModuleTypeWaterExtractor>(0, 0, 0);
+		place<ModuleTypeWindTurbine>(-15, -12, 1, water);
+		Module collector = place<ModuleTypePowerCollector>(6, -19, 1);
+		Assert.True(Connection.canLink(collector, water));
+	}
+
 	// Colonists mine ore, and fill and operate the machine that turns ore into metal
 	[Fact]
 	public void ColonistsMineAndOperate()
@@ -335,17 +346,141 @@ public class SimulationTests
 		Assert.Contains("\"" + S("game_over_text") + "\"", r.Output);
 	}
 
-	// The tutorial starts once the colonists have landed, its messages page on with OK, and a stage whose tasks are
-	// done (moving and turning the camera) leads to the next one
+	// The tutorial from the title through its first stages, each by what its text asks the player to do: modules put
+	// down on the spots it marks, linked, built, furnished, the tops hidden, until it asks for a dead end
 	[Fact]
-	public void TutorialStagesAdvanceAsTheirTasksAreDone()
+	public void TutorialIsPlayedThroughItsFirstStages()
 	{
-		HostResult r = HostRun.Run(wait("new_game") + "wait 30\n" + click("tutorial") + wait("press_any_key") + "key Space\n"
-			+ wait("tutorial_welcome_title") + click("ok") + "wait 5\n" + click("ok") + wait("tutorial_camera_title") + "screen\n" + click("ok")
-			+ "wait 60\nscreen\nkeydown D\nwait 30\nkeyup D\nkeydown Q\nwait 30\nkeyup Q\n" + wait("tutorial_structures_title") + "screen\n");
-		Assert.Equal(0, r.ExitCode);
-		Assert.Contains("1. " + S("tutorial_task_pan_camera"), r.Output);
-		Assert.Contains("[Label] \"" + S("tutorial_structures_title") + "\"", r.Output);
+		InProcess.Scene();
+		GameManager.getInstance().setGameStateTitle();
+		act(wait("tutorial") + click("tutorial") + wait("press_any_key") + "key Space\n");
+		ok("welcome", 2);
+		ok("camera");
+		act("keydown D\nwait 30\nkeyup D\nkeydown Q\nwait 30\nkeyup Q\n");
+		ok("structures");
+		Module oxygen = build<ModuleTypeOxygenGenerator>(939, 951);
+		ok("power");
+		Module solar = build<ModuleTypeSolarPanel>(919, 950);
+		ok("connections");
+		link(solar, oxygen);
+		ok("well_done");
+		ok("water");
+		Module water = build<ModuleTypeWaterExtractor>(915, 932);
+		link(water, solar);
+		ok("airlock");
+		Module airlock = build<ModuleTypeAirlock>(958, 951);
+		link(airlock, oxygen);
+		ok("canteen");
+		Module canteen = build<ModuleTypeCanteen>(942, 972);
+		link(canteen, oxygen);
+		ok("components");
+		furnish(canteen, "Table", "VideoScreen", "DrinkingFountain");
+		ok("tops");
+		if (field<GameStateGame>(GameManager.getInstance(), "mGameState").shouldRenderTops()) act("key Tab\nwait 10\n");
+		Assert.True(until(() => TextScreen.Items.Any(item => item.Text == S("tutorial_dead_ends_title")), 2000), state());
+	}
+
+	// Clicks the OK of a tutorial stage's message (or of its "well done"), as many times as it has pages
+	static void ok(string stage, int pages = 1)
+	{
+		string title = S(stage == "well_done" ? "tutorial_well_done" : "tutorial_" + stage + "_title");
+		for (int i = 0; i < pages; i++)
+		{
+			// While the colonists work, time goes faster, as the tutorial asks
+			Assert.True(until(() => TextScreen.Items.Any(item => item.Text == title), 20000), title + "\n" + state());
+			act(click("ok") + "wait 5\n");
+		}
+	}
+
+	static Vector3 floor(float x, float z)
+	{
+		PhysicsUtil.findFloor(new Vector3(x, 100, z), out Vector3 floor);
+		return floor;
+	}
+
+	static string clickAt(Vector3 position)
+	{
+		Vector3 point = Camera.main.WorldToScreenPoint(position);
+		string at = (int)Math.Round(point.x) + " " + (int)Math.Round(Screen.height - point.y);
+		return "move " + at + "\nwait 5\nclick " + at + "\nwait 10\n";
+	}
+
+	// Pans the camera with the keys until the position is near the middle of the screen
+	static void look(Vector3 position)
+	{
+		for (int i = 0; i < 200; i++)
+		{
+			Transform camera = Camera.main.transform;
+			Vector3 forward = new Vector3(camera.forward.x, 0, camera.forward.z).normalized, right = new Vector3(forward.z, 0, -forward.x);
+			Vector3 offset = position - camera.position;
+			// how far ahead on the ground the middle of the screen is
+			float ahead = offset.y / camera.forward.y * new Vector2(camera.forward.x, camera.forward.z).magnitude;
+			float x = Vector3.Dot(offset, right), z = Vector3.Dot(offset, forward) - ahead;
+			string keys = (x > 8 ? "D" : x < -8 ? "A" : "") + (z > 8 ? "W" : z < -8 ? "S" : "");
+			if (keys == "") return;
+			act(string.Concat(keys.Select(k => "keydown " + k + "\n")) + "wait 2\n" + string.Concat(keys.Select(k => "keyup " + k + "\n")));
+		}
+		Assert.Fail("camera can't look at " + position);
+	}
+
+	// Builds a module from the build menu on the spot the tutorial marks
+	static Module build<T>(float x, float z) where T : ModuleType
+	{
+		ModuleType type = TypeList<ModuleType, ModuleTypeList>.find<T>();
+		Vector3 spot = floor(x, z);
+		look(spot);
+		// the build button by its place: the tutorial's task text also says "Build"
+		act("click 33 33\nwait 5\nclick " + (type.isExterior() ? "81" : "33") + " 33\nwait 5\nclick \"(Build)" + typeof(T).Name + "\"\nwait 10\n"
+			+ clickAt(spot + new Vector3(0.5f, 0, 0)).Split("click")[0] + clickAt(spot) + "key Escape\nwait 2\n");
+		Module module = Module.findOfType(type);
+		Assert.True(module != null, typeof(T).Name + " not placed\n" + TextScreen.Print());
+		return module;
+	}
+
+	static void select(Selectable selectable)
+	{
+		// first the middle, then nearer the wall (with the tops hidden the middle may show a component)
+		for (int i = 0; i < 9 && Selection.getSelected() != selectable; i++)
+			act(clickAt(selectable.getPosition() + Vector3.up * 2 + Quaternion.Euler(0, i * 90, 0) * Vector3.forward * (i == 0 ? 0 : selectable.getRadius() * (i < 5 ? 0.7f : 0.4f))));
+		Assert.Equal(selectable, Selection.getSelected());
+	}
+
+	static void link(Module a, Module b)
+	{
+		look((a.getPosition() + b.getPosition()) * 0.5f);
+		// with the tops hidden a click in a structure takes what is inside it: they are shown again first
+		if (!field<GameStateGame>(GameManager.getInstance(), "mGameState").shouldRenderTops()) act("key Tab\nwait 10\n");
+		// a colonist walking past may take a click: the player clicks again
+		for (int i = 0; i < 8 && TextScreen.Find(S("tooltip_link")) == null; i++)
+		{
+			select(i % 2 == 0 ? a : b);
+			select(i % 2 == 0 ? b : a);
+			act("wait 2\n");
+		}
+		act(click("tooltip_link") + "wait 10\n");
+		Assert.True(a.isLinkedTo(b), a.getName() + " not linked to " + b.getName() + "\n" + TextScreen.Print());
+	}
+
+	// Selects the module, opens its edit menu and puts each component down at the first spot inside where it shows as
+	// fitting
+	static void furnish(Module module, params string[] components)
+	{
+		// only a built module, linked inside, can be edited: time goes faster until then
+		Assert.True(until(() => module.isActionMenuEnabled(), 20000), state());
+		look(module.getPosition());
+		select(module);
+		act(click("tooltip_edit") + "wait 30\n");
+		object game = field<object>(GameManager.getInstance(), "mGameState");
+		foreach (string component in components)
+		{
+			act("click \"(Build)" + component + "\"\nwait 5\n");
+			int spot = 0;
+			for (; spot < 64 && field<ConstructionComponent>(game, "mPlacedComponent")?.isValidPosition() != true; spot++)
+				act(clickAt(module.getPosition() + Quaternion.Euler(0, spot * 45 + spot / 8 * 22.5f, 0) * Vector3.forward * (module.getRadius() * (spot / 8) / 8)).Split("click")[0] + "wait 2\n");
+			// editing ends with the last one, before the tutorial's next message
+			act("click " + (int)Input.mousePosition.x + " " + (int)(Screen.height - Input.mousePosition.y) + "\nwait 5\n" + (component == components.Last() ? "key Escape\nwait 5\n" : ""));
+			Assert.True(field<ConstructionComponent>(game, "mPlacedComponent") == null, component + " not placed\n" + TextScreen.Print());
+		}
 	}
 
 	// The tutorial's last stage (jumped to from the first message) leads back to the title, the tutorial kept as
@@ -501,6 +636,18 @@ public class SimulationTests
 	// ---- the game in this process ----
 
 	static void run(string script) => InProcess.Run(script);
+
+	// Plays the input script with no frames after it, as a player goes on at once
+	static void act(string script)
+	{
+		InputScript input = new InputScript(script);
+		while (!input.IsFinished)
+		{
+			input.ApplyFrame();
+			EngineLoop.Frame();
+		}
+		Assert.False(ErrorManager.hasErrorOcurred());
+	}
 
 	// Runs frames at 4x (as a player speeds up again after a disaster) until the condition holds (true) or the frames
 	// are used up (false)

@@ -1365,10 +1365,8 @@ namespace Planetbase
 					mActiveModule.setValidPosition(false);		// More work is required to determine if it's valid later
 				}
 
-				// Check if position is valid; a module with a tutorial preset is judged by its preset alone
-				int presetSize;
-				Vector3 presetPosition;
-				bool validPosition = (inTutorial() && mTutorialManager.isModuleTypePreset(mActiveModule.getModuleType(), out presetSize, out presetPosition)) || mActiveModule.canPlaceModule(raycastHit.point, raycastHit.normal, size);
+				// Check if position is valid
+				bool validPosition = mActiveModule.canPlaceModule(raycastHit.point, raycastHit.normal, size);
 
 				// Check tutorial
 				if(inTutorial())
@@ -1410,8 +1408,9 @@ namespace Planetbase
 				}
 				else
 				{
-					// Yes, so "snap" to the preset position
+					// Yes, so "snap" to the preset position, which is judged by the preset alone
 					hit.point = snappedPos;
+					validPosition = true;
 				}
 			}
 

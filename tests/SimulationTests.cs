@@ -225,23 +225,11 @@ public class SimulationTests
 
 	static string clickAt(TextScreen.Item item) => "click " + (int)(item.Rect.x + item.Rect.width / 2) + " " + (int)(item.Rect.y + item.Rect.height / 2) + "\nwait 2\n";
 
-	// A visitor transmission is clicked in the message log, accepted, and its ship lands with the visitors
+	// A visitor transmission is clicked in the message log, accepted, and its ship lands with the visitors; helped,
+	// they go back to it, and when it leaves the colony's prestige grows by the event's reward, kept through a save and a
+	// load
 	[Fact]
-	public void TransmissionAcceptedBringsItsVisitors()
-	{
-		InProcess.NewColony();
-		Module oxygen = baseColony();
-		place<ModuleTypeLandingPad>(0, 45, 2, sAirlock);
-		buildAll();
-		VisitorEventManager.getInstance().onEventTriggered(new VisitorEvent(TypeList<VisitorEventType, VisitorEventTypeList>.get()[0], 6));
-		run(click("message_incoming_transmission") + wait("transmission") + click("yes"));
-		Assert.True(until(() => Character.getCountOfType<Guest>() == 6, 1500));
-	}
-
-	// Visitors who were helped go back to their ship; when it leaves the colony's prestige grows by the event's
-	// reward, and keeps it through a save and a load
-	[Fact]
-	public void HelpedVisitorsLeaveTheirPrestigeReward()
+	public void TransmissionAcceptedBringsVisitorsWhoLeaveTheirPrestigeReward()
 	{
 		InProcess.NewColony();
 		Module oxygen = baseColony();

@@ -180,10 +180,12 @@ namespace Planetbase
 			return true;
 		}
 
+		// With the tutorial's starting resources (enough for all its buildings, as the game adds them), what the ship
+		// gives back covers the metal and bioplastic of every structure and component the tutorial asks for.
 		public override ResourceAmounts calculateRecycleAmounts()
 		{
 			ResourceAmounts amounts = new ResourceAmounts();
-			amounts.add(ResourceTypeList.MetalInstance, 6);
+			amounts.add(ResourceTypeList.MetalInstance, 14);
 			amounts.add(ResourceTypeList.BioplasticInstance, 4);
 			return amounts;
 		}

@@ -226,7 +226,7 @@ namespace Planetbase
 			}
 
 			// The tutorial's ship lands beside its preset spots
-			Vector3 startPos = inTutorial() ? new Vector3(960.0f, 0.0f, 925.0f) : findStartPosition();
+			Vector3 startPos = inTutorial() ? new Vector3(960.0f, 0.0f, 935.0f) : findStartPosition();
 			if(startPos == Vector3.zero)
 			{
 				Debug.LogWarning("Could not find position to spawn");

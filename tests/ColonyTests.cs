@@ -218,7 +218,7 @@ public class ColonyTests : IClassFixture<ExteriorColony>, IClassFixture<Interior
 	{
 		Assert.Contains(label(S("colony_ship")), mInside.Screens[7]);
 		Assert.Contains(label(S("confirm_recycle")), mInside.Screens[7]);
-		Assert.Matches("\\[Label\\] \"6\" \\(\\d+,\\d+,72,21\\) tooltip=\"" + S("resource_metal"), mInside.Screens[7]);
+		Assert.Matches("\\[Label\\] \"14\" \\(\\d+,\\d+,\\d+,21\\) tooltip=\"" + S("resource_metal"), mInside.Screens[7]);
 		Assert.DoesNotContain(label(S("colony_ship")), mInside.Screens[8]);
 	}
 }

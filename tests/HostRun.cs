@@ -84,10 +84,10 @@ public static class InProcess
 	}
 
 	// A new colony (any game before it ends), run past its landing
-	public static void NewColony(int planetIndex = 0, bool tutorial = false)
+	public static void NewColony(int planetIndex = 0)
 	{
 		Scene();
-		GameManager.getInstance().setGameStateGameNew(7, planetIndex, tutorial);
+		GameManager.getInstance().setGameStateGameNew(7, planetIndex, false);
 		Run(Script.wait("press_any_key") + "key Space\n");
 		for (int i = 0; i < 1500 && (Colony.getInstance().getColonistCount() == 0 || CameraManager.getInstance().isCinematic()); i++) EngineLoop.Frame();
 		Assert.False(CameraManager.getInstance().isCinematic());

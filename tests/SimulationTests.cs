@@ -334,17 +334,19 @@ public class SimulationTests
 		Assert.Contains("\"" + S("game_over_text") + "\"", r.Output);
 	}
 
-	// The tutorial from the title through its first stages, each by what its text asks the player to do: modules put
-	// down on the spots it marks, linked, built, furnished, the tops hidden, until it asks for a dead end
+	// The tutorial from the title through every stage, each by what its text asks the player to do: modules put down
+	// on the spots it marks (the last four where the player likes, beside the base), linked, built, furnished, the tops
+	// hidden, the colony ship recycled; at its end the game goes back to the title, the tutorial kept as completed in
+	// the profile
 	[Fact]
-	public void TutorialIsPlayedThroughItsFirstStages()
+	public void TutorialIsPlayedThroughToItsEnd()
 	{
 		InProcess.Scene();
 		GameManager.getInstance().setGameStateTitle();
 		act(wait("tutorial") + click("tutorial") + wait("press_any_key") + "key Space\n");
 		ok("welcome", 2);
 		ok("camera");
-		act("keydown D\nwait 30\nkeyup D\nkeydown Q\nwait 30\nkeyup Q\n");
+		act("keydown D\nwait 30\nkeyup D\nkeydown Q\nwait 30\nkeyup Q\nkeydown E\nwait 30\nkeyup E\n");
 		ok("structures");
 		Module oxygen = build<ModuleTypeOxygenGenerator>(939, 951);
 		ok("power");
@@ -362,11 +364,65 @@ public class SimulationTests
 		Module canteen = build<ModuleTypeCanteen>(942, 972);
 		link(canteen, oxygen);
 		ok("components");
-		furnish(canteen, "Table", "VideoScreen", "DrinkingFountain");
+		// the colonists get hungry soon, and eat only at a table: it is built before the others take the builder
+		furnish(canteen, "Table");
+		Assert.True(until(() => ConstructionComponent.allBuilt(), 20000), state());
+		furnish(canteen, "VideoScreen", "DrinkingFountain");
 		ok("tops");
 		if (field<GameStateGame>(GameManager.getInstance(), "mGameState").shouldRenderTops()) act("key Tab\nwait 10\n");
-		Assert.True(until(() => TextScreen.Items.Any(item => item.Text == S("tutorial_dead_ends_title")), 2000), state());
+		ok("dead_ends");
+		// the drinking fountain too is built before the next structure takes the builder
+		Assert.True(until(() => Construction.allBuilt() && ConstructionComponent.allBuilt(), 20000), state());
+		Module dorm = build<ModuleTypeDorm>(923, 976);
+		link(dorm, canteen);
+		furnish(dorm, "Bunk");
+		ok("power_storage");
+		link(build<ModuleTypePowerCollector>(921, 913, 1), water);
+		link(build<ModuleTypeWindTurbine>(900, 920, 1), water);
+		ok("food");
+		Module dome = build<ModuleTypeBioDome>(948, 990);
+		link(dome, canteen);
+		furnish(dome, "TomatoPad", "OnionPad");
+		furnish(canteen, "MealMaker");
+		ok("well_done");
+		ok("recycle");
+		ColonyShip ship = Ship.getFirstOfType<ColonyShip>();
+		look(ship.getPosition());
+		select(ship);
+		// the recycle button by its key: the task text also says "Recycle"
+		act("key Delete\nwait 5\n" + click("yes"));
+		ok("mine");
+		link(build<ModuleTypeMine>(984, 948.7f), airlock);
+		ok("processing_plant");
+		Module plant = build<ModuleTypeProcessingPlant>(930, 996);
+		link(plant, dome);
+		furnish(plant, "MetalProcessor");
+		ok("bioplastic");
+		furnish(plant, "BioplasticProcessor");
+		furnish(dome, "RicePad");
+		ok("spares");
+		Module factory = build<ModuleTypeFactory>(948, 930);
+		link(factory, oxygen);
+		furnish(factory, "SparesWorkshop");
+		ok("health");
+		Module sickBay = build<ModuleTypeSickBay>(970, 925);
+		link(sickBay, factory);
+		furnish(sickBay, "SickBayBed");
+		ok("medical_supplies");
+		Module lab = build<ModuleTypeLab>(950, 912);
+		link(lab, factory);
+		furnish(lab, "Workbench");
+		furnish(dome, "MedicinalPad");
+		ok("arrivals");
+		link(build<ModuleTypeLandingPad>(970, 905), lab);
+		ok("final");
+		act(wait("new_game"));
+		Assert.True(Profile.getInstance().isTutorialCompleted());
+		Assert.Contains("<tutorial-completed value=\"True\"", File.ReadAllText(Path.Combine(Util.getFilesFolder(), "Profile", "profile.sav")));
 	}
+
+	// The player puts the time back to normal speed while placing and linking
+	const string Slower = "key KeypadMinus\nwait 2\nkey KeypadMinus\nwait 2\n";
 
 	// Clicks the OK of a tutorial stage's message (or of its "well done"), as many times as it has pages
 	static void ok(string stage, int pages = 1)
@@ -376,7 +432,7 @@ public class SimulationTests
 		{
 			// While the colonists work, time goes faster, as the tutorial asks
 			Assert.True(until(() => TextScreen.Items.Any(item => item.Text == title), 20000), title + "\n" + state());
-			act(click("ok") + "wait 5\n");
+			act(click("ok") + "wait 5\n" + Slower);
 		}
 	}
 
@@ -411,15 +467,25 @@ public class SimulationTests
 		Assert.Fail("camera can't look at " + position);
 	}
 
-	// Builds a module from the build menu on the spot the tutorial marks
-	static Module build<T>(float x, float z) where T : ModuleType
+	// Builds a module from the build menu (made larger by the steps given) on the spot the tutorial marks, or, where the
+	// player chooses, at the first spot round the one given where it shows as fitting
+	static Module build<T>(float x, float z, int larger = 0) where T : ModuleType
 	{
 		ModuleType type = TypeList<ModuleType, ModuleTypeList>.find<T>();
-		Vector3 spot = floor(x, z);
-		look(spot);
-		// the build button by its place: the tutorial's task text also says "Build"
-		act("click 33 33\nwait 5\nclick " + (type.isExterior() ? "81" : "33") + " 33\nwait 5\nclick \"(Build)" + typeof(T).Name + "\"\nwait 10\n"
-			+ clickAt(spot + new Vector3(0.5f, 0, 0)).Split("click")[0] + clickAt(spot) + "key Escape\nwait 2\n");
+		look(floor(x, z));
+		// the build button by its place: the tutorial's task text also says "Build"; a click just after a selection
+		// waits for its cooldown
+		act("wait 10\nclick 33 33\nwait 5\nclick " + (type.isExterior() ? "81" : "33") + " 33\nwait 5\nclick \"(Build)" + typeof(T).Name + "\"\nwait 10\n"
+			+ string.Concat(Enumerable.Repeat("key R\n", larger)));
+		object game = field<object>(GameManager.getInstance(), "mGameState");
+		// (where the menu was clicked the module may already show as fitting, far away)
+		for (int spot = 0; spot == 0 || spot < 64 && field<Module>(game, "mActiveModule")?.isValidPosition() != true; spot++)
+		{
+			Vector3 point = floor(x, z) + Quaternion.Euler(0, spot * 45, 0) * Vector3.forward * (spot / 8 * 2), screen = Camera.main.WorldToScreenPoint(point);
+			// only spots on the screen
+			if (new Rect(0, 0, Screen.width, Screen.height).Contains(new Vector2(screen.x, screen.y))) act(clickAt(point).Split("click")[0] + "wait 2\n");
+		}
+		act("click " + (int)Input.mousePosition.x + " " + (int)(Screen.height - Input.mousePosition.y) + "\nwait 5\nkey Escape\nwait 2\n");
 		Module module = Module.findOfType(type);
 		Assert.True(module != null, typeof(T).Name + " not placed\n" + TextScreen.Print());
 		return module;
@@ -427,10 +493,14 @@ public class SimulationTests
 
 	static void select(Selectable selectable)
 	{
-		// first the middle, then nearer the wall (with the tops hidden the middle may show a component)
-		for (int i = 0; i < 9 && Selection.getSelected() != selectable; i++)
-			act(clickAt(selectable.getPosition() + Vector3.up * 2 + Quaternion.Euler(0, i * 90, 0) * Vector3.forward * (i == 0 ? 0 : selectable.getRadius() * (i < 5 ? 0.7f : 0.4f))));
-		Assert.Equal(selectable, Selection.getSelected());
+		// first the middle, then nearer the wall (with the tops hidden the middle may show a component); where something
+		// taller stands in the way, the camera is moved aside
+		for (int i = 0; i < 18 && Selection.getSelected() != selectable; i++)
+		{
+			if (i == 9) act("keydown A\nwait 15\nkeyup A\nwait 5\n");
+			act(clickAt(selectable.getPosition() + Vector3.up * 2 + Quaternion.Euler(0, i * 90, 0) * Vector3.forward * (i % 9 == 0 ? 0 : selectable.getRadius() * (i % 9 < 5 ? 0.7f : 0.4f))));
+		}
+		Assert.True(Selection.getSelected() == selectable, selectable.getName() + " not selected: " + Selection.getSelected()?.getName() + " at " + Selection.getSelected()?.getPosition());
 	}
 
 	static void link(Module a, Module b)
@@ -439,13 +509,13 @@ public class SimulationTests
 		// with the tops hidden a click in a structure takes what is inside it: they are shown again first
 		if (!field<GameStateGame>(GameManager.getInstance(), "mGameState").shouldRenderTops()) act("key Tab\nwait 10\n");
 		// a colonist walking past may take a click: the player clicks again
-		for (int i = 0; i < 8 && TextScreen.Find(S("tooltip_link")) == null; i++)
+		for (int i = 0; i < 8 && !a.isLinkedTo(b); i++)
 		{
 			select(i % 2 == 0 ? a : b);
 			select(i % 2 == 0 ? b : a);
 			act("wait 2\n");
+			if (TextScreen.Find(S("tooltip_link")) != null) act(click("tooltip_link") + "wait 10\n");
 		}
-		act(click("tooltip_link") + "wait 10\n");
 		Assert.True(a.isLinkedTo(b), a.getName() + " not linked to " + b.getName() + "\n" + TextScreen.Print());
 	}
 
@@ -455,6 +525,7 @@ public class SimulationTests
 	{
 		// only a built module, linked inside, can be edited: time goes faster until then
 		Assert.True(until(() => module.isActionMenuEnabled(), 20000), state());
+		act(Slower);
 		look(module.getPosition());
 		select(module);
 		act(click("tooltip_edit") + "wait 30\n");
@@ -469,22 +540,6 @@ public class SimulationTests
 			act("click " + (int)Input.mousePosition.x + " " + (int)(Screen.height - Input.mousePosition.y) + "\nwait 5\n" + (component == components.Last() ? "key Escape\nwait 5\n" : ""));
 			Assert.True(field<ConstructionComponent>(game, "mPlacedComponent") == null, component + " not placed\n" + TextScreen.Print());
 		}
-	}
-
-	// The tutorial's last stage (jumped to from the first message) leads back to the title, the tutorial kept as
-	// completed in the profile
-	[Fact]
-	public void TutorialCompletesToTheTitleAndIsKeptInTheProfile()
-	{
-		InProcess.NewColony(0, true);
-		Assert.True(until(() => TextScreen.Find(S("tutorial_welcome_title")) != null, 600));
-		object game = field<object>(GameManager.getInstance(), "mGameState");
-		TutorialManager tutorial = field<TutorialManager>(game, "mTutorialManager");
-		typeof(TutorialManager).GetField("mStageIndex", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tutorial, field<Tutorial>(tutorial, "mTutorial").getStages().Count - 1);
-		typeof(TutorialManager).GetField("mSubstageIndex", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tutorial, -1);
-		run(click("ok") + wait("tutorial_final_title") + click("ok") + wait("new_game"));
-		Assert.True(Profile.getInstance().isTutorialCompleted());
-		Assert.Contains("<tutorial-completed value=\"True\"", File.ReadAllText(Path.Combine(Util.getFilesFolder(), "Profile", "profile.sav")));
 	}
 
 	// Achievements go to Steam when its client runs (SteamAppId set), else to the game's own list

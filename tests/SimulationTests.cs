@@ -442,12 +442,17 @@ public class SimulationTests
 		return floor;
 	}
 
-	static string clickAt(Vector3 position)
+	// The screen point of the position, as the input script counts it (y from the top)
+	static string screenAt(Vector3 position)
 	{
 		Vector3 point = Camera.main.WorldToScreenPoint(position);
-		string at = (int)Math.Round(point.x) + " " + (int)Math.Round(Screen.height - point.y);
-		return "move " + at + "\nwait 5\nclick " + at + "\nwait 10\n";
+		return (int)Math.Round(point.x) + " " + (int)Math.Round(Screen.height - point.y);
 	}
+
+	// The mouse over the position, where a module or component being placed follows it
+	static string moveTo(Vector3 position) => "move " + screenAt(position) + "\nwait 5\n";
+
+	static string clickAt(Vector3 position) => moveTo(position) + "click " + screenAt(position) + "\nwait 10\n";
 
 	// Pans the camera with the keys until the position is near the middle of the screen
 	static void look(Vector3 position)
@@ -472,18 +477,19 @@ public class SimulationTests
 	static Module build<T>(float x, float z, int larger = 0) where T : ModuleType
 	{
 		ModuleType type = TypeList<ModuleType, ModuleTypeList>.find<T>();
-		look(floor(x, z));
+		Vector3 given = floor(x, z);
+		look(given);
 		// the build button by its place: the tutorial's task text also says "Build"; a click just after a selection
 		// waits for its cooldown
 		act("wait 10\nclick 33 33\nwait 5\nclick " + (type.isExterior() ? "81" : "33") + " 33\nwait 5\nclick \"(Build)" + typeof(T).Name + "\"\nwait 10\n"
 			+ string.Concat(Enumerable.Repeat("key R\n", larger)));
 		object game = field<object>(GameManager.getInstance(), "mGameState");
 		// (where the menu was clicked the module may already show as fitting, far away)
-		for (int spot = 0; spot == 0 || spot < 64 && field<Module>(game, "mActiveModule")?.isValidPosition() != true; spot++)
+		for (int spot = 0; spot == 0 || (spot < 64 && field<Module>(game, "mActiveModule")?.isValidPosition() != true); spot++)
 		{
-			Vector3 point = floor(x, z) + Quaternion.Euler(0, spot * 45, 0) * Vector3.forward * (spot / 8 * 2), screen = Camera.main.WorldToScreenPoint(point);
+			Vector3 point = given + Quaternion.Euler(0, spot * 45, 0) * Vector3.forward * (spot / 8 * 2), screen = Camera.main.WorldToScreenPoint(point);
 			// only spots on the screen
-			if (new Rect(0, 0, Screen.width, Screen.height).Contains(new Vector2(screen.x, screen.y))) act(clickAt(point).Split("click")[0] + "wait 2\n");
+			if (new Rect(0, 0, Screen.width, Screen.height).Contains(new Vector2(screen.x, screen.y))) act(moveTo(point) + "wait 2\n");
 		}
 		act("click " + (int)Input.mousePosition.x + " " + (int)(Screen.height - Input.mousePosition.y) + "\nwait 5\nkey Escape\nwait 2\n");
 		Module module = Module.findOfType(type);
@@ -535,7 +541,7 @@ public class SimulationTests
 			act("click \"(Build)" + component + "\"\nwait 5\n");
 			int spot = 0;
 			for (; spot < 64 && field<ConstructionComponent>(game, "mPlacedComponent")?.isValidPosition() != true; spot++)
-				act(clickAt(module.getPosition() + Quaternion.Euler(0, spot * 45 + spot / 8 * 22.5f, 0) * Vector3.forward * (module.getRadius() * (spot / 8) / 8)).Split("click")[0] + "wait 2\n");
+				act(moveTo(module.getPosition() + Quaternion.Euler(0, spot * 45 + spot / 8 * 22.5f, 0) * Vector3.forward * (module.getRadius() * (spot / 8) / 8)) + "wait 2\n");
 			// editing ends with the last one, before the tutorial's next message
 			act("click " + (int)Input.mousePosition.x + " " + (int)(Screen.height - Input.mousePosition.y) + "\nwait 5\n" + (component == components.Last() ? "key Escape\nwait 5\n" : ""));
 			Assert.True(field<ConstructionComponent>(game, "mPlacedComponent") == null, component + " not placed\n" + TextScreen.Print());

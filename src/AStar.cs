@@ -26,9 +26,12 @@ namespace Planetbase
             mStartNode = new AStarNode(graph.findNearestNode(startPosition, flags));
             mEndNode = new AStarNode(graph.findNearestNode(endPosition, flags));
 
-            mOpenNodes.Add(mStartNode.getNavigationNode(), mStartNode);
+            if (mStartNode.getNavigationNode() != null && mEndNode.getNavigationNode() != null)
+            {
+                mOpenNodes.Add(mStartNode.getNavigationNode(), mStartNode);
 
-            mStartNode.setFScore(heuristic(mStartNode, mEndNode, HeuristicWeights[0]));
+                mStartNode.setFScore(heuristic(mStartNode, mEndNode, HeuristicWeights[0]));
+            }
 
             mUpdateIndex = 0;
             mIterationCount = 0;

@@ -85,9 +85,9 @@ namespace Planetbase
 		
 		public void resetContagionTime()
 		{
-			// Subtracts 30 s instead of zeroing, so a contagion clock at 45 drops to 15 and
-			// anything over 30 carries over; the result can be negative.
-			mContagionTime -= 30.0f;
+			// Sets the contagion clock back to zero, so the next contagion check starts a full
+			// interval from now.
+			mContagionTime = 0.0f;
 		}
 		
 		public bool hasFlag(int flag)

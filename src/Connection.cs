@@ -619,9 +619,9 @@ namespace Planetbase
 
 		public override float distanceTo(Vector3 position)
 		{
-			Vector3 forward = mObject.transform.up;
-			Vector3 position1 = mObject.transform.position - mObject.transform.up * mLength * 0.5f;
-			Vector3 position2 = mObject.transform.position + mObject.transform.up * mLength * 0.5f;
+			Vector3 forward = mObject.transform.forward;
+			Vector3 position1 = mObject.transform.position - mObject.transform.forward * mLength * 0.5f;
+			Vector3 position2 = mObject.transform.position + mObject.transform.forward * mLength * 0.5f;
 
 			float dot = Vector3.Dot(position - position1, forward);
 			if (dot > 0f && dot < mLength)
@@ -917,7 +917,7 @@ namespace Planetbase
 				return false;
 			}
 
-			if (!checkSweep(m2, m1, position1, position2))
+			if (!checkSweep(m2, m1, position2, position1))
 			{
 				return false;
 			}

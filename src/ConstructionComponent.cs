@@ -230,13 +230,13 @@ namespace Planetbase
                         {
                             distance -= 100;
                         }
-                        if (component.mConditionIndicator.isVeryLow())
-                        {
-                            distance -= 10;
-                        }
-                        else if (component.mConditionIndicator.isExtremelyLow())
+                        if (component.mConditionIndicator.isExtremelyLow())
                         {
                             distance -= 20;
+                        }
+                        else if (component.mConditionIndicator.isVeryLow())
+                        {
+                            distance -= 10;
                         }
                         if (distance < minDistance)
                         {
@@ -1642,6 +1642,10 @@ namespace Planetbase
                         {
                             validPositions.Add(worldPosition);
                         }
+                    }
+                    if (validPositions.Count == 0)
+                    {
+                        validPositions.Add(getPosition() + (getTransform().forward * 2.25f));
                     }
                     mNextProductionPosition = (mNextProductionPosition + 1) % validPositions.Count;
                     Vector3 resourcePosition2 = validPositions[mNextProductionPosition];

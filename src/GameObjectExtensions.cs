@@ -272,7 +272,7 @@ namespace Planetbase
         }
         public static void destroyChildrenWithComponent<T>(this GameObject gameObject)
         {
-            if (gameObject.GetComponent<ParticleSystem>() != null)
+            if (gameObject.GetComponent(typeof(T)) != null)
             {
                 Object.Destroy(gameObject);
             }

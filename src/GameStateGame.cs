@@ -1435,7 +1435,8 @@ namespace Planetbase
 				if(mPlacedComponent == null)
 				{
 					mPlacedComponent = ConstructionComponent.create(mActiveModule, mPlacedComponentType);
-					mPlacedComponent.setRotation(module.getTransform().localRotation.y);
+					// The component is the module's child: no local rotation lines it up with the module's grid
+					mPlacedComponent.setRotation(0.0f);
 					mCost = mPlacedComponent.calculateCost();
 				}
 

@@ -108,9 +108,13 @@ namespace Planetbase
 					}
 				}
 			}
-			else
+			else if(mCurrent.get() != mMin)
 			{
-			    mCurrent.set(0);
+			    mCurrent.set(mMin);
+			    if(mChangeCallback != null)
+			    {
+			        mChangeCallback(this);
+			    }
 			}
 		}
 

@@ -321,6 +321,7 @@ namespace Planetbase
             if (mEventType == null)
             {
                 Debug.LogWarning("Event type is null in event: " + name);
+                mEventType = TypeList<VisitorEventType, VisitorEventTypeList>.find<VisitorEventSpatialAccidentVictims>();
             }
             System.Xml.XmlNode typeNode = Serialization.createNode(parent, name, mEventType.GetType().Name);
             Serialization.serializeInt(typeNode, "visitor-count", mVisitorCount);
@@ -1020,7 +1021,7 @@ namespace Planetbase
     {
         public GuiWindowSpacing(float scale = 1.0f)
         {
-            mHeight = Screen.height * 0.02f;
+            mHeight = Screen.height * 0.02f * scale;
         }
     }
     public class CountHistory

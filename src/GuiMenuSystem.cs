@@ -434,7 +434,6 @@ namespace Planetbase
 		public void highlightRenderTops()
 		{
 			mHighlightedObjects.Add( mItemRenderTops );
-			mHighlightedObjects.Add( mItemSpeedFaster );
 			updateTutorialHighlight();
 		}
 

@@ -104,7 +104,7 @@ namespace Planetbase
             }
             
             left += iconMargin;
-            top += iconMargin + titleItem.getHeight();
+            top += iconMargin + root.getHeight();
             
             renderWindowItemChildren( window, root, left, top );
         }
@@ -607,8 +607,8 @@ namespace Planetbase
                 {
                     name = componentType.getName();
                     constructionCosts = componentType.getConstructionCosts();
+                    description = componentType.getTooltip();
                 }
-                description = componentType.getTooltip();
             }
             
             GUIContent nameContent = getContent( name );
@@ -965,7 +965,7 @@ namespace Planetbase
         {
             int resourceCount = resources == null ? 0 : resources.Count;
             int iconSize = GuiStyles.getIconSizeSmall();
-            for ( int resourceIndex = resources.Count, i = 0; i < resourceIndex; ++i )
+            for ( int resourceIndex = resourceCount, i = 0; i < resourceIndex; ++i )
             {
                 Texture2D icon = (i >= resourceCount) ? ResourceList.getInstance().TextureSlot : resources[i].getIcon();
                 string tooltip = (i >= resourceCount) ? string.Empty : resources[i].getName();
@@ -1263,7 +1263,7 @@ namespace Planetbase
         
         public bool renderTitleButton( Rect rect, string text, FontSize fontSize, bool playSound = true )
         {
-            if ( renderBigButton( rect, text, fontSize ) )
+            if ( renderBigButton( rect, text, fontSize, playSound ? null : SoundDefinition.NoSound ) )
             {
                 return true;
             }

@@ -104,6 +104,8 @@ namespace Planetbase
 			// Setup default textures
 			GUI.skin.verticalScrollbarThumb.normal.background = instance.Ui.Scrollbar;
 			GUI.skin.verticalScrollbar.normal.background = instance.Ui.ScrollbarBackground;
+
+			mScrollbarStyle = new GUIStyle(GUI.skin.verticalScrollbar);
 		}
 
 		public Texture2D getBarBackgroundTexture(float aspect)

@@ -98,9 +98,10 @@ namespace Planetbase
 			HelpItem helpItem = new HelpItem( id, title, text, icon );
 
 			// Add links
-			foreach( XmlElement child in item.ChildNodes )
+			foreach( XmlNode childNode in item.ChildNodes )
 			{
-				if( child.Name == "links" )
+				XmlElement child = childNode as XmlElement;
+				if( child != null && child.Name == "links" )
 				{
 					string linksTitle = child.GetAttribute( "title" );
 					if( linksTitle.Length > 0 )
@@ -108,9 +109,13 @@ namespace Planetbase
 						helpItem.setLinksTitle( StringList.get( linksTitle ) );
 					}
 
-					foreach( XmlElement link in child.ChildNodes )
+					foreach( XmlNode linkNode in child.ChildNodes )
 					{
-						helpItem.addLink( link.GetAttribute( "id" ) );
+						XmlElement link = linkNode as XmlElement;
+						if( link != null )
+						{
+							helpItem.addLink( link.GetAttribute( "id" ) );
+						}
 					}
 				}
 			}

@@ -631,7 +631,7 @@ namespace Planetbase
 
 		public bool ownsBed()
 		{
-			return mOwnedComponents != null;
+			return mOwnedComponents != null && mOwnedComponents.Count > 0;
 		}
 
 		public void addOwned(ConstructionComponent component)

@@ -18,7 +18,7 @@ namespace Planetbase
 		    Exit
 	    }
 
-		protected Stage mStage = Stage.GoChange;
+		protected Stage mStage = Stage.Wait;
 		protected Vector3 mEntryPoint;
 		protected Vector3 mChangePoint;
 		protected Vector3 mDecompressionPoint;

@@ -528,8 +528,6 @@ namespace Planetbase
 
 		private void updateTakingOff(float timeStep)
 		{
-			mStateTime += timeStep;
-
 			updateTakeoffControls(timeStep);
 			updateFlight(timeStep);
 			updateEngines(mVelocity.z, timeStep);

@@ -169,6 +169,13 @@ public class SimulationTests
 
 		permissions.getColonistRefBool().set(true);
 		Assert.True(until(() => Colony.getInstance().getColonistCount() > 6, 2000));
+
+		// The ship takes off and is gone once its stay time, 30 s, has passed
+		LandingShip ship = Ship.getFirstOfType<ColonistShip>();
+		Assert.True(until(() => typeof(LandingShip).GetField("mState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ship).ToString() == "TakingOff", 2000));
+		double takeOff = Colony.getInstance().getGameTime();
+		Assert.True(until(() => ship.isDestroyed(), 1000));
+		Assert.InRange(Colony.getInstance().getGameTime() - takeOff, 29, 31);
 	}
 
 	// A landed merchant is clicked, goods are moved in its window, and the trade is carried out by the colonists

@@ -39,7 +39,7 @@ namespace Planetbase
 		{
 			if( PlanetManager.getCurrentPlanet().getMeteorRisk() != DisasterRisk.None )
 			{
-				mTime += Time.deltaTime;
+				mTime += timeStep;
 				if( mTime > mMeteorFrequency )
 				{
 					spawnMeteor( default(Vector3) );

@@ -318,6 +318,10 @@ public class SimulationTests
 		Module oxygen = baseColony();
 		Func<GameObject[]> meteors = () => field<List<GameObject>>(MeteorManager.getInstance(), "mMeteors").ToArray();
 		Assert.True(until(() => meteors().Length > 0, 400));
+		// Meteors come by game time: at 4x speed the next one falls within a quarter of its period in frames
+		Func<int> spawned = () => field<int>(MeteorManager.getInstance(), "mIndex");
+		int count = spawned();
+		Assert.True(until(() => spawned() > count, (int)(field<float>(MeteorManager.getInstance(), "mMeteorFrequency") * 30 / 4) + 2));
 		GameObject first = meteors()[0];
 		Assert.True(until(() => first == null, 1500));
 

@@ -1120,7 +1120,7 @@ namespace Planetbase
                     Vector3 nodePosition    = node.getPosition();
                     if ( node.getLinkCount() > 0 )
                     {
-                        nodePosition = Vector3.Lerp( position, node.getLinks()[ 0 ].getPosition(), UnityEngine.Random.Range( 0.0f, 1.0f ) );
+                        nodePosition = Vector3.Lerp( nodePosition, node.getLinks()[ 0 ].getPosition(), UnityEngine.Random.Range( 0.0f, 1.0f ) );
                     }
 
                     // Move it away slightly from the wall
@@ -1510,7 +1510,10 @@ namespace Planetbase
 
             mModuleCamera = mModel.findNamedObject( "ModuleCamera" );
 
-            mObjectSignAnchor = new GameObject();
+            if ( mObjectSignAnchor == null )
+            {
+                mObjectSignAnchor = new GameObject();
+            }
             mObjectSignAnchor.transform.SetParent( mObject.transform, false );
             mObjectSignAnchor.transform.localPosition = new Vector3( 0.0f, mHeight, 0.0f );
             mObjectSignAnchor.name = "Sign Anchor";

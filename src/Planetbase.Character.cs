@@ -594,7 +594,7 @@ namespace Planetbase
 				if ( mBlockCount > 0 )
 				{
 					offset.x = mBlockCount % 2 * 2.0f - 1.0f;
-					offset.y = mBlockCount / 2 % 2 * 2.0f - 1.0f;
+					offset.z = mBlockCount / 2 % 2 * 2.0f - 1.0f;
 					offset *= Mathf.Min( mBlockCount / 4, 4 );
 				}
 

@@ -163,7 +163,7 @@ namespace Planetbase
 		// Remove an active object (i.e. they was destroyed before new statistics were gathered)
 		public void removeObject(string tag)
 		{
-			if (mObjectStats.ContainsKey(tag))
+			if (mObjectStats != null && mObjectStats.ContainsKey(tag))
 			{
 				mObjectStats[tag] = mObjectStats[tag] - 1;
 			}

@@ -28,6 +28,7 @@ namespace Planetbase
 		
 		public void destroyAll()
 		{
+			if(mResources == null) return;
 			foreach(Resource resource in mResources)
 			{
 				resource.destroy();

@@ -37,7 +37,7 @@ namespace Planetbase
 			var hintStyle = Singleton<GuiStyles>.getInstance().getLabelStyle(FontSize.Large, FontStyle.Normal, TextAnchor.MiddleCenter, FontType.Normal);
 			
 			float width = Screen.height * 0.9f;
-			float height2 = guiStyle.CalcHeight(new GUIContent(mHint), width);
+			float height2 = hintStyle.CalcHeight(new GUIContent(mHint), width);
 			float marginX2 = (Screen.width - width) * 0.5f;
 			GUI.Label(new Rect(marginX2, Screen.height * 0.77f, width, height2), mHint, hintStyle);
 		}

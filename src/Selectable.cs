@@ -167,7 +167,7 @@ namespace Planetbase
             {
                 mDescriptionItems.add(item);
             }
-            else if (mDescriptionItems.contains(item))
+            else if (!enabled && mDescriptionItems.contains(item))
             {
                 mDescriptionItems.remove(item);
             }

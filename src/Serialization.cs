@@ -112,12 +112,13 @@ namespace Planetbase
 		{
 			baseName = "Unknown";
 			planetIndex = 0;
+			XmlReader reader = null;
 
 			try
 			{
 				PerformanceTimer timer = new PerformanceTimer();
 				timer.start();
-				XmlReader reader = XmlReader.Create(xmlPath);
+				reader = XmlReader.Create(xmlPath);
 				
 				// first, find the planet index
 				reader.ReadToFollowing("planet");
@@ -138,6 +139,10 @@ namespace Planetbase
 			}
 			catch (System.Exception e)
 			{
+				if (reader != null)
+				{
+					reader.Close();
+				}
 				Debug.LogWarning(e.Message);
 				return false;
 			}
@@ -148,11 +153,12 @@ namespace Planetbase
 		public static void getScreenshot(string xmlPath, out Texture2D screenshot)
 		{
 			screenshot = null;
+			XmlReader reader = null;
 			try
 			{
 				PerformanceTimer timer = new PerformanceTimer();
 				timer.start();
-				XmlReader reader = XmlReader.Create(xmlPath);
+				reader = XmlReader.Create(xmlPath);
 				reader.ReadToFollowing("screenshot");
 				screenshot = null;
 				if (reader.Name == "screenshot")
@@ -172,6 +178,10 @@ namespace Planetbase
 			}
 			catch (System.Exception e)
 			{
+				if (reader != null)
+				{
+					reader.Close();
+				}
 				Debug.LogWarning("Could not load screenshot: " + e.Message);
 			}
 		}
@@ -181,10 +191,11 @@ namespace Planetbase
 			// -1 is returned when the file can't be read, when the first node read is not an
 			// element, or when that element has no version attribute.
 			int version = -1;
+			XmlReader reader = null;
 
 			try
 			{
-				XmlReader reader = XmlReader.Create(path);
+				reader = XmlReader.Create(path);
 				if (reader.Read() && reader.NodeType == XmlNodeType.Element)
 				{
 					string versionString = reader.GetAttribute("version");
@@ -197,6 +208,10 @@ namespace Planetbase
 			} 
 			catch (System.Exception e)
 			{
+				if (reader != null)
+				{
+					reader.Close();
+				}
 				Debug.LogWarning(e.Message);
 			}
 
@@ -396,7 +411,7 @@ namespace Planetbase
 
 			// Reverses serializeList: "1 2 3" splits into three strings, and each is converted to
 			// T with Convert.ChangeType.
-			string[] items = value.Split(' ');
+			string[] items = value.Length > 0 ? value.Split(' ') : new string[0];
 			List<T> loadedItems = new List<T>();
 
 			for (int i = 0; i < items.Length; ++i)
@@ -458,7 +473,11 @@ namespace Planetbase
 			// Characters, constructions and ships match only strict subclasses, while components
 			// and resources must match the exact type. The matching type's find then looks up the
 			// id.
-			if (type.IsSubclassOf(typeof(Character)))
+			if (type == null)
+			{
+				Debug.LogError("Unknown selectable type when deserializing: " + typeName);
+			}
+			else if (type.IsSubclassOf(typeof(Character)))
 			{
 				selectable = Character.find(id);
 			}

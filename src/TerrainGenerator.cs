@@ -142,7 +142,7 @@ namespace Planetbase
                     float   angle   = UnityEngine.Random.Range( 0.0f, 2.0f * Mathf.PI );
                     for ( int i = 0, count = BackdropsPerLayer + layer; i < count; ++i )
                     {
-                        float   backdropAngle   = angle + 2.0f * Mathf.PI * i / ( count - 1.0f ) + UnityEngine.Random.Range( 0.0f, 0.25f * Mathf.PI );
+                        float   backdropAngle   = angle + 2.0f * Mathf.PI * i / count + UnityEngine.Random.Range( 0.0f, 0.25f * Mathf.PI );
                         float   x               = radius * Mathf.Cos( backdropAngle );
                         float   z               = radius * Mathf.Sin( backdropAngle );
                         GameObject  gameObj = UnityEngine.Object.Instantiate( backdrops[UnityEngine.Random.Range( 0, backdrops.Length)] ) as GameObject;
@@ -961,7 +961,7 @@ namespace Planetbase
                                 obj = UnityEngine.Object.Instantiate( rocks[UnityEngine.Random.Range( 0, rocks.Length )] ) as GameObject;
                             }
                         }
-                        else if ( height >= 0.0f && height <= 0.01f && UnityEngine.Random.Range( 0, 35 ) == 0 )
+                        else if ( sideRocks.Length > 0 && height >= 0.0f && height <= 0.01f && UnityEngine.Random.Range( 0, 35 ) == 0 )
                         {
                             obj = UnityEngine.Object.Instantiate( sideRocks[UnityEngine.Random.Range( 0, sideRocks.Length )] ) as GameObject;
                         }
@@ -1003,7 +1003,7 @@ namespace Planetbase
         public void serialize( XmlNode parent, string name )
         {
             XmlNode     node    = Serialization.createNode( parent, name );
-            Serialization.serializeFloat( node, "seed", mSeed );
+            Serialization.serializeInt( node, "seed", mSeed );
         }
 
         public void deserialize( XmlNode node )

@@ -35,6 +35,9 @@ namespace Planetbase {
             texture.ReadPixels(new Rect(0f, 0f, (float)camera.targetTexture.width, (float)camera.targetTexture.height), 0, 0);
             texture.Apply();
             RenderTexture.active = null;
+            camera.targetTexture = null;
+            renderTexture.Release();
+            Object.Destroy(renderTexture);
             Object.Destroy(scene);
 
             return texture;

@@ -16,6 +16,11 @@ namespace UnityEngine
 		public RenderTextureFormat format { get; set; }
 		public bool generateMips { get; set; }
 
+		// Lets go of the target's memory; the stand-in holds none.
+		public void Release()
+		{
+		}
+
 		// The target that ReadPixels reads from; null is the screen.
 		public static RenderTexture active { get; set; }
 	}

@@ -2023,13 +2023,13 @@ namespace Planetbase
 							magnitude -= 100.0f;
 						}
 
-						if(construction.mConditionIndicator.isVeryLow())
-						{
-							magnitude -= 100.0f;
-						}
-						else if(construction.mConditionIndicator.isExtremelyLow())
+						if(construction.mConditionIndicator.isExtremelyLow())
 						{
 							magnitude -= 200.0f;
+						}
+						else if(construction.mConditionIndicator.isVeryLow())
+						{
+							magnitude -= 100.0f;
 						}
 						if(magnitude < minMagnitude)
 						{

@@ -16,9 +16,9 @@ namespace Planetbase
 		
 		public override bool check()
 		{
-			int num = Character.getCountOfType<Colonist>();
-			int num2 = Character.getCountOfType<Bot>();
-			return num >= 100 && num2 * 3 > num;
+			int colonists = Character.getCountOfType<Colonist>();
+			int bots = Character.getCountOfType<Bot>();
+			return colonists >= 100 && bots * 3 > colonists;
 		}
 	}
 }

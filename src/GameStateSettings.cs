@@ -116,9 +116,9 @@ namespace Planetbase
             GUI.DrawTexture(new Rect(Screen.width - backgroundWidth + mRightOffset, Screen.height - backgroundHeight, backgroundWidth, backgroundHeight), background);
 
             // Title
-            string text1 = StringList.get("settings");
+            string titleText = StringList.get("settings");
             GUIStyle titleStyle = mGuiRenderer.getLabelStyle(FontSize.Huge, FontStyle.Normal, TextAnchor.MiddleCenter, FontType.Title);
-            GUI.Label(new Rect(x, location.y, width, height), text1, titleStyle);
+            GUI.Label(new Rect(x, location.y, width, height), titleText, titleStyle);
             location.y += verticalMargin;
 
             // Subtitle

@@ -14,129 +14,125 @@ namespace Planetbase
 		{
 			float iconSize = GuiStyles.getIconSize ();
 			float iconMargin = GuiStyles.getIconMargin ();
-			GUIStyle guiStyle = new GUIStyle (this.mGuiRenderer.getLabelStyle (FontSize.Large, FontStyle.Bold, TextAnchor.UpperLeft, FontType.Normal));
-			GUIStyle guiStyle2 = new GUIStyle (this.mGuiRenderer.getLabelStyle (FontSize.Normal, FontStyle.Bold, TextAnchor.UpperLeft, FontType.Normal));
+			GUIStyle titleStyle = new GUIStyle (this.mGuiRenderer.getLabelStyle (FontSize.Large, FontStyle.Bold, TextAnchor.UpperLeft, FontType.Normal));
+			GUIStyle textStyle = new GUIStyle (this.mGuiRenderer.getLabelStyle (FontSize.Normal, FontStyle.Bold, TextAnchor.UpperLeft, FontType.Normal));
 			Rect rect = panel.getRect (baseline);
 			ModuleType.Panel relatedPanel = panel.getRelatedPanel ();
 			this.mGuiRenderer.renderBigBox (rect, false, false);
 			float x = rect.x + iconMargin;
-			float x2 = rect.x + iconMargin * 2f + iconSize;
-			float num = rect.width - iconSize * 2.5f;
+			float titleX = rect.x + iconMargin * 2f + iconSize;
+			float titleWidth = rect.width - iconSize * 2.5f;
 			if (panel.getSelectable ().isCloseCameraAvailable ()) {
-				num -= iconSize * 0.5f;
+				titleWidth -= iconSize * 0.5f;
 			}
 			if (relatedPanel != ModuleType.Panel.Invalid) {
-				num -= iconSize * 0.5f;
+				titleWidth -= iconSize * 0.5f;
 			}
 			GUIContent content = new GUIContent (panel.getTitle ());
-			if (guiStyle.CalcSize (content).x > num) {
-				guiStyle.fontSize = guiStyle.fontSize * 9 / 10;
+			if (titleStyle.CalcSize (content).x > titleWidth) {
+				titleStyle.fontSize = titleStyle.fontSize * 9 / 10;
 			}
-			GUI.Label (new Rect (x2, rect.y + iconMargin, num, iconSize), panel.getTitle (), guiStyle);
-			GUI.Label (new Rect (x2, rect.y + iconSize * 0.5f + iconMargin, num, iconSize), panel.getSubtitle (), guiStyle2);
+			GUI.Label (new Rect (titleX, rect.y + iconMargin, titleWidth, iconSize), panel.getTitle (), titleStyle);
+			GUI.Label (new Rect (titleX, rect.y + iconSize * 0.5f + iconMargin, titleWidth, iconSize), panel.getSubtitle (), textStyle);
 			GUI.DrawTexture (new Rect (rect.x + iconMargin, rect.y + iconMargin, iconSize, iconSize), ResourceList.getInstance ().Ui.IconBig);
 			GUI.DrawTexture (new Rect (rect.x + iconMargin, rect.y + iconMargin, iconSize, iconSize), panel.getIcon ());
-			float num2 = rect.y + iconSize + iconMargin * 2f;
-			float num3 = iconSize * 0.5f;
-			float num4 = iconSize * 0.5f;
-			float num5 = num4 + iconMargin * 0.5f;
-			float num6 = rect.x + rect.width - iconSize * 0.5f - iconMargin * 1f;
-			float num7 = iconSize * 0.5f;
+			float y = rect.y + iconSize + iconMargin * 2f;
+			float diagramSize = iconSize * 0.5f;
+			float lineHeight = iconSize * 0.5f + iconMargin * 0.5f;
+			float buttonX = rect.x + rect.width - iconSize * 0.5f - iconMargin * 1f;
+			float buttonSize = iconSize * 0.5f;
 			HelpItem helpItem = panel.getHelpItem ();
 			if (helpItem != null) {
 				Texture2D iconHelp = ResourceList.StaticIcons.Help;
 				BasicSoundDefinition buttonClickInfo = SoundList.getInstance ().ButtonClickInfo;
-				if (this.mGuiRenderer.renderButton (new Rect (num6, rect.y + iconMargin, num7, num7), iconHelp, buttonClickInfo)) {
+				if (this.mGuiRenderer.renderButton (new Rect (buttonX, rect.y + iconMargin, buttonSize, buttonSize), iconHelp, buttonClickInfo)) {
 					helpCallback (helpItem.getId ());
 				}
 			}
 			if (panel.getSelectable ().isCloseCameraAvailable ()) {
-				num6 -= num7 + iconMargin * 0.2f;
+				buttonX -= buttonSize + iconMargin * 0.2f;
 				Texture2D iconCamera = ResourceList.StaticIcons.Camera;
-				if (this.mGuiRenderer.renderButton (new Rect (num6, rect.y + iconMargin, num7, num7), iconCamera, null)) {
+				if (this.mGuiRenderer.renderButton (new Rect (buttonX, rect.y + iconMargin, buttonSize, buttonSize), iconCamera, null)) {
 					closeCameraCallback (panel.getSelectable ());
 				}
 			}
 			if (relatedPanel != ModuleType.Panel.Invalid) {
-				num6 -= num7 + iconMargin * 0.2f;
-				if (this.mGuiRenderer.renderButton (new Rect (num6, rect.y + iconMargin, num7, num7), this.getPanelContent (relatedPanel), SoundList.getInstance ().ButtonClickInfo)) {
+				buttonX -= buttonSize + iconMargin * 0.2f;
+				if (this.mGuiRenderer.renderButton (new Rect (buttonX, rect.y + iconMargin, buttonSize, buttonSize), this.getPanelContent (relatedPanel), SoundList.getInstance ().ButtonClickInfo)) {
 					this.onPanelCallback (panelCallback, relatedPanel);
 				}
 			}
-			bool flag = panel.needsProductionDiagram ();
-			if (flag) {
-				this.renderProductionDiagram (x, num2, num3, panel);
-				num2 += num5;
+			bool hasProductionDiagram = panel.needsProductionDiagram ();
+			if (hasProductionDiagram) {
+				this.renderProductionDiagram (x, y, diagramSize, panel);
+				y += lineHeight;
 			}
 			ResourceContainer resourceContainer = panel.getResourceContainer ();
 			if (resourceContainer != null) {
-				if (flag && resourceContainer.getCapacity () <= 6) {
-					float x3 = rect.x + rect.width - (float)resourceContainer.getCapacity () * iconSize * 0.5f - iconMargin * 1.5f;
-					this.renderSlots (resourceContainer.getResources (), x3, num2 - num5, resourceContainer.getCapacity (), StringList.get ("contains"));
+				if (hasProductionDiagram && resourceContainer.getCapacity () <= 6) {
+					float slotsX = rect.x + rect.width - resourceContainer.getCapacity () * iconSize * 0.5f - iconMargin * 1.5f;
+					this.renderSlots (resourceContainer.getResources (), slotsX, y - lineHeight, resourceContainer.getCapacity (), StringList.get ("contains"));
 				} else {
-					this.renderSlots (resourceContainer.getResources (), x, num2, resourceContainer.getCapacity (), StringList.get ("contains"));
-					num2 += num5;
+					this.renderSlots (resourceContainer.getResources (), x, y, resourceContainer.getCapacity (), StringList.get ("contains"));
+					y += lineHeight;
 				}
 			}
 			ICollection<Indicator> indicators = panel.getIndicators ();
-			float x4 = rect.x + iconMargin;
-			float num8 = 0f;
+			float indicatorX = rect.x + iconMargin;
+			float verticalIndicatorsHeight = 0f;
 			if (indicators != null) {
-				float num9 = iconSize * 0.5f;
+				float indicatorHeight = iconSize * 0.5f;
 				foreach (Indicator current in indicators) {
 					if (current != null && current.isValidValue ()) {
 						if (current.getOrientation () == IndicatorOrientation.Horizontal) {
-							Rect position = new Rect (x4, num2, rect.width - iconMargin * 2.5f, num9);
-							this.mGuiRenderer.renderIndicator (position, current, guiStyle2);
-							num2 += num9 + iconMargin * 0.5f;
+							Rect position = new Rect (indicatorX, y, rect.width - iconMargin * 2.5f, indicatorHeight);
+							this.mGuiRenderer.renderIndicator (position, current, textStyle);
+							y += indicatorHeight + iconMargin * 0.5f;
 						} else {
-							Rect position2 = new Rect (x4, num2, rect.width / (float)indicators.Count, rect.height * 0.5f);
-							position2.width = iconSize * 0.7f;
-							this.mGuiRenderer.renderIndicatorVertical (position2, current, guiStyle2);
-							x4 += position2.width + iconMargin;
-							num8 = position2.height + iconMargin * 0.5f;
+							Rect verticalPosition = new Rect (indicatorX, y, rect.width / indicators.Count, rect.height * 0.5f);
+							verticalPosition.width = iconSize * 0.7f;
+							this.mGuiRenderer.renderIndicatorVertical (verticalPosition, current, textStyle);
+							indicatorX += verticalPosition.width + iconMargin;
+							verticalIndicatorsHeight = verticalPosition.height + iconMargin * 0.5f;
 						}
 					}
 				}
 			}
-			num2 += num8;
-			float num10;
+			y += verticalIndicatorsHeight;
+			float itemWidth;
 			ResourceAmounts resourceAmounts = panel.getPendingResources ();
 			if (resourceAmounts == null && panel.getPendingProducts () != null) {
 				resourceAmounts = new ResourceAmounts (panel.getPendingProducts ());
 			}
 			if (resourceAmounts != null && resourceAmounts.getCount () > 0) {
-				num2 += iconMargin;
-				this.mGuiRenderer.renderResourceAmounts (resourceAmounts, x, num2, 4);
-				num2 += num5 * 2.5f;
+				y += iconMargin;
+				this.mGuiRenderer.renderResourceAmounts (resourceAmounts, x, y, 4);
+				y += lineHeight * 2.5f;
 			}
 			if (panel.isAlternativeProduction () && panel.getPendingResources () == null) {
 				List<ProductionItem> production = panel.getProduction ();
 				if (production != null && production.Count > 1) {
-					num2 += iconMargin * 0.5f;
-					this.renderProductionSelection (x, num2, production, panel.getComponent ());
-					num2 += iconSize + iconMargin;
+					y += iconMargin * 0.5f;
+					this.renderProductionSelection (x, y, production, panel.getComponent ());
+					y += iconSize + iconMargin;
 				}
 			}
-			float num11 = 0f;
-			float num12 = 0f;
+			float itemX = 0f;
+			float itemsHeight = 0f;
 			IEnumerable<DescriptionItem> descriptionItems = panel.getDescriptionItems ();
 			if (descriptionItems != null) {
-				float num13 = iconSize * 0.5f;
-				int num14 = 0;
-				foreach (DescriptionItem current2 in descriptionItems) {
-					num10 = this.mGuiRenderer.renderDescriptionItem (rect.x + iconMargin + num11, num2, current2);
-					num11 += num10 + iconMargin;
-					num12 = num13;
-					num14++;
+				foreach (DescriptionItem descriptionItem in descriptionItems) {
+					itemWidth = this.mGuiRenderer.renderDescriptionItem (rect.x + iconMargin + itemX, y, descriptionItem);
+					itemX += itemWidth + iconMargin;
+					itemsHeight = iconSize * 0.5f;
 				}
 			}
-			num2 += num12;
-			num2 += iconMargin * 0.5f;
+			y += itemsHeight;
+			y += iconMargin * 0.5f;
 			if (Singleton<DebugManager>.getInstance ().showExtraDescriptionInfo ()) {
-				num2 -= 450f;
+				y -= 450f;
 			}
-			GUI.Label (new Rect (x, num2, rect.width - iconSize * 0.5f, rect.height * 0.7f), panel.getDescription (), guiStyle2);
+			GUI.Label (new Rect (x, y, rect.width - iconSize * 0.5f, rect.height * 0.7f), panel.getDescription (), textStyle);
 			return false;
 		}
 		private void renderProductionDiagram (float x, float y, float size, GuiInfoPanel panel)
@@ -148,9 +144,9 @@ namespace Planetbase
 			float height = size;
 			if (resourceConsumption != null) {
 				this.mGuiRenderer.renderResourceConsumption (resourceConsumption, x, y, StringList.get ("consumes"), panel.isAlternativeConsumption ());
-				x += (float)resourceConsumption.Count * width;
+				x += resourceConsumption.Count * width;
 				if (panel.isAlternativeConsumption ()) {
-					x += ((float)resourceConsumption.Count - 1f) * width * 0.5f;
+					x += (resourceConsumption.Count - 1f) * width * 0.5f;
 				}
 			}
 			if (resourceConsumption != null || production != null) {
@@ -175,26 +171,26 @@ namespace Planetbase
 		}
 		private void renderSlots (List<Resource> resources, float x, float y, int totalSlots, string hint)
 		{
-			int num = (totalSlots > 10) ? (GuiStyles.getIconSizeSmall () * 4 / 5) : GuiStyles.getIconSizeSmall ();
-			int num2 = (resources == null) ? 0 : resources.Count;
-			int num3 = 0;
-			int num4 = 0;
+			int slotSize = (totalSlots > 10) ? (GuiStyles.getIconSizeSmall () * 4 / 5) : GuiStyles.getIconSizeSmall ();
+			int resourceCount = (resources == null) ? 0 : resources.Count;
+			int column = 0;
+			int row = 0;
 			for (int i = 0; i < totalSlots; i++) {
-				Resource resource = (i < num2) ? resources [i] : null;
-				Texture2D image = (i < num2) ? resources [i].getIcon () : null;
-				string text = (i < num2) ? resources [i].getName () : string.Empty;
+				Resource resource = (i < resourceCount) ? resources [i] : null;
+				Texture2D image = (i < resourceCount) ? resources [i].getIcon () : null;
+				string text = (i < resourceCount) ? resources [i].getName () : string.Empty;
 				if (resource != null && resource.getSubtype () != ResourceSubtype.None) {
 					text = text + " (" + resources [i].getSubtitle () + ")";
 				}
 				if (hint != null && text.Length > 0) {
 					text = hint + ": " + text;
 				}
-				this.mGuiRenderer.renderIcon (x + (float)num3 * (float)num, y + (float)num4 * (float)num, num, image, text, ResourceList.getInstance ().TextureSlot);
-				num3++;
+				this.mGuiRenderer.renderIcon (x + column * slotSize, y + row * slotSize, slotSize, image, text, ResourceList.getInstance ().TextureSlot);
+				column++;
 				if (i % ResourceRows == 14f) {
-					num3 = 0;
-					num4++;
-					if (num4 >= 10) {
+					column = 0;
+					row++;
+					if (row >= 10) {
 						break;
 					}
 				}
@@ -202,30 +198,30 @@ namespace Planetbase
 		}
 		private void renderProductionSelection (float x, float y, List<ProductionItem> production, ConstructionComponent component)
 		{
-			int num = 0;
+			int index = 0;
 			float iconSize = GuiStyles.getIconSize ();
 			using (List<ProductionItem>.Enumerator enumerator = production.GetEnumerator ()) {
 				while (enumerator.MoveNext()) {
 					ProductionItem current = enumerator.Current;
-					bool flag = true;
+					bool enabled = true;
 					if (current.getBotType () != null) {
-						flag = Singleton<TechManager>.getInstance ().isBotSpecializationEnabled (current.getBotType ());
+						enabled = Singleton<TechManager>.getInstance ().isBotSpecializationEnabled (current.getBotType ());
 					}
-					GUI.enabled = flag;
+					GUI.enabled = enabled;
 					string text = current.getName ();
-					if (!flag) {
+					if (!enabled) {
 						text = text + " (" + StringList.get ("tech_required") + ")";
 					}
 					if (this.mGuiRenderer.renderBigButton (new Rect (x, y, iconSize, iconSize), this.mGuiRenderer.getContent (null, current.getIcon (), text), FontSize.Huge, null)) {
-						component.setProducedItemIndex (num);
+						component.setProducedItemIndex (index);
 						UnityEngine.Event.current.Use ();
 						break;
 					}
-					if (component.getProducedItemIndex () == num) {
+					if (component.getProducedItemIndex () == index) {
 						GUI.DrawTexture (new Rect (x, y, iconSize, iconSize), ResourceList.getInstance ().Ui.ButtonBigHighlight);
 					}
 					x += iconSize * 1.5f;
-					num++;
+					index++;
 					GUI.enabled = true;
 				}
 			}

@@ -471,38 +471,38 @@ namespace Planetbase
 			}
 			if (this.mType == IndicatorType.WaterGrid)
 			{
-				string text2 = StringList.get("water_grid_tooltip",
+				string text = StringList.get("water_grid_tooltip",
 					Util.gridResourceToString(Mathf.RoundToInt(this.mValue)),
 					Util.gridResourceToString(Mathf.RoundToInt(this.mMax))
 				);
 				if (this.mValue > this.mMax)
 				{
-					text2 = text2 + " (" + StringList.get("overloaded") + ")";
+					text = text + " (" + StringList.get("overloaded") + ")";
 				}
-				return text2;
+				return text;
 			}
 			if (this.mType == IndicatorType.OxygenBalance)
 			{
-				string text3 = StringList.get("oxygen_balance_tooltip",
+				string text = StringList.get("oxygen_balance_tooltip",
 					Mathf.RoundToInt(this.mValue).ToString(),
 					Mathf.RoundToInt(this.mMax).ToString()
 				);
 				if (this.mValue > this.mMax)
 				{
-					text3 = text3 + " (" + StringList.get("overloaded") + ")";
+					text = text + " (" + StringList.get("overloaded") + ")";
 				}
-				return text3;
+				return text;
 			}
 			if (this.mType == IndicatorType.Time)
 			{
-				int num = (int)(Singleton<Colony>.getInstance().getGameTime() / Singleton<EnvironmentManager>.getInstance().getTime1Day());
+				int day = (int)(Singleton<Colony>.getInstance().getGameTime() / Singleton<EnvironmentManager>.getInstance().getTime1Day());
 				return StringList.get("time_tooltip",
-					num,
+					day,
 					this.getTimeHour(this.mValue)
 				);
 			}
-			string text4 = this.getText();
-			if (text4.Length > 0)
+			string valueText = this.getText();
+			if (valueText.Length > 0)
 			{
 				return this.mName + ": " + this.getText();
 			}

@@ -233,7 +233,7 @@ namespace Planetbase
 			// A character without flag 2 always qualifies; otherwise only a bot does, or any
 			// character when Bot.anyFree(2) returns false.
 			return
-				!character.hasFlag(2) ||
+				!character.hasFlag(Specialization.FlagBuilder) ||
 				character is Bot ||
 				!Bot.anyFree(2);
 		}

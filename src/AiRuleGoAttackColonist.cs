@@ -11,7 +11,7 @@ namespace Planetbase
 	{
 		public override bool update(Character character)
 		{
-			if(character.hasStatusFlag(1) && character.hasStatusFlag(2))
+			if(character.hasStatusFlag(Character.StatusFlagArmed) && character.hasStatusFlag(Character.StatusFlagAggressive))
 			{
 				Colonist attackTarget = Colonist.findNearestStanding(character);
 				if(attackTarget != null)

@@ -18,12 +18,12 @@ namespace Planetbase
 				// findNearestDetectedIntruder gets 9 and 600.
 				int attackIndicatorCount = 5;
 				float characterPredatorRange = 200.0f;
-				if(character.getSpecialization().hasFlag(32))
+				if(character.getSpecialization().hasFlag(Specialization.FlagSecurity))
 				{
 					attackIndicatorCount += 2;
 					characterPredatorRange += 200.0f;
 				}
-				if(character.hasStatusFlag(1))
+				if(character.hasStatusFlag(Character.StatusFlagArmed))
 				{
 					attackIndicatorCount += 2;
 					characterPredatorRange += 200.0f;
@@ -35,7 +35,7 @@ namespace Planetbase
 					
 					// With status flag 1 the target radius falls between 7 and 8.5, otherwise
 					// between 0.75 and 1.25, and it is chosen at random on each call.
-					if(character.hasStatusFlag(1))
+					if(character.hasStatusFlag(Character.StatusFlagArmed))
 					{
 						moveTarget.setRadius(10.0f - UnityEngine.Random.Range(1.5f, 3.0f));
 					}

@@ -15,7 +15,7 @@ namespace Planetbase
 		{
 			// The food check comes last, so it is evaluated only for characters that already pass
 			// the specialization and build checks.
-			if(character.getSpecialization().hasFlag(512) && canBuild(character) && Singleton<Colony>.getInstance().isLowOnFood())
+			if(character.getSpecialization().hasFlag(Specialization.FlagFoodMaintainer) && canBuild(character) && Singleton<Colony>.getInstance().isLowOnFood())
 			{
 				ConstructionComponent target = ConstructionComponent.findDamaged(character, character.getSpecialization());
 				if(target != null)

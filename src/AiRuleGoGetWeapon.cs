@@ -9,7 +9,7 @@ namespace Planetbase
 	{
 		public override bool update(Character character)
 		{
-			return Singleton<SecurityManager>.getInstance().isSpecializationCombating(character.getSpecialization()) && !character.hasStatusFlag(1) &&
+			return Singleton<SecurityManager>.getInstance().isSpecializationCombating(character.getSpecialization()) && !character.hasStatusFlag(Character.StatusFlagArmed) &&
 				!character.isLoaded() && goGetResource(character, TypeList<ResourceType, ResourceTypeList>.find<Gun>());
 		}
 	}

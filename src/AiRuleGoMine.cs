@@ -20,7 +20,7 @@ namespace Planetbase
 		/** @copydoc AiRule.update */
 		public override bool update(Character character)
 		{
-			if(character.hasFlag(1) && canWork(character) &&
+			if(character.hasFlag(Specialization.FlagMiner) && canWork(character) &&
 				hasMinePriority(character) && Singleton<SecurityManager>.getInstance().isGoingOutsideAllowed())
 			{
 				// EmptyOnly passes 0 to findMine; other priorities pass the mine type's max users

@@ -25,11 +25,11 @@ namespace Planetbase
 					Construction construction = buildable as Construction;
 					if(construction != null)
 					{
-						// Flag 1 is set only when both the construction and the character are
+						// Locks are ignored only when both the construction and the character are
 						// inside.
 						if((construction.getLocation() == Location.Interior) && (character.getLocation() == Location.Interior))
 						{
-							target.setFlag(1);
+							target.setFlag(Target.FlagIgnoreLocks);
 						}
 						
 						target.setRadius(construction.getRepairRadius());

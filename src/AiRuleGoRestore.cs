@@ -13,7 +13,7 @@ namespace Planetbase
 		/** @copydoc AiRule.update */
 		public override bool update(Character character)
 		{
-			if(character.isFitForWork() && character.hasFlag(4))
+			if(character.isFitForWork() && character.hasFlag(Specialization.FlagRestorer))
 			{
 				Character restoreableCharacter = Character.findRestoreable(character);
 				if(restoreableCharacter != null)

@@ -11,7 +11,7 @@ namespace Planetbase
 	{
 		public override bool update(Character character)
 		{
-			if(character.hasStatusFlag(1) && !Singleton<SecurityManager>.getInstance().isSpecializationCombating(character.getSpecialization()))
+			if(character.hasStatusFlag(Character.StatusFlagArmed) && !Singleton<SecurityManager>.getInstance().isSpecializationCombating(character.getSpecialization()))
 			{
 				character.releaseWeapon();
 			}

@@ -1012,7 +1012,7 @@ namespace Planetbase
 				}
 			}
 
-			if(mPlacedModuleType.hasFlag(2))
+			if(mPlacedModuleType.hasFlag(ModuleType.FlagMine))
 			{
 				message += StringList.get("hint_placement_mine") + "\n";
 			}

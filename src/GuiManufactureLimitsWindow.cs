@@ -13,7 +13,7 @@ namespace Planetbase
 			// Resources.
 			foreach(ResourceType resourceType in TypeList<ResourceType, ResourceTypeList>.get())
 			{
-				if(resourceType.hasFlag(64))
+				if(resourceType.hasFlag(ResourceType.Flags.Managed))
 				{
 					string resourceTooltip          = StringList.get("tooltip_manufacture_limit", resourceType.getNamePlural());
 					RefInt manufactureLimitResource = Singleton<ManufactureLimits>.getInstance().getResourceLimit(resourceType);

@@ -567,7 +567,7 @@ namespace Planetbase
 		{
 			if ( node.isActive() )
 				return true;
-			else if ( mTarget.hasFlag( 1 ) )
+			else if ( mTarget.hasFlag( Target.FlagIgnoreLocks ) )
 				return true;
 			
 			return false;
@@ -588,7 +588,7 @@ namespace Planetbase
 				Vector3 direction = ( mTarget.getPosition() - getPosition() ).normalized;
 				Vector3 adjustedTargetPosition = mTarget.getPosition() - direction;
 
-				int pathFlags = mTarget.hasFlag( 1 ) ? 1 : 0;
+				int pathFlags = mTarget.hasFlag( Target.FlagIgnoreLocks ) ? 1 : 0;
 
 				Vector3 offset = Vector3.zero;
 				if ( mBlockCount > 0 )
@@ -1283,7 +1283,7 @@ namespace Planetbase
 			if ( condition != null )
 				return false;
 
-			if ( hasStatusFlag( StatusFlagArmed ) && !mSpecialization.hasFlag( 32 ) )
+			if ( hasStatusFlag( StatusFlagArmed ) && !mSpecialization.hasFlag( Specialization.FlagSecurity ) )
 				return false;
 
 			if ( isStatusVeryLow( CharacterIndicator.Hydration ) || isStatusVeryLow( CharacterIndicator.Nutrition ) || isStatusVeryLow( CharacterIndicator.Sleep ) || isStatusVeryLow( CharacterIndicator.Oxygen ) || isStatusVeryLow( CharacterIndicator.Health ) || isStatusExtremelyLow( CharacterIndicator.Morale ) )
@@ -1841,7 +1841,7 @@ namespace Planetbase
 			if ( interaction != null )
 			{
 				Module module = interaction.getSelectable() as Module;
-				if ( module.hasFlag( 2 ) )
+				if ( module.hasFlag( ModuleType.FlagMine ) )
 					return true;
 			}
 
@@ -2222,7 +2222,7 @@ namespace Planetbase
 					if ( character.getState() == State.Walking )
 					{
 						Construction construction = character.getTargetConstruction();
-						if ( construction != null && construction.hasFlag( 4 ) )
+						if ( construction != null && construction.hasFlag( ModuleType.FlagAirlock ) )
 							character.setIdle();
 					}
 				}

@@ -66,7 +66,7 @@ namespace Planetbase
 			mModel.transform.SetParent(mObject.transform, false);
 			mModel.name = "Colony Ship Model";
 			mModel.disablePhysics();
-			mObject.setLayerRecursive(16);
+			mObject.setLayerRecursive(Constants.LayerShips);
 
 			addColonyEngineParticles(mModel, mEngineParticles);
 			setEnginesActive(!mLanded);

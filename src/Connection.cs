@@ -170,7 +170,7 @@ namespace Planetbase
 					translucentMaterial.SetTextureScale(ShaderProperty.NormalTexName, translucentScale);
 					translucentMaterial.SetTextureScale(ShaderProperty.OpacityTexName, translucentScale);
 					mObjectTranslucent.setMaterialRecursive(translucentMaterial, false);
-					mObjectTranslucent.layer = 11;
+					mObjectTranslucent.layer = Constants.LayerConstructions;
 				}
 			}
 			else
@@ -361,7 +361,7 @@ namespace Planetbase
 			go.transform.parent = parent.transform;
 			go.transform.localPosition = localPosition;
 			go.transform.localRotation = Quaternion.Euler(localRotation);
-			go.layer = 11;
+			go.layer = Constants.LayerConstructions;
 			if (localScale != new Vector3())
 			{
 				go.transform.localScale = localScale;
@@ -937,7 +937,7 @@ namespace Planetbase
 			float radius = Mathf.Min(m1.getRadius(), m2.getRadius()) * 0.5f;
 
 			// Check for other objects in the way.
-			RaycastHit[] hits = Physics.SphereCastAll(pos1, radius, dir, length, (1 << 12) | (1 << 22));
+			RaycastHit[] hits = Physics.SphereCastAll(pos1, radius, dir, length, Constants.LayerMaskInteriorFloors | Constants.LayerMaskExteriorFloors);
 			if (hits != null)
 			{
 				foreach (RaycastHit hit in hits)

@@ -905,7 +905,7 @@ namespace Planetbase
         {
             base.onBuilt();
             createModel();
-            mObject.setLayerRecursive(15);
+            mObject.setLayerRecursive(Constants.LayerComponents);
             int powerGeneration = mComponentType.getPowerGeneration();
             if (powerGeneration < 0)
             {

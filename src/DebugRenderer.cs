@@ -15,7 +15,7 @@ namespace Planetbase
             var lineObject = new GameObject();
             var lineRenderer = lineObject.AddComponent<LineRenderer>();
 
-            lineObject.layer = 2;
+            lineObject.layer = Constants.LayerIgnoreRaycasts;
 
             lineRenderer.SetVertexCount(2);
             lineRenderer.SetPosition(0, startPoint);
@@ -36,7 +36,7 @@ namespace Planetbase
             var parent = addGroup(group);
             GameObject cube = GameObject.CreatePrimitive(PrimitiveType.Cube);
 
-            cube.layer = 2;
+            cube.layer = Constants.LayerIgnoreRaycasts;
             cube.name = "Cube";
             cube.transform.position = position;
             cube.transform.parent = mDebugObjects[group].transform;

@@ -122,7 +122,7 @@ namespace Planetbase
                     // the origin and moved to layer 20; all of its child renderers are kept for
                     // lighting and later destruction.
                     satellite.transform.position = -Vector3.forward * mPlanetDefinition.Satellites[i].Distance;
-                    satellite.layer = 20;
+                    satellite.layer = Constants.LayerBackdrops;
                     mSatelliteRenderers.AddRange(satellite.GetComponentsInChildren<Renderer>());
                 }
             }

@@ -1226,7 +1226,7 @@ namespace Planetbase
 				}
 				
 				// Construction/(ship)/(empty minable resource space)
-				if(Physics.Raycast(ray, out raycastHit, float.PositiveInfinity, (1 << 10) | (1 << 11) | (1 << 12) | (1 << 16) | (1 << 22)))
+				if(Physics.Raycast(ray, out raycastHit, float.PositiveInfinity, Constants.LayerMaskResources | Constants.LayerMaskConstructions | Constants.LayerMaskInteriorFloors | Constants.LayerMaskShips | Constants.LayerMaskExteriorFloors))
 				{
 					if(raycastHit.collider != null)	// Can it be null?
 					{
@@ -1344,7 +1344,7 @@ namespace Planetbase
 			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 			
 			RaycastHit raycastHit;
-			int layerMask = 1 << 8;		// Ground only
+			int layerMask = Constants.LayerMaskTerrain;		// Ground only
 			if(Physics.Raycast(ray, out raycastHit, 150.0f, layerMask))
 			{
 				float size = Module.ValidSizes[mCurrentModuleSize];
@@ -1426,7 +1426,7 @@ namespace Planetbase
 			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 			
 			RaycastHit raycastHit;
-			int layerMask = 1 << 12;		// Interior component collider, which is a box aligned with the module's grid
+			int layerMask = Constants.LayerMaskInteriorFloors;		// Interior component collider, which is a box aligned with the module's grid
 			if(Physics.Raycast(ray, out raycastHit, 100.0f, layerMask))
 			{
 				Module module = mActiveModule;

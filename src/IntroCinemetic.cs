@@ -40,7 +40,7 @@ namespace Planetbase
             cameraPosition += MathUtil.flatDirection(mColonyShip.getDirection()) * (70.0f - Mathf.Clamp(mTime * 4.0f, 0.0f, 25.0f));
 
             Vector3 hitPosition;
-            PhysicsUtil.findFloor(cameraPosition, out hitPosition, 256);
+            PhysicsUtil.findFloor(cameraPosition, out hitPosition, Constants.LayerMaskTerrain);
 
             // Keeps the camera at least 18 above the floor found under it, even if that overrides
             // the height set above.

@@ -122,7 +122,7 @@ namespace Planetbase
 			mTargetModule.addTargeter(this);
 
 			// Layer.
-			mObject.setLayerRecursive(16);
+			mObject.setLayerRecursive(Constants.LayerShips);
 
 			// Engines.
 			for (int index = 0, indexEnd = mModel.transform.childCount; index != indexEnd; ++index)

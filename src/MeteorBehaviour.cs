@@ -146,7 +146,7 @@ namespace Planetbase
 
                 Vector3 floorPosition, normal;
 
-                if (PhysicsUtil.findFloor(base.gameObject.transform.position, out floorPosition, out normal, 256)) {
+                if (PhysicsUtil.findFloor(base.gameObject.transform.position, out floorPosition, out normal, Constants.LayerMaskTerrain)) {
                     var hitConstruction = false;
                     RaycastHit sphereCastHit;
                     int moduleBauMask = 4198400;

@@ -57,7 +57,7 @@ namespace Planetbase
 			GameObject meteor = UnityEngine.Object.Instantiate<GameObject>( meteorPrefabs[random.Next( 0, meteorPrefabs.Length )] );
 			Vector3 center = Singleton<TerrainGenerator>.getInstance().getCenter();
 
-			meteor.setLayerRecursive( 9 );
+			meteor.setLayerRecursive( Constants.LayerMeteor );
 
 			// Randomize size.
 			float size = Util.range( random, 0.75f, 1.25f );

@@ -11,7 +11,7 @@ namespace Planetbase
 		private const float FloorCastHeight = 75.0f;
 		private const float FloorCastDistance = 200.0f;
 
-		public static bool findFloor(Vector3 position, out Vector3 terrainPosition, out Vector3 normal, int layerMask = 256)
+		public static bool findFloor(Vector3 position, out Vector3 terrainPosition, out Vector3 normal, int layerMask = Constants.LayerMaskTerrain)
 		{
 			RaycastHit hitInfo;
 
@@ -32,7 +32,7 @@ namespace Planetbase
 
 			return found;
 		}
-		public static bool findFloor(Vector3 position, out Vector3 terrainPosition, int layerMask = 256)
+		public static bool findFloor(Vector3 position, out Vector3 terrainPosition, int layerMask = Constants.LayerMaskTerrain)
 		{
 			Vector3 normal;
 			return findFloor(position, out terrainPosition, out normal, layerMask);

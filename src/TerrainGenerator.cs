@@ -234,7 +234,7 @@ namespace Planetbase
 
                     terrainData.name = "Terrain Data (" + i + "," + j + ")";
                     GameObject  obj     = Terrain.CreateTerrainGameObject( terrainData );
-                    obj.layer = 8;
+                    obj.layer = Constants.LayerTerrain;
                     obj.transform.parent = mTerrains.transform;
                     obj.isStatic = false;
 
@@ -971,7 +971,7 @@ namespace Planetbase
                     {
                         float       xPos    = TotalSize * x / HeightmapSize;
                         float       zPos    = TotalSize * z / HeightmapSize;
-                        obj.layer = 19;
+                        obj.layer = Constants.LayerTerrainRocks;
                         obj.transform.position = new Vector3( xPos, 0, zPos );
                         obj.transform.parent = mRocks.transform;
                         obj.transform.rotation = Quaternion.Euler( 0, UnityEngine.Random.Range( 0.0f, 360.0f ), 0 );

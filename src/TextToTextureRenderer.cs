@@ -26,7 +26,7 @@ namespace Planetbase {
             camera.targetTexture = renderTexture;
             camera.clearFlags = CameraClearFlags.SolidColor;
             camera.backgroundColor = new Color(0f, 0f, 0f, 0f);
-            camera.cullingMask = 2097152;
+            camera.cullingMask = Constants.LayerMaskTextRendering;
             RenderTexture.active = renderTexture;
             camera.Render();
             Debug.Log("Rendering camera: " + camera.transform.parent.name);

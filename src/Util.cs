@@ -226,7 +226,7 @@ namespace Planetbase
             {
                 gameObject.transform.parent = parent.transform;
             }
-            gameObject.layer = 2;
+            gameObject.layer = Constants.LayerIgnoreRaycasts;
             var lineRenderer = gameObject.AddComponent<LineRenderer>();
             lineRenderer.SetWidth(size, size);
             lineRenderer.SetVertexCount(5);

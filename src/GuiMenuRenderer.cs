@@ -56,10 +56,10 @@ namespace Planetbase
 		private bool addMenuItem (GuiMenuItem item)
 		{
 			GUIContent content = this.mGuiRenderer.getContent (null, item.getIcon (), item.getTooltip ());
-			bool flag = item.areRequirementsMet ();
-			if (!item.isEnabled () || !flag) {
+			bool requirementsMet = item.areRequirementsMet ();
+			if (!item.isEnabled () || !requirementsMet) {
 				GUI.enabled = false;
-				if (!flag) {
+				if (!requirementsMet) {
 					ModuleType moduleType = item.getModuleType ();
 					if (moduleType != null) {
 						content.tooltip = StringList.get ("tooltip_structure_requires",
@@ -72,13 +72,13 @@ namespace Planetbase
 				}
 			}
 			SoundDefinition buttonClickSound = null;
-			if (item.hasFlag (2)) {
+			if (item.hasFlag (GuiMenuItem.FlagInfo)) {
 				buttonClickSound = SoundList.getInstance ().ButtonClickInfo;
 			} else {
-				if (item.hasFlag (1)) {
+				if (item.hasFlag (GuiMenuItem.FlagMenuSwitch)) {
 					buttonClickSound = SoundListMenu.getInstance ().ButtonClickMenuSwitch;
 				} else {
-					if (item.hasFlag (4)) {
+					if (item.hasFlag (GuiMenuItem.FlagSilent)) {
 						buttonClickSound = SoundDefinition.NoSound;
 					}
 				}

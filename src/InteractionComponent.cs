@@ -80,11 +80,11 @@ namespace Planetbase
 		}
 		public override bool requiresTracksuit ()
 		{
-			return ((ConstructionComponent)this.mSelectable).hasFlag (33554432);
+			return ((ConstructionComponent)this.mSelectable).hasFlag (ComponentType.FlagRequiresTracksuit);
 		}
 		public override bool requiresUncoveredHead ()
 		{
-			return ((ConstructionComponent)this.mSelectable).hasFlag (67108864);
+			return ((ConstructionComponent)this.mSelectable).hasFlag (ComponentType.FlagRequiresUncoveredHead);
 		}
 	}
 }

@@ -21,7 +21,7 @@ namespace Planetbase
 		public static Colonist findNearestStanding(Character character)
 		{
 			// Starts at float.MaxValue so the first qualifying colonist always replaces it.
-			float num = 3.40282347E+38f;
+			float closestDistance2 = float.MaxValue;
 			Colonist result = null;
 			IEnumerator<Character> enumerator = Character.mCharacters.GetEnumerator();
 			try
@@ -36,10 +36,10 @@ namespace Planetbase
 						// without a square root. On a tie the earlier colonist stays, because only
 						// a strictly smaller value replaces it.
 						float sqrMagnitude = (character.getPosition() - colonist.getPosition()).sqrMagnitude;
-						if (sqrMagnitude < num)
+						if (sqrMagnitude < closestDistance2)
 						{
 							result = colonist;
-							num = sqrMagnitude;
+							closestDistance2 = sqrMagnitude;
 						}
 					}
 				}
@@ -57,7 +57,7 @@ namespace Planetbase
 
         public static Colonist findNearestVictim(Character character)
         {
-            float num = 3.40282347E+38f;
+            float closestDistance2 = float.MaxValue;
             Colonist result = null;
             IEnumerator<Character> enumerator = Character.mCharacters.GetEnumerator();
             try
@@ -71,10 +71,10 @@ namespace Planetbase
                     if ((colonist != null && colonist.getLocation() == Location.Interior) && (colonist != character) && (!colonist.hasFlag(Specialization.FlagCarrier)) && (!colonist.isDead()))
                     {
                         float sqrMagnitude = (character.getPosition() - colonist.getPosition()).sqrMagnitude;
-                        if (sqrMagnitude < num)
+                        if (sqrMagnitude < closestDistance2)
                         {
                             result = colonist;
-                            num = sqrMagnitude;
+                            closestDistance2 = sqrMagnitude;
                         }
                     }
                 }

@@ -240,20 +240,20 @@ namespace Planetbase
 			{
 				return IndicatorLevel.Invalid;
 			}
-			float num = this.mValue / this.mMax;
-			if (num < this.mLevels[0])
+			float ratio = this.mValue / this.mMax;
+			if (ratio < this.mLevels[0])
 			{
 				return IndicatorLevel.ExtremelyLow;
 			}
-			if (num < this.mLevels[1])
+			if (ratio < this.mLevels[1])
 			{
 				return IndicatorLevel.VeryLow;
 			}
-			if (num < this.mLevels[2])
+			if (ratio < this.mLevels[2])
 			{
 				return IndicatorLevel.Low;
 			}
-			if (num < this.mLevels[3])
+			if (ratio < this.mLevels[3])
 			{
 				return IndicatorLevel.Suboptimal;
 			}
@@ -563,8 +563,8 @@ namespace Planetbase
 			{
 				return 0f;
 			}
-			float num = this.mValue / this.mMax;
-			return Mathf.Clamp01(num);
+			float ratio = this.mValue / this.mMax;
+			return Mathf.Clamp01(ratio);
 		}
 
 

@@ -76,7 +76,7 @@ namespace Planetbase
                 
                 Rect titlePanelRect = new Rect( left, top, width, titleHeight );
                 GUI.Box( titlePanelRect, string.Empty, titleBoxStyle );
-                GUI.Label( titlePanelRect, (root as GuiLabelItem).getText(), getLabelStyle( FontSize.VeryLarge, FontStyle.Normal, TextAnchor.MiddleCenter, FontType.Title ) );
+                GUI.Label( titlePanelRect, titleItem.getText(), getLabelStyle( FontSize.VeryLarge, FontStyle.Normal, TextAnchor.MiddleCenter, FontType.Title ) );
                 
                 // Render title icon.
                 if ( titleItem.getIcon() != null )

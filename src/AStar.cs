@@ -127,25 +127,25 @@ namespace Planetbase
                     }
 
                     float gScore = lowestCostNode.getGScore() + (link.getPosition() - lowestCostNode.getPosition()).magnitude;
-                    AStarNode temp;
-                    if (mOpenNodes.TryGetValue(link, out temp))
+                    AStarNode linkNode;
+                    if (mOpenNodes.TryGetValue(link, out linkNode))
                     {
                         // Already on the open list. Update it with the new score.
-                        if (gScore < temp.getGScore())
+                        if (gScore < linkNode.getGScore())
                         {
-                            temp.setPreviousNode(lowestCostNode);
-                            temp.setGScore(gScore);
-                            temp.setFScore(gScore + heuristic(temp, mEndNode, heuristicWeight));
+                            linkNode.setPreviousNode(lowestCostNode);
+                            linkNode.setGScore(gScore);
+                            linkNode.setFScore(gScore + heuristic(linkNode, mEndNode, heuristicWeight));
                         }
                     }
                     else
                     {
                         // Add link to the open list.
-                        temp = new AStarNode(link);
-                        temp.setPreviousNode(lowestCostNode);
-                        temp.setGScore(gScore);
-                        temp.setFScore(gScore + heuristic(temp, mEndNode, heuristicWeight));
-                        mOpenNodes.Add(link, temp);
+                        linkNode = new AStarNode(link);
+                        linkNode.setPreviousNode(lowestCostNode);
+                        linkNode.setGScore(gScore);
+                        linkNode.setFScore(gScore + heuristic(linkNode, mEndNode, heuristicWeight));
+                        mOpenNodes.Add(link, linkNode);
                     }
                 }
             }

@@ -91,7 +91,7 @@ namespace Planetbase
 			Module airlock = Module.findClosestAirlock(character, character.getPosition());
 			// Only an airlock with fewer than 5 interactions qualifies, and a character that needs
 			// oxygen goes only to a breathable one.
-			if(airlock != null && airlock.getInteractionCount() < 5)
+			if(airlock != null && airlock.getInteractionCount() < GameplayConstants.MaxAirlockInteractions)
 			{
 				// Check if oxygen is required
 				if(airlock.isBreathable() || !character.requiresOxygen())
@@ -222,34 +222,34 @@ namespace Planetbase
 	
 		public bool hasCarryPriority(Character character)
 		{
-			// True for bots, and for any character when Bot.anyFree(16) returns false.
+			// True for bots, and for any character when no carrier bot is free.
 			return
 				character is Bot ||
-				!Bot.anyFree(16);
+				!Bot.anyFree(Specialization.FlagCarrier);
 		}
 	
 		public bool hasBuildPriority(Character character)
 		{
-			// A character without flag 2 always qualifies; otherwise only a bot does, or any
-			// character when Bot.anyFree(2) returns false.
+			// A character that isn't a builder always qualifies; otherwise only a bot does, or any
+			// character when no builder bot is free.
 			return
 				!character.hasFlag(Specialization.FlagBuilder) ||
 				character is Bot ||
-				!Bot.anyFree(2);
+				!Bot.anyFree(Specialization.FlagBuilder);
 		}
 	
 		public bool hasMinePriority(Character character)
 		{
 			return
 				character is Bot ||
-				!Bot.anyFree(1);
+				!Bot.anyFree(Specialization.FlagMiner);
 		}
 		
 		public override string ToString()
 		{
 			string ruleName = GetType().Name;
-			const string prefix = "AIRule";
-			// Drops the six-character prefix, so a rule class named AIRuleX reads as "X".
+			const string prefix = "AiRule";
+			// Drops the six-character prefix, so a rule class named AiRuleX reads as "X".
 			return ruleName.Substring(prefix.Length);
 		}
 	}

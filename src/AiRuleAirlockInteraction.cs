@@ -12,7 +12,7 @@ namespace Planetbase
 		public override bool update(Character character)
 		{
 			Construction airlock = character.getTargetConstruction();
-			if((airlock != null) && airlock.hasFlag(ModuleType.FlagAirlock) && airlock.isOperational() && (airlock.getInteractionCount() < 5))
+			if((airlock != null) && airlock.hasFlag(ModuleType.FlagAirlock) && airlock.isOperational() && (airlock.getInteractionCount() < GameplayConstants.MaxAirlockInteractions))
 			{
 				if(character.getLocation() == Location.Interior)
 				{

@@ -17,12 +17,12 @@ namespace Planetbase
 				float distance = (target.getPosition() - character.getPosition()).magnitude;
 				if(!target.isKo() && !target.isDead())
 				{
-					if((distance < 10.0f) && character.hasStatusFlag(Character.StatusFlagArmed))
+					if((distance < GameplayConstants.GunRange) && character.hasStatusFlag(Character.StatusFlagArmed))
 					{
 						Interaction.create<InteractionCombat>(character, target);
 						return true;
 					}
-					else if(distance < 1.5f)
+					else if(distance < GameplayConstants.FightRange)
 					{
 						Interaction.create<InteractionCombat>(character, target);
 						return true;

@@ -14,7 +14,7 @@ namespace Planetbase
 
 				if (nearestConstruction != null)
 				{
-					float minDistance = ((Selectable)nearestConstruction).getRadius() * 1.5f;
+					float minDistance = nearestConstruction.getRadius() * 1.5f;
 					float distanceSqr = (nearestConstruction.getPosition() - character.getPosition()).sqrMagnitude;
 
 					if (distanceSqr < minDistance * minDistance)

@@ -37,11 +37,11 @@ namespace Planetbase
 					// between 0.75 and 1.25, and it is chosen at random on each call.
 					if(character.hasStatusFlag(Character.StatusFlagArmed))
 					{
-						moveTarget.setRadius(10.0f - UnityEngine.Random.Range(1.5f, 3.0f));
+						moveTarget.setRadius(GameplayConstants.GunRange - UnityEngine.Random.Range(1.5f, 3.0f));
 					}
 					else
 					{
-						moveTarget.setRadius(1.5f - UnityEngine.Random.Range(0.25f, 0.75f));
+						moveTarget.setRadius(GameplayConstants.FightRange - UnityEngine.Random.Range(0.25f, 0.75f));
 					}
 					
 					return goTarget(character, moveTarget);

@@ -26,8 +26,7 @@ namespace Planetbase
 					if(character.isStatusSuboptimal(recoveryIndicator))
 					{
 						// For simplicity, we only consume floor resources in interior.
-						Location characterLocation = character.getLocation();
-						if(characterLocation == Location.Interior)
+						if(character.getLocation() == Location.Interior)
 						{
 							// Find consumption floor construction.
 							ConstructionComponent placeToConsume = ConstructionComponent.findPlaceToConsume(character, loadedResource.getResourceType());

@@ -13,10 +13,10 @@ namespace Planetbase
 		{
 			if (!character.isLoaded() && character.isIndicatorLessOrEqual(CharacterIndicator.Hydration, mLevelThreshold))
 			{
-				var fridge = ConstructionComponent.findFree(character, ComponentType.FlagHydrating);
-				if (fridge != null)
+				var hydratingComponent = ConstructionComponent.findFree(character, ComponentType.FlagHydrating);
+				if (hydratingComponent != null)
 				{
-					return goTarget(character, fridge);
+					return goTarget(character, hydratingComponent);
 				}
 			}
 

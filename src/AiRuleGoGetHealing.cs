@@ -16,7 +16,7 @@ namespace Planetbase
 			{
 				if(character.isStatusSuboptimal(CharacterIndicator.Health) || (character.getCondition() != null))
 				{
-					ConstructionComponent target = ConstructionComponent.findFree(character, 64);
+					ConstructionComponent target = ConstructionComponent.findFree(character, ComponentType.FlagHeal);
 					if(target != null)
 					{
 						return goTarget(character, target, null, Location.Unknown);

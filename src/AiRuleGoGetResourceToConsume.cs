@@ -26,12 +26,11 @@ namespace Planetbase
 			if(!character.isLoaded() && !character.isIndicatorLow(CharacterIndicator.Oxygen) && character.isIndicatorLessOrEqual(mIndicator, mLevelThreshold))
 			{
 				// When outside, make sure that there's an operational module to go to.
-				Location characterLocation = character.getLocation();
-				if(characterLocation == Location.Exterior)
+				if(character.getLocation() == Location.Exterior)
 				{
 					// The result is only checked for null; the module is not used as the
 					// destination.
-					Module operationalModule = Module.findOperational(character, 4, int.MaxValue);
+					Module operationalModule = Module.findOperational(character, ModuleType.FlagAirlock, int.MaxValue);
 					if(operationalModule == null)
 					{
 						return false;

@@ -41,13 +41,13 @@ namespace Planetbase
 					if( ((repairResource == null) && !character.isLoaded()) ||
 						((repairResource != null) && character.isCarrying(TypeList<ResourceType, ResourceTypeList>.find(repairResource.GetType().Name))) )
 					{
-						ConstructionComponent construct = buildable as ConstructionComponent;
-						if(construct != null)
+						ConstructionComponent component = buildable as ConstructionComponent;
+						if(component != null)
 						{
-							Transform anchorPoint = construct.getAnchorPoint(-1);
+							Transform anchorPoint = component.getAnchorPoint(-1);
 							if(anchorPoint != null)
 							{
-								return goTarget(character, new Target(construct, anchorPoint.position, anchorPoint.rotation), null, Location.Unknown);
+								return goTarget(character, new Target(component, anchorPoint.position, anchorPoint.rotation), null, Location.Unknown);
 							}
 						}
 						

@@ -14,7 +14,7 @@ namespace Planetbase
 		{
 			if(!character.isLoaded() && character.isStatusSuboptimal(CharacterIndicator.Condition))
 			{
-				ConstructionComponent target = ConstructionComponent.findFree(character, 4);
+				ConstructionComponent target = ConstructionComponent.findFree(character, ComponentType.FlagRepair);
 				if(target != null)
 				{
 					return goTarget(character, target, null, Location.Unknown);

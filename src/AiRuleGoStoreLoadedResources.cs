@@ -14,11 +14,11 @@ namespace Planetbase
 				if (resource != null && !resource.isTraded())
 				{
 					// If the resource is preferred somewhere, store it there.
-					ConstructionComponent construction = ConstructionComponent.findStorage(character, resource.getResourceType());
+					ConstructionComponent storageComponent = ConstructionComponent.findStorage(character, resource.getResourceType());
 
-					if (construction != null)
+					if (storageComponent != null)
 					{
-						return (goTarget(character, construction));
+						return (goTarget(character, storageComponent));
 					}
 					// Otherwise, store anywhere.
 					else

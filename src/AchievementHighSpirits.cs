@@ -13,8 +13,7 @@ namespace Planetbase
 		
 		public override bool check()
 		{
-			int countOfType = Character.getCountOfType<Colonist>();
-			return countOfType >= 100 && Singleton<Colony>.getInstance().getWelfareIndicator().getRatio() >= 0.95f;
+			return Character.getCountOfType<Colonist>() >= 100 && Singleton<Colony>.getInstance().getWelfareIndicator().getRatio() >= 0.95f;
 		}
 	}
 }

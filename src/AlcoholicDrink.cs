@@ -14,8 +14,8 @@ namespace Planetbase
             mSize = DrinkResourceSize;
             mValue = 5;
             mStatusRecovery = CharacterIndicator.Morale;
-            mStatusRecoveryAmount = 0.3f;
-            mConsumptionTime = 90.0f;
+            mStatusRecoveryAmount = GameplayConstants.AlcoholicDrinkMoraleRecovery;
+            mConsumptionTime = GameplayConstants.DrinkConsumptionTime;
             mMerchantCategory = MerchantCategory.Food;
             mFlags |= 28;
         }

@@ -13,7 +13,7 @@ namespace Planetbase
 			mModel = null;
 			mIcon = loadIcon();
 			mValue = 1;
-			mFlags = 2;
+			mFlags = Flags.Inmaterial;
 		}
 	}
 }

@@ -28,8 +28,7 @@ namespace Planetbase
 			{
 				while (enumerator.MoveNext())
 				{
-					Character current = enumerator.Current;
-					Colonist colonist = current as Colonist;
+					Colonist colonist = enumerator.Current as Colonist;
 					if (colonist != character && colonist != null && !colonist.isDead() && !colonist.isKo() && colonist.getLocation() == Location.Interior)
 					{
 						// Squared distance ranks candidates the same way real distance does,
@@ -64,8 +63,7 @@ namespace Planetbase
             {
                 while (enumerator.MoveNext())
                 {
-                    Character current = enumerator.Current;
-                    Colonist colonist = current as Colonist;
+                    Colonist colonist = enumerator.Current as Colonist;
                     // The `as` cast yields null for non-colonists, so only Colonist entries pass
                     // this filter.
                     if ((colonist != null && colonist.getLocation() == Location.Interior) && (colonist != character) && (!colonist.hasFlag(Specialization.FlagCarrier)) && (!colonist.isDead()))

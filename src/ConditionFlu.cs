@@ -6,7 +6,7 @@ namespace Planetbase
 		public ConditionFlu()
 		{
 			mSeverity = Sign.Severity.Low;
-			mFlags = 1;
+			mFlags = FlagContagious;
 			mHealthDecayTime = 600f;
 			mMinTime = 240f;
 			mMaxTime = 360f;

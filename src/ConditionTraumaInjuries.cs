@@ -5,7 +5,7 @@ namespace Planetbase
 	{
 		public ConditionTraumaInjuries()
 		{
-			mFlags = 2;
+			mFlags = FlagRequiresTratment;
 		}
 	}
 }

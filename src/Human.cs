@@ -204,13 +204,13 @@ namespace Planetbase
 
 			if (mCurrentConstruction != null)
 			{
-				mCurrentConstruction.decreaseOxygen(1.0f * timeStep);
+				mCurrentConstruction.decreaseOxygen(GameplayConstants.HumanOxygenConsumption * timeStep);
 			}
 
 			SandstormManager sandstormManager = Singleton<SandstormManager>.getInstance();
 			if (sandstormManager.isSandstormInprogress() && !isProtected())
 			{
-				float amount = timeStep / 240.0f;
+				float amount = timeStep / GameplayConstants.SandstormHealthDecayTime;
 				amount *= sandstormManager.getIntensity();
 				decayIndicator(CharacterIndicator.Health, amount);
 			}
@@ -231,7 +231,7 @@ namespace Planetbase
 				}
 				else
 				{
-					decayIndicator(CharacterIndicator.Health, timeStep / 30.0f);
+					decayIndicator(CharacterIndicator.Health, timeStep / GameplayConstants.SolarFlareHealthDecayTime);
 				}
 			}
 		}
@@ -246,20 +246,20 @@ namespace Planetbase
 
 			if (mState != State.Interacting || !mInteractions[0].isRestoreStatusInteraction())
 			{
-				updateIndicator(getIndicator(CharacterIndicator.Hydration), timeStep / 1200.0f, SignType.Water);
-				updateIndicator(getIndicator(CharacterIndicator.Nutrition), timeStep / 1200.0f, SignType.Food);
-				updateIndicator(getIndicator(CharacterIndicator.Sleep), timeStep / 1800.0f, SignType.Sleep);
+				updateIndicator(getIndicator(CharacterIndicator.Hydration), timeStep / GameplayConstants.HydrationDecayTime, SignType.Water);
+				updateIndicator(getIndicator(CharacterIndicator.Nutrition), timeStep / GameplayConstants.NutritionDecayTime, SignType.Food);
+				updateIndicator(getIndicator(CharacterIndicator.Sleep), timeStep / GameplayConstants.SleepDecayTime, SignType.Sleep);
 			}
 
 			if (mState == State.Interacting && targetComponent != null &&
 			    targetComponent.getComponentType().getStatusRecoveryTime(CharacterIndicator.Morale) <= 0.0f)
 			{
-				decayMorale(timeStep / 720.0f);
+				decayMorale(timeStep / GameplayConstants.WorkMoraleDecayTime);
 			}
 
 			if (isLoaded() && mState == State.Walking)
 			{
-				decayMorale(timeStep / 720.0f);
+				decayMorale(timeStep / GameplayConstants.CarryMoraleDecayTime);
 			}
 
 			Indicator oxygenIndicator = getIndicator(CharacterIndicator.Oxygen);
@@ -273,7 +273,7 @@ namespace Planetbase
 			{
 				if (!anyInteractions())
 				{
-					updateIndicator(oxygenIndicator, timeStep / 480.0f, SignType.Oxygen);
+					updateIndicator(oxygenIndicator, timeStep / GameplayConstants.HumanOxygenExteriorDecayTime, SignType.Oxygen);
 				}
 			}
 			else // Inside
@@ -282,12 +282,12 @@ namespace Planetbase
 				{
 					if (mCurrentConstruction.getOxygenIndicator().isExtremelyLow())
 					{
-						updateIndicator(oxygenIndicator, timeStep / 20.0f, SignType.Oxygen);
+						updateIndicator(oxygenIndicator, timeStep / GameplayConstants.HumanOxygenInteriorDecayTime, SignType.Oxygen);
 					}
 
 					if (!mCurrentConstruction.getOxygenIndicator().isLow())
 					{
-						getIndicator(CharacterIndicator.Oxygen).increase(timeStep / 20.0f);
+						getIndicator(CharacterIndicator.Oxygen).increase(timeStep / GameplayConstants.HumanOxygenInteriorRestoreTime);
 					}
 
 					updateSign(getIndicator(CharacterIndicator.Oxygen), SignType.Oxygen);
@@ -334,7 +334,7 @@ namespace Planetbase
 				{
 					if (!healthIndicator.isMaxedOut())
 					{
-						healthIndicator.increase(timeStep / 300.0f);
+						healthIndicator.increase(timeStep / GameplayConstants.HealthRecoverTime);
 					}
 				}
 			}
@@ -374,7 +374,7 @@ namespace Planetbase
 					}
 
 					if (mInmunityToContagionTime <= 0.0f && conditionType.hasFlag(ConditionType.FlagContagious) &&
-					    mCondition.getContagionTime() > 30.0f)
+					    mCondition.getContagionTime() > GameplayConstants.ContagionPeriod)
 					{
 						mCondition.resetContagionTime();
 
@@ -382,7 +382,7 @@ namespace Planetbase
 						if (Random.Range(0, 3) == 0)
 						{
 							Human target = findNearest(this);
-							if (target != null && (target.getPosition() - getPosition()).sqrMagnitude < 100.0f)
+							if (target != null && (target.getPosition() - getPosition()).sqrMagnitude < GameplayConstants.SqrContagionDistance)
 							{
 								target.setCondition(conditionType);
 								mInmunityToContagionTime = 3600.0f;
@@ -399,8 +399,8 @@ namespace Planetbase
 			{
 				for (var i = 0; i < mInteractions.Count; i++)
 				{
-					var item = mInteractions[i].getSelectable() as ConstructionComponent;
-					if (item != null && item.getComponentType().hasFlag(ComponentType.FlagHeal))
+					var component = mInteractions[i].getSelectable() as ConstructionComponent;
+					if (component != null && component.getComponentType().hasFlag(ComponentType.FlagHeal))
 					{
 						return true;
 					}
@@ -431,7 +431,7 @@ namespace Planetbase
 			{
 				if (criticStatus)
 				{
-					getIndicator(CharacterIndicator.Health).decrease(timeStep / 20.0f);
+					getIndicator(CharacterIndicator.Health).decrease(timeStep / GameplayConstants.HealthKoDecayTime);
 				}
 			}
             
@@ -503,7 +503,7 @@ namespace Planetbase
 
 			base.setDead();
 
-			decayMoraleRadius(getPosition(), 10.0f, 0.2f);
+			decayMoraleRadius(getPosition(), GameplayConstants.DeathDecayMoraleRadius, GameplayConstants.DeathDecayMoraleAmount);
 		}
 
 		protected override void setKo()
@@ -563,7 +563,7 @@ namespace Planetbase
 
 		public override float getMaxSpeed()
 		{
-			float maxSpeed = 4.0f * (0.5f + getIndicator(CharacterIndicator.Nutrition).getValue() * 0.3f +
+			float maxSpeed = GameplayConstants.HumanWalkingSpeed * (0.5f + getIndicator(CharacterIndicator.Nutrition).getValue() * 0.3f +
 			                         getIndicator(CharacterIndicator.Sleep).getValue() * 0.3f);
 
 			if (mLoadedResource != null)
@@ -582,7 +582,7 @@ namespace Planetbase
 				SandstormManager sandstormManager = Singleton<SandstormManager>.getInstance();
 				if (sandstormManager.isSandstormInprogress())
 				{
-					float multiplier = Mathf.Lerp(1.0f, 0.25f, sandstormManager.getIntensity());
+					float multiplier = Mathf.Lerp(1.0f, GameplayConstants.SandstormSpeedFactor, sandstormManager.getIntensity());
 					maxSpeed *= multiplier;
 				}
 			}
@@ -734,7 +734,7 @@ namespace Planetbase
 			if (subtype == ResourceSubtype.Basic) // Poor diet
 			{
 				mBasicMealCount++;
-				if (mBasicMealCount >= 15)
+				if (mBasicMealCount >= GameplayConstants.BasicMealMalnutritionCount)
 				{
 					setCondition(TypeList<ConditionType, ConditionTypeList>.find<ConditionMalnutrition>());
 					mBasicMealCount = 0;
@@ -772,10 +772,10 @@ namespace Planetbase
 			{
 				for (var i = 0; i < mInteractions.Count; i++)
 				{
-					var item = mInteractions[i].getSelectable() as ConstructionComponent;
-					if (item != null)
+					var component = mInteractions[i].getSelectable() as ConstructionComponent;
+					if (component != null)
 					{
-						ComponentType type = item.getComponentType();
+						ComponentType type = component.getComponentType();
 						if (type.hasFlag(ComponentType.FlagSleeper) || type.hasFlag(ComponentType.FlagHeal))
 						{
 							return true;
@@ -969,12 +969,12 @@ namespace Planetbase
 			float radiusSquared = radius * radius;
 			for (var i = 0; i < Character.mCharacters.Count; i++)
 			{
-				var human = Character.mCharacters[i];
-				if (!human.getSpecialization().isFearless() && !human.isKo() && !human.isDead())
+				var character = Character.mCharacters[i];
+				if (!character.getSpecialization().isFearless() && !character.isKo() && !character.isDead())
 				{
-					if ((human.getPosition() - position).sqrMagnitude < radiusSquared)
+					if ((character.getPosition() - position).sqrMagnitude < radiusSquared)
 					{
-						human.decayIndicator(CharacterIndicator.Morale, amount);
+						character.decayIndicator(CharacterIndicator.Morale, amount);
 					}
 				}
 			}

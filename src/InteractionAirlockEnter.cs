@@ -27,24 +27,24 @@ namespace Planetbase
 					mTarget = mExitPoint;
 					break;
 				case Stage.GoEntry:
-					construction.playAnimation(AnimationOpenExterior, WrapMode.ClampForever, 3.0f);
+					construction.playAnimation(AnimationOpenExterior, WrapMode.ClampForever, AnimationSpeed);
 					construction.playSound(SoundList.getInstance().AirlockOpen);
 					mStage = Stage.GoDecompress;
 					mTarget = mDecompressionPoint;
 					break;
 				case Stage.GoDecompress:
 					mStage = Stage.Decompress;
-					construction.playAnimation(AnimationCloseExterior, WrapMode.ClampForever, 3.0f);
+					construction.playAnimation(AnimationCloseExterior, WrapMode.ClampForever, AnimationSpeed);
 					construction.playSound(SoundList.getInstance().AirlockClose);
 					break;
 				case Stage.Decompress:
 					mStage = Stage.GoChange;
-					construction.playAnimation(AnimationOpenInterior, WrapMode.ClampForever, 3.0f);
+					construction.playAnimation(AnimationOpenInterior, WrapMode.ClampForever, AnimationSpeed);
 					mTarget = mChangePoint;
 					break;
 				case Stage.GoChange:
 					mStage = Stage.Change;
-					construction.playAnimation(AnimationCloseInterior, WrapMode.ClampForever, 3.0f);
+					construction.playAnimation(AnimationCloseInterior, WrapMode.ClampForever, AnimationSpeed);
 					break;
 				case Stage.Change:
 					mCharacter.switchLocation();
@@ -60,8 +60,8 @@ namespace Planetbase
 		/// </summary>
 		protected override Vector3 getQueuePosition(int i)
 		{
-			Transform construction = mSelectable.getTransform();
-			return mExitPoint - construction.forward * i + construction.right;
+			Transform airlockTransform = mSelectable.getTransform();
+			return mExitPoint - airlockTransform.forward * i + airlockTransform.right;
 		}
 	}
 }

@@ -34,21 +34,21 @@ namespace Planetbase
 					mCharacter.switchLocation();
 					construction.decreaseOxygen(10.0f);
 					mStage = Stage.GoDecompress;
-					construction.playAnimation(AnimationOpenInterior, WrapMode.ClampForever, 3.0f);
+					construction.playAnimation(AnimationOpenInterior, WrapMode.ClampForever, AnimationSpeed);
 					mTarget = mDecompressionPoint;
 					break;
 				case Stage.GoDecompress:
 					mStage = Stage.Decompress;
-					construction.playAnimation(AnimationCloseInterior, WrapMode.ClampForever, 3.0f);
+					construction.playAnimation(AnimationCloseInterior, WrapMode.ClampForever, AnimationSpeed);
 					break;
 				case Stage.Decompress:
 					mStage = Stage.Exit;
-					construction.playAnimation(AnimationOpenExterior, WrapMode.ClampForever, 3.0f);
+					construction.playAnimation(AnimationOpenExterior, WrapMode.ClampForever, AnimationSpeed);
 					construction.playSound(SoundList.getInstance().AirlockOpen);
 					mTarget = mExitPoint + MathUtil.randFlatVector(0.5f);
 					break;
 				case Stage.Exit:
-					construction.playAnimation(AnimationCloseExterior, WrapMode.ClampForever, 3.0f);
+					construction.playAnimation(AnimationCloseExterior, WrapMode.ClampForever, AnimationSpeed);
 					construction.playSound(SoundList.getInstance().AirlockClose);
 					break;
 			}
@@ -60,8 +60,8 @@ namespace Planetbase
 		/// </summary>
 		protected override Vector3 getQueuePosition(int i)
 		{
-			Transform construction = mSelectable.getTransform();
-			return mEntryPoint + construction.forward * i + construction.right;
+			Transform airlockTransform = mSelectable.getTransform();
+			return mEntryPoint + airlockTransform.forward * i + airlockTransform.right;
 		}
 	}
 }

@@ -21,7 +21,7 @@ namespace Planetbase
 
 		private const float BuildDistance = 0.25f;
 		private const float MoveSpeed = 4.0f;
-		private const float BuildCosAngle = 0.9961946f; // 5 degrees
+		private const float BuildCosAngle = MathUtil.Cos5; // 5 degrees
 
 		/// <summary>
 		/// Starts as Invalid, so the first update always crosses into Building or Walking and
@@ -48,21 +48,21 @@ namespace Planetbase
 			mSparks = Singleton<ParticleManager>.getInstance().create(ResourceList.getInstance().Particles.Sparks);
 			Transform anchor = mCharacter.getAnchorPoint();
 			Transform particlePoint = mCharacter.getParticlePoint();
-			GameObject gameObject = mSparks.getGameObject();
+			GameObject sparksObject = mSparks.getGameObject();
 			if(particlePoint != null)
 			{
-				gameObject.transform.SetParent(particlePoint, false);
+				sparksObject.transform.SetParent(particlePoint, false);
 			}
 			else if(anchor != null)
 			{
-				gameObject.transform.localPosition = Vector3.forward * 0.75f;
-				gameObject.transform.SetParent(anchor, false);
+				sparksObject.transform.localPosition = Vector3.forward * 0.75f;
+				sparksObject.transform.SetParent(anchor, false);
 			}
 			else
 			{
 				Debug.LogWarning("Character doesn't have anchor point for sparks: " + mCharacter.getName());
-				gameObject.transform.SetParent(mCharacter.getTransform(), false);
-				gameObject.transform.localPosition = Vector3.forward * 0.5f + Vector3.up;
+				sparksObject.transform.SetParent(mCharacter.getTransform(), false);
+				sparksObject.transform.localPosition = Vector3.forward * 0.5f + Vector3.up;
 			}
 			mSparks.setEmissionEnabled(false);
 		}
@@ -136,7 +136,7 @@ namespace Planetbase
 					// Turns in place at up to 2π radians per second before stepping. Each step is
 					// capped at MoveSpeed times timeStep and at the remaining distance: 0.4 units
 					// at timeStep 0.1, or 0.3 when only 0.3 remain.
-					if(Vector3.Dot(mCharacter.getDirection(), direction) < 0.9998476f) // 1 degree
+					if(Vector3.Dot(mCharacter.getDirection(), direction) < MathUtil.Cos1) // 1 degree
 					{
 						mCharacter.setDirection(Vector3.RotateTowards(mCharacter.getDirection(), direction, timeStep * 2.0f * Mathf.PI, 1.0f));
 					}
@@ -159,10 +159,10 @@ namespace Planetbase
 					mSparks.setEmissionEnabled(false);
 					mCharacter.playAnimation(new CharacterAnimation(CharacterAnimationType.Walk), WrapMode.Loop, CharacterAnimation.PlayMode.CrossFade);
 
-					if(mSoundId != -1)
+					if(mSoundId != AudioSlot.InvalidId)
 					{
 						Singleton<AudioPlayer>.getInstance().stopSound(mSoundId);
-						mSoundId = -1;
+						mSoundId = AudioSlot.InvalidId;
 					}
 				}
 

@@ -61,12 +61,12 @@ namespace Planetbase
 		{
 			if(character.hasStatusFlag(Character.StatusFlagArmed) && (this == character.getFirstInteraction()))
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(ResourceList.getInstance().Particles.Gun);
+				GameObject particles = UnityEngine.Object.Instantiate<GameObject>(ResourceList.getInstance().Particles.Gun);
 
 				Transform anchor = character.getProp().findTaggedObject("AnchorPoint").transform;
-				gameObject.transform.SetParent(anchor, false);
-				gameObject.name = "Gun Particles";
-				return gameObject;
+				particles.transform.SetParent(anchor, false);
+				particles.name = "Gun Particles";
+				return particles;
 			}
 
 			return null;
@@ -80,7 +80,7 @@ namespace Planetbase
 			Character targetCharacter = mSelectable as Character;
 
 			float distance = (mCharacter.getPosition() - targetCharacter.getPosition()).magnitude;
-			if(distance > 10.0f)
+			if(distance > GameplayConstants.GunRange)
 			{
 				// Quit the attack if too far away
 				return true;
@@ -171,7 +171,7 @@ namespace Planetbase
 					if(characterB.decayIndicator(CharacterIndicator.Health, UnityEngine.Random.Range(timeStep * 0.1f, timeStep * 0.2f) * engineerModifier))
 						return true;
 				}
-				else if(distance < 1.5f)
+				else if(distance < GameplayConstants.FightRange)
 				{
 					characterB.setCondition(TypeList<ConditionType, ConditionTypeList>.find<ConditionCombatWounds>());
 					if(characterB.decayIndicator(CharacterIndicator.Health, UnityEngine.Random.Range(timeStep * 0.05f, timeStep * 0.1f)))
@@ -221,7 +221,7 @@ namespace Planetbase
 				if(target != null)
 				{
 					float distance = (mCharacter.getPosition() - target.getPosition()).magnitude;
-					if(distance < 1.5f)
+					if(distance < GameplayConstants.FightRange)
 					{
 						animations.Add(new CharacterAnimation(CharacterAnimationType.Fight));
 					}

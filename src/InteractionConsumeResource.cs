@@ -106,7 +106,7 @@ namespace Planetbase
                 // This spreads a total bonus of 0.025 over the consumption time. For example, a 10
                 // s consumption time and a 0.5 s step add 0.00125 per step, or 0.025 across the
                 // full 10 s.
-                float moraleStatusAmount = timeStep * 0.025f / totalConsumptionTime;
+                float moraleStatusAmount = timeStep * GameplayConstants.VariedMealMoraleRecovery / totalConsumptionTime;
                 mCharacter.restoreStatus(CharacterIndicator.Morale, moraleStatusAmount);
             }
 

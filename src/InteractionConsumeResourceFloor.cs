@@ -66,10 +66,10 @@ namespace Planetbase
 						if(mCharacter.restoreStatus(consumedResourceType.getStatusRecovery(), amountPerTimestep) || (mTime > consumedResourceType.getConsumptionTime()))
 						{
 							// If character is having a meal, call events.
-							ResourceSubtype type = mCharacter.getLoadedResource().getSubtype();
-							if(ResourceType.isMealSubtype(type))
+							ResourceSubtype subtype = mCharacter.getLoadedResource().getSubtype();
+							if(ResourceType.isMealSubtype(subtype))
 							{
-								mCharacter.onMealEaten(type);
+								mCharacter.onMealEaten(subtype);
 							}
 
 							mCharacter.destroyResource();

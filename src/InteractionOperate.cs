@@ -21,7 +21,7 @@ namespace Planetbase
             }
 
             // Maximum work time
-            if (mTime > 65.0f)
+            if (mTime > GameplayConstants.MaxWorkingTime)
             {
                 return true;
             }

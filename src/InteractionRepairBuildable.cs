@@ -77,13 +77,13 @@ namespace Planetbase
 
             // mSoundId of -1 means no loop is playing, so the loop starts once rather than on
             // every step.
-            if (mCharacter.hasFlag(Specialization.FlagBuilder) && mSoundId == -1)
+            if (mCharacter.hasFlag(Specialization.FlagBuilder) && mSoundId == AudioSlot.InvalidId)
             {
                 mSoundId = mSelectable.playSoundLoop(SoundList.getInstance().ConstructionRepair);
             }
 
             // Maximum work time
-            if (mTime > 65.0f)
+            if (mTime > GameplayConstants.MaxWorkingTime)
             {
                 // Returning true ends the repair. One session lasts at most 65 s. Losing critical
                 // fitness stops at once, while losing ordinary fitness stops only after 19.5 s of
@@ -183,7 +183,7 @@ namespace Planetbase
         /// destroy.
         /// </summary>
         protected ParticleSystemData mSparks;
-        protected int mSoundId = -1;
+        protected int mSoundId = AudioSlot.InvalidId;
 
     }
 }

@@ -42,7 +42,7 @@ namespace Planetbase
 
             Character selectableCharacter = mSelectable as Character;
             // Example: a 0.5 s step adds 0.01, so 100 such steps add a total of 1.0.
-            if (selectableCharacter.restore(timeStep / 50.0f))
+            if (selectableCharacter.restore(timeStep / GameplayConstants.RestoreTime))
             {
                 // Drop any resource the character is carrying
                 if (mCharacter.isLoaded())

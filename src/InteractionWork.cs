@@ -37,7 +37,7 @@ namespace Planetbase
             else
             {
                 // Maximum work time
-                if (mTime > 65.0f)
+                if (mTime > GameplayConstants.MaxWorkingTime)
                 {
                     return true;
                 }
@@ -46,7 +46,7 @@ namespace Planetbase
 
 
             // Mining accidents does not occur before 30 minutes of game time.
-            if (construction.hasFlag(ModuleType.FlagMine) && Colony.getInstance().getGameTime() > 1800.0)
+            if (construction.hasFlag(ModuleType.FlagMine) && Colony.getInstance().getGameTime() > GameplayConstants.MiningTraumaGracePeriod)
             {
                 Human human = mCharacter as Human;
                 if (human != null)
@@ -54,7 +54,7 @@ namespace Planetbase
                     // Every 30 s of work time, one roll is made; the integer Random.Range excludes
                     // 40, so each roll is a 1-in-40 chance. A full 65 s session gives two rolls.
                     mRollDiceTime += timeStep;
-                    if (mRollDiceTime > 30.0f)
+                    if (mRollDiceTime > GameplayConstants.MiningAccidentPeriod)
                     {
                         mRollDiceTime = 0.0f;
                         if (Random.Range(0, 40) == 0)

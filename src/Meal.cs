@@ -22,8 +22,8 @@ namespace Planetbase
 			mSize = SmallResourceSize;
 			mValue = 5;
 			mStatusRecovery = CharacterIndicator.Nutrition;
-			mStatusRecoveryAmount = 0.4f;
-			mConsumptionTime = 30.0f;
+			mStatusRecoveryAmount = GameplayConstants.MealFoodRecovery;
+			mConsumptionTime = GameplayConstants.MealConsumptionTime;
 			mMerchantCategory = MerchantCategory.Food;
 			mFlags |= Flags.Decays | Flags.Tradeable;
 		}

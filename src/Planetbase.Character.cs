@@ -577,8 +577,7 @@ namespace Planetbase
 		{
 			Vector3 position = getPosition();
 
-			Vector3 targetPosition = mTarget.getPosition() - position;
-			float targetDistance   = targetPosition.magnitude;
+			float targetDistance = ( mTarget.getPosition() - position ).magnitude;
 
 			// Calculate path if not done so already.
 			if ( mNavigationPath == null )
@@ -705,7 +704,7 @@ namespace Planetbase
 			{
 				setRotation( Quaternion.RotateTowards( getRotation(), targetRotation.Value, 180.0f*timeStep ) );
 			}
-			else if ( directionToTarget.sqrMagnitude > 0.1f && Vector3.Dot( directionNormal, forward ) < 0.9961946f )    // 5 degrees, from 0.99619469809175
+			else if ( directionToTarget.sqrMagnitude > 0.1f && Vector3.Dot( directionNormal, forward ) < MathUtil.Cos5 )    // 5 degrees
 			{
 				// Disregard up.
 				Vector3 flatDirectionToTarget = directionToTarget;
@@ -1476,7 +1475,7 @@ namespace Planetbase
 			clearSigns();
 			updateSigns();
 
-			GameObjectExtensions.setLayerRecursive( mObject, mLocation != Location.Exterior ? 14 : 17 );
+			GameObjectExtensions.setLayerRecursive( mObject, mLocation != Location.Exterior ? Constants.LayerCharacters : Constants.LayerExteriorCharacters );
 		}
 
 		public bool isDead()
@@ -1963,7 +1962,7 @@ namespace Planetbase
 
 		public static void updateAll( float timeStep, int frameIndex )
 		{
-			const float gameTimeToRealTime = 64.0f;
+			const float gameTimeToRealTime = Definitions.TimeSlicingFrames;
 
 			float gameTimeStep = timeStep*gameTimeToRealTime;
 			int count = mCharacters.Count;
@@ -1977,7 +1976,7 @@ namespace Planetbase
 			{
 				Character character = mCharacters[i];
 
-				if ( !character.isDead() && ( character.getId() & 63 ) == frameIndex )
+				if ( !character.isDead() && ( character.getId() & Definitions.TimeSlicingMask ) == frameIndex )
 					character.tick( gameTimeStep );
 			}
 
@@ -2152,18 +2151,18 @@ namespace Planetbase
 
 		public static Character findNearestCharacter( Character excludeCharacter, Vector3 position )
 		{
-			float minDistance = float.MaxValue;
+			float minSqrDistance = float.MaxValue;
 			Character nearest = null;
 
 			foreach ( Character character in mCharacters )
 			{
 				if ( character != excludeCharacter )
 				{
-					float distance = ( position - character.getPosition() ).sqrMagnitude;
-					if ( distance < minDistance )
+					float sqrDistance = ( position - character.getPosition() ).sqrMagnitude;
+					if ( sqrDistance < minSqrDistance )
 					{
 						nearest = character;
-						minDistance = distance;
+						minSqrDistance = sqrDistance;
 					}
 				}
 			}

@@ -169,11 +169,11 @@ namespace Planetbase
 		/// </summary>
 		public static void updateAll(float timeStep, int frameIndex)
 		{
-			float tickTimeStep = timeStep * 64.0f;
+			float tickTimeStep = timeStep * Definitions.TimeSlicingFrames;
 			List<Resource> decayed = null;
 			foreach(Resource resource in mResources)
 			{
-				if((resource.mId & 63) == frameIndex && resource.mResourceType.hasFlag(ResourceType.Flags.Decays) && resource.isLoose())
+				if((resource.mId & Definitions.TimeSlicingMask) == frameIndex && resource.mResourceType.hasFlag(ResourceType.Flags.Decays) && resource.isLoose())
 				{
 					resource.mTime += tickTimeStep;
 					if(resource.mTime > GameplayConstants.ResourceDecayTime)
@@ -223,22 +223,22 @@ namespace Planetbase
 		{
 			Resource closest = null;
 			Resource closestInLocation = null;
-			float minDistance = float.MaxValue;
-			float minDistanceInLocation = float.MaxValue;
+			float minSqrDistance = float.MaxValue;
+			float minSqrDistanceInLocation = float.MaxValue;
 			foreach(Resource resource in mResources)
 			{
 				if(resource.mResourceType == resourceType && resource.isAvailable() && resource.getPotentialUserCount(character) == 0)
 				{
-					float distance = (resource.getPosition() - character.getPosition()).sqrMagnitude;
-					if(distance < minDistance)
+					float sqrDistance = (resource.getPosition() - character.getPosition()).sqrMagnitude;
+					if(sqrDistance < minSqrDistance)
 					{
 						closest = resource;
-						minDistance = distance;
+						minSqrDistance = sqrDistance;
 					}
-					if(resource.mLocation == location && distance < minDistanceInLocation)
+					if(resource.mLocation == location && sqrDistance < minSqrDistanceInLocation)
 					{
 						closestInLocation = resource;
-						minDistanceInLocation = distance;
+						minSqrDistanceInLocation = sqrDistance;
 					}
 				}
 			}
@@ -253,14 +253,14 @@ namespace Planetbase
 		public static Resource findNearest(Vector3 position, Resource excludedResource)
 		{
 			Resource closest = null;
-			float minDistance = float.MaxValue;
+			float minSqrDistance = float.MaxValue;
 			foreach(Resource resource in mResources)
 			{
-				float distance = (resource.getPosition() - position).sqrMagnitude;
-				if(distance < minDistance && resource != excludedResource && resource.mState != State.Loaded && resource.mContainer == null)
+				float sqrDistance = (resource.getPosition() - position).sqrMagnitude;
+				if(sqrDistance < minSqrDistance && resource != excludedResource && resource.mState != State.Loaded && resource.mContainer == null)
 				{
 					closest = resource;
-					minDistance = distance;
+					minSqrDistance = sqrDistance;
 				}
 			}
 			return closest;
@@ -270,14 +270,14 @@ namespace Planetbase
 		public static Resource findStorable(Character character)
 		{
 			Resource closest = null;
-			float minDistance = float.MaxValue;
+			float minSqrDistance = float.MaxValue;
 			foreach(Resource resource in mResources)
 			{
-				float distance = (resource.getPosition() - character.getPosition()).sqrMagnitude;
-				if(distance < minDistance && resource.mState == State.Idle && resource.isAvailable() && resource.getPotentialUserCount(character) == 0)
+				float sqrDistance = (resource.getPosition() - character.getPosition()).sqrMagnitude;
+				if(sqrDistance < minSqrDistance && resource.mState == State.Idle && resource.isAvailable() && resource.getPotentialUserCount(character) == 0)
 				{
 					closest = resource;
-					minDistance = distance;
+					minSqrDistance = sqrDistance;
 				}
 			}
 			return closest;
@@ -287,14 +287,14 @@ namespace Planetbase
 		public static Resource findTraded(Character character)
 		{
 			Resource closest = null;
-			float minDistance = float.MaxValue;
+			float minSqrDistance = float.MaxValue;
 			foreach(Resource resource in mResources)
 			{
-				float distance = (resource.getPosition() - character.getPosition()).sqrMagnitude;
-				if(distance < minDistance && resource.isTraded() && (resource.mState == State.Idle || resource.mState == State.Stored) && resource.getPotentialUserCount(character) == 0)
+				float sqrDistance = (resource.getPosition() - character.getPosition()).sqrMagnitude;
+				if(sqrDistance < minSqrDistance && resource.isTraded() && (resource.mState == State.Idle || resource.mState == State.Stored) && resource.getPotentialUserCount(character) == 0)
 				{
 					closest = resource;
-					minDistance = distance;
+					minSqrDistance = sqrDistance;
 				}
 			}
 			return closest;

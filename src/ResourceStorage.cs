@@ -41,14 +41,14 @@ namespace Planetbase
 		public StorageSlot findFreeSlot(Vector3 position)
 		{
 			StorageSlot closest = null;
-			float minDistance = float.MaxValue;
+			float minSqrDistance = float.MaxValue;
 			foreach(StorageSlot slot in mSlots)
 			{
-				float distance = (slot.getPosition() - position).sqrMagnitude;
-				if(slot.isSpaceAvailable() && distance < minDistance)
+				float sqrDistance = (slot.getPosition() - position).sqrMagnitude;
+				if(slot.isSpaceAvailable() && sqrDistance < minSqrDistance)
 				{
 					closest = slot;
-					minDistance = distance;
+					minSqrDistance = sqrDistance;
 				}
 			}
 			return closest;

@@ -402,8 +402,6 @@ namespace Planetbase
 					material.SetColor(ShaderProperty.EmissionColor, mColor);
 				}
 
-				var rigidbody = model.GetComponent<Rigidbody>();
-
 				model.disablePhysics();
 
 				if(mExteriorAnimationNames == null)

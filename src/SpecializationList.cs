@@ -55,14 +55,12 @@ namespace Planetbase
 
 		public static List<Specialization> getColonistSpecializations()
 		{
-			var instance = getInstance();
-			return instance.mColonistSpecializations;
+			return getInstance().mColonistSpecializations;
 		}
 
 		public static List<Specialization> getBotSpecializations()
 		{
-			var instance = getInstance();
-			return instance.mBotSpecializations;
+			return getInstance().mBotSpecializations;
 		}
 	}
 }

@@ -21,7 +21,7 @@ namespace Planetbase
 			this.addResourceProduction<Gun>();
 			this.mEmbeddedResourceCount = 3;
 			this.mPowerGeneration = -500;
-			this.mResourceProductionPeriod = 300;
+			this.mResourceProductionPeriod = GameplayConstants.GunProductionTime;
 
 			// Other properties.
 			this.mFlags = 9437224;

@@ -18,7 +18,7 @@ namespace Planetbase
 			this.mResourceConsumption.Add(ResourceTypeList.find<Starch>());
 			this.addResourceProduction<Bioplastic>();
 			this.mEmbeddedResourceCount = 3;
-			this.mResourceProductionPeriod = 100;
+			this.mResourceProductionPeriod = GameplayConstants.BioplasticProductionTime;
 			this.mPowerGeneration = -1000;
 			this.mFlags = 1572904;
 			this.mOperatorSpecialization = SpecializationList.find<Worker>();

@@ -16,7 +16,7 @@ namespace Planetbase
 
         public BlinkingLight(Vector3 localPosition, Color color, GameObject parent)
         {
-            mObject = (GameObject)GameObject.Instantiate(ResourceList.getInstance().PrefabBlinkingLight);
+            mObject = GameObject.Instantiate(ResourceList.getInstance().PrefabBlinkingLight);
             mObject.transform.parent = parent.transform;
             mObject.transform.localPosition = localPosition;
             mObject.name = "BlinkingLight";

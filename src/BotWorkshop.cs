@@ -21,7 +21,7 @@ namespace Planetbase
 			this.addBotProduction<Driller>();
 			this.mEmbeddedResourceCount = 3;
 			this.mPowerGeneration = -3000;
-			this.mResourceProductionPeriod = 420;
+			this.mResourceProductionPeriod = GameplayConstants.BotProductionTime;
 
 			// Other properties.
 			this.mFlags = 131112;

@@ -327,7 +327,7 @@ namespace Planetbase
         public virtual bool isSurvivable(Character character) { return false; }
         public virtual ResourceType getRepairResource() { return null; }
         public virtual float getRepairRadius() { return getRadius(); }
-        public virtual float getRepairTime() { return 60.0f; }
+        public virtual float getRepairTime() { return GameplayConstants.BuildableRepairTime; }
 
         /// <summary>
         /// Returns a point half a unit outside the object's radius on the line from currentPosition

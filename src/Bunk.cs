@@ -15,7 +15,7 @@ namespace Planetbase
 
 			// Recover energy over time.
 			this.mStatusRecoveryTimes = new float[(int)CharacterIndicator.Count];
-			this.mStatusRecoveryTimes[(int)CharacterIndicator.Sleep] = 300f;
+			this.mStatusRecoveryTimes[(int)CharacterIndicator.Sleep] = GameplayConstants.SleepRestoreTime;
 			this.mPrimaryStatusRecovery = CharacterIndicator.Sleep;
 			this.addUsageAnimation(CharacterAnimationType.Sleep);
 

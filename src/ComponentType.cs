@@ -81,7 +81,7 @@ namespace Planetbase {
     protected float mUsageCooldown = -1f;
     protected float mHeight = 2f;
     protected int mHoldResourceCount = 1;
-    protected float mRepairTime = 60f;
+    protected float mRepairTime = GameplayConstants.BuildableRepairTime;
 
     public ComponentType() {
     }
@@ -121,7 +121,7 @@ namespace Planetbase {
         }
       }
 
-      GameObject instance = UnityEngine.Object.Instantiate(mModel) as GameObject;
+      GameObject instance = UnityEngine.Object.Instantiate(mModel);
       instance.SetActive(true);
 
       return instance;
@@ -322,7 +322,7 @@ namespace Planetbase {
 
     protected static GameObject loadPrefabPath(string path) {
       GameObject prefab = ResourceUtil.loadPrefab(path);
-      GameObject instance = UnityEngine.Object.Instantiate(prefab) as GameObject;
+      GameObject instance = UnityEngine.Object.Instantiate(prefab);
       instance.calculateSmoothMeshRecursive();
       instance.SetActive(false);
 

@@ -56,9 +56,9 @@ namespace Planetbase
 			mLength = dir.magnitude;
 
 			int chunkCount = (int)(mLength / ModelLength) + 1;
-			float f = mLength / ((float)chunkCount * ModelLength);
-			float chunkLength = ModelLength * f;
-			float length2 = mLength * 0.5f;
+			float lengthScale = mLength / ((float)chunkCount * ModelLength);
+			float chunkLength = ModelLength * lengthScale;
+			float halfLength = mLength * 0.5f;
 
 			// Build corridors.
 			if (mConnectionType == ConnectionType.Regular)
@@ -76,12 +76,12 @@ namespace Planetbase
 					CombineInstance[] floorTiles = new CombineInstance[chunkCount];
 					for (int i = 0; i < chunkCount; ++i)
 					{
-						Vector3 tilePosition1 = new Vector3(0f, 0f, -length2 + chunkLength * 0.5f + chunkLength * i);
-						Vector3 tileScale = new Vector3(1f, 1f, f);
+						Vector3 tilePosition1 = new Vector3(0f, 0f, -halfLength + chunkLength * 0.5f + chunkLength * i);
+						Vector3 tileScale = new Vector3(1f, 1f, lengthScale);
 						floorTiles[i] = createCorridorTile(floorCorridorPrefabs[floorPrefabIndex], tilePosition1, Vector3.zero, tileScale);
 					}
 
-					mObjectFloor = createCorridorObject(floorTiles, opaqueMaterial, "DomeFloor", mModel, "PathFloor", 22);
+					mObjectFloor = createCorridorObject(floorTiles, opaqueMaterial, "DomeFloor", mModel, "PathFloor", Constants.LayerExteriorFloors);
 					mObjectFloor.GetComponent<Renderer>().shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
 
 					BoxCollider pathCollider = mObjectFloor.AddComponent<BoxCollider>();
@@ -112,22 +112,22 @@ namespace Planetbase
 					int iBase = 0;
 					for (int i = 0; i < chunkCount; ++i)
 					{
-						Vector3 tilePosition1 = new Vector3(0f, 0f, -length2 + chunkLength * 0.5f + chunkLength * i);
-						Vector3 tileScale = new Vector3(1f, 1f, f);
+						Vector3 tilePosition1 = new Vector3(0f, 0f, -halfLength + chunkLength * 0.5f + chunkLength * i);
+						Vector3 tileScale = new Vector3(1f, 1f, lengthScale);
 						floorTiles[i] = createCorridorTile(floorPrefab, tilePosition1, Vector3.zero, tileScale);
 						baseTiles[iBase++] = createCorridorTile(basePrefab, tilePosition1, Vector3.zero, tileScale);
 
 						if (i > 0)
 						{
-							Vector3 tilePosition2 = new Vector3(0f, 0f, -length2 + chunkLength * i);
+							Vector3 tilePosition2 = new Vector3(0f, 0f, -halfLength + chunkLength * i);
 							opaqueTiles[iOpaque++] = createCorridorTile(jointPrefab, tilePosition2, Vector3.zero, tileScale);
 							baseTiles[iBase++] = createCorridorTile(jointBasePrefab, tilePosition2, Vector3.zero, tileScale);
 						}
 					}
 
-					Vector3 control1 = new Vector3(0f, 180f, 0f);
-					Vector3 connectorPosition1 = new Vector3(0f, 0f, -(length2 - FloorHeight));
-					Vector3 connectorPosition2 = new Vector3(0f, 0f, (length2 - FloorHeight));
+					Vector3 connectorRotation1 = new Vector3(0f, 180f, 0f);
+					Vector3 connectorPosition1 = new Vector3(0f, 0f, -(halfLength - FloorHeight));
+					Vector3 connectorPosition2 = new Vector3(0f, 0f, (halfLength - FloorHeight));
 					if (module1.hasFlag(ModuleType.FlagCylindricalBase))
 					{
 						connectorPosition1.z += 0.24f;
@@ -136,25 +136,25 @@ namespace Planetbase
 					{
 						connectorPosition2.z -= 0.24f;
 					}
-					opaqueTiles[iOpaque++] = createCorridorTile(framePrefab, connectorPosition1, control1);
+					opaqueTiles[iOpaque++] = createCorridorTile(framePrefab, connectorPosition1, connectorRotation1);
 					opaqueTiles[iOpaque++] = createCorridorTile(framePrefab, connectorPosition2);
-					baseTiles[iBase++] = createCorridorTile(frameBasePrefab, connectorPosition1, control1);
+					baseTiles[iBase++] = createCorridorTile(frameBasePrefab, connectorPosition1, connectorRotation1);
 					baseTiles[iBase++] = createCorridorTile(frameBasePrefab, connectorPosition2);
 
-					Material floorMaterial = ResourceList.getInstance().Materials.CorridorOpaque;
+					Material opaqueMaterial = ResourceList.getInstance().Materials.CorridorOpaque;
 					Material baseMaterial = ResourceList.getInstance().Materials.CorridorBase;
 
 					// Create opaque objects.
-					mObjectFloor = createCorridorObject(floorTiles, baseMaterial, "DomeFloor", mModel, "CorridorFloor", 12);
+					mObjectFloor = createCorridorObject(floorTiles, baseMaterial, "DomeFloor", mModel, "CorridorFloor", Constants.LayerInteriorFloors);
 					mObjectFloor.GetComponent<Renderer>().shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
-					mObjectBase = createCorridorObject(baseTiles, baseMaterial, "DomeBase", mModel, "CorridorBase", 12);
-					mObjectOpaque = createCorridorObject(opaqueTiles, floorMaterial, "DomeOpaque", mModel, "CorridorOpaque", 11);
+					mObjectBase = createCorridorObject(baseTiles, baseMaterial, "DomeBase", mModel, "CorridorBase", Constants.LayerInteriorFloors);
+					mObjectOpaque = createCorridorObject(opaqueTiles, opaqueMaterial, "DomeOpaque", mModel, "CorridorOpaque", Constants.LayerConstructions);
 
 					// Setup corridor doors.
 					GameObject lockPrefab = resources.PrefabCorridorDoor;
-					mLocks[0] = createCorridorObject(lockPrefab, mModel, "Untagged", connectorPosition1, control1);
+					mLocks[0] = createCorridorObject(lockPrefab, mModel, "Untagged", connectorPosition1, connectorRotation1);
 					mLocks[1] = createCorridorObject(lockPrefab, mModel, "Untagged", connectorPosition2);
-					mFrames[0] = createCorridorObject(framePrefab, mModel, "Untagged", connectorPosition1, control1);
+					mFrames[0] = createCorridorObject(framePrefab, mModel, "Untagged", connectorPosition1, connectorRotation1);
 					mFrames[1] = createCorridorObject(framePrefab, mModel, "Untagged", connectorPosition2);
 
 					// Setup corridor floor collider.
@@ -164,7 +164,7 @@ namespace Planetbase
 
 					// Create translucent object.
 					mObjectTranslucent = createCorridorObject(translucentPrefab, mModel, "DomeTranslucent", Vector3.zero, Vector3.zero, new Vector3(1f, 1f, mLength / ModelLength));
-					Material translucentMaterial = UnityEngine.Object.Instantiate(ResourceList.getInstance().Materials.CorridorTranslucent) as Material;
+					Material translucentMaterial = UnityEngine.Object.Instantiate(ResourceList.getInstance().Materials.CorridorTranslucent);
 					Vector2 translucentScale = new Vector2(1f, chunkCount);
 					translucentMaterial.mainTextureScale = translucentScale;
 					translucentMaterial.SetTextureScale(ShaderProperty.NormalTexName, translucentScale);
@@ -198,7 +198,7 @@ namespace Planetbase
 			}
 			mObject.transform.position = midPos;
 
-			mOxygenIndicator.setValue(mLocation == Location.Exterior ? -1f : 0f);
+			mOxygenIndicator.setValue(mLocation == Location.Exterior ? Indicator.InvalidValue : 0f);
 
 			// If connection is interior, rotate the modules to blend.
 			if (mLocation == Location.Interior)
@@ -259,7 +259,7 @@ namespace Planetbase
 			Vector3 pos1p = new Vector3(pos1.x, 0f, pos1.z);
 			Vector3 pos2p = new Vector3(pos2.x, 0f, pos2.z);
 			float length = (pos1p - pos2p).magnitude;
-			float length2 = 0.5f * length;
+			float halfLength = 0.5f * length;
 			int chunkCount = Mathf.RoundToInt(length / ModelLength);
 			float chunkLength = length / (float)chunkCount;
 
@@ -271,8 +271,8 @@ namespace Planetbase
 			Vector3[] worldPoints = new Vector3[chunkCount + 1];
 			for (int i = 0; i <= chunkCount; ++i)
 			{
-				points[i] = new Vector3(0f, 0f, -length2 + i * chunkLength);
-				worldPoints[i] = refPosition + refDirection * (-length2 + i * chunkLength);
+				points[i] = new Vector3(0f, 0f, -halfLength + i * chunkLength);
+				worldPoints[i] = refPosition + refDirection * (-halfLength + i * chunkLength);
 			}
 
 			for (int i = 0; i < chunkCount; ++i)
@@ -286,11 +286,11 @@ namespace Planetbase
 			}
 
 			Material cableMaterial = ResourceList.getInstance().Materials.Cable;
-			mObjectFloor = createCorridorObject(cableChunks, cableMaterial, "DomeFloor", mModel, "Cable", 11);
+			mObjectFloor = createCorridorObject(cableChunks, cableMaterial, "DomeFloor", mModel, "Cable", Constants.LayerConstructions);
 			mObjectFloor.AddComponent<BoxCollider>();
 
 			Material cableBaseMaterial = ResourceList.getInstance().Materials.Cable;
-			mObjectBase = createCorridorObject(cableJoints, cableBaseMaterial, "DomeBase", mModel, "CableJoints", 11);
+			mObjectBase = createCorridorObject(cableJoints, cableBaseMaterial, "DomeBase", mModel, "CableJoints", Constants.LayerConstructions);
 		}
 
 		CombineInstance createCableJoint(GameObject prefab, Vector3 refPosition, Vector3 refDirection, Vector3 pos, Vector3 worldPos)
@@ -356,7 +356,7 @@ namespace Planetbase
 
 		GameObject createCorridorObject(GameObject prefab, GameObject parent, string tag, Vector3 localPosition, Vector3 localRotation = new Vector3(), Vector3 localScale = new Vector3())
 		{
-			GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
+			GameObject go = UnityEngine.Object.Instantiate(prefab);
 
 			go.transform.parent = parent.transform;
 			go.transform.localPosition = localPosition;
@@ -488,10 +488,10 @@ namespace Planetbase
 		{
 			float radius = module.getRadius();
 			float length1 = Mathf.Sqrt(radius * radius - connectionRadius * connectionRadius);
-			Vector3 tempPosition = connectionPosition - module.getPosition();
-			tempPosition.y = 0f;
-			tempPosition.Normalize();
-			return module.getPosition() + tempPosition * length1;
+			Vector3 direction = connectionPosition - module.getPosition();
+			direction.y = 0f;
+			direction.Normalize();
+			return module.getPosition() + direction * length1;
 		}
 
 		public override bool isAwaitingBuilder()
@@ -627,8 +627,7 @@ namespace Planetbase
 			if (dot > 0f && dot < mLength)
 			{
 				Vector3 segment = position1 + (forward * dot) - position;
-				float distanceToSegment = segment.magnitude;
-				return distanceToSegment;
+				return segment.magnitude;
 			}
 			else
 			{
@@ -801,18 +800,17 @@ namespace Planetbase
 		{
 			// Base it on which side is closest to the avatar.
 			Vector3 position = getPosition();
-			Vector3 forward = getTransform().right;
+			Vector3 right = getTransform().right;
 			float buildOffset = 0.75f;
 			float connectionRadius = getRadius();
-			Vector3 target1 = position + forward * (connectionRadius + buildOffset);
-			Vector3 target2 = position - forward * (connectionRadius + buildOffset);
-			Vector3 dist = target1 - currentPosition;
-			if (dist.sqrMagnitude < (target2 - currentPosition).sqrMagnitude)
+			Vector3 target1 = position + right * (connectionRadius + buildOffset);
+			Vector3 target2 = position - right * (connectionRadius + buildOffset);
+			if ((target1 - currentPosition).sqrMagnitude < (target2 - currentPosition).sqrMagnitude)
 			{
-				direction = -forward;
+				direction = -right;
 				return target1;
 			}
-			direction = forward;
+			direction = right;
 			return target2;
 		}
 
@@ -942,8 +940,8 @@ namespace Planetbase
 			{
 				foreach (RaycastHit hit in hits)
 				{
-					GameObject obj = hit.collider.gameObject.transform.root.gameObject;
-					if (obj != m1.getGameObject() && obj != m2.getGameObject())
+					GameObject rootObject = hit.collider.gameObject.transform.root.gameObject;
+					if (rootObject != m1.getGameObject() && rootObject != m2.getGameObject())
 					{
 						return false;
 					}

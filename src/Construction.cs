@@ -291,14 +291,14 @@ namespace Planetbase
 			if(mPowerGridIndicator != null && mGrid != null)
 			{
 				mPowerGridIndicator.setName(StringList.get("power_grid"));
-				mPowerGridIndicator.setValue((float)mGrid.getConsumption(GridResource.Power));
-				mPowerGridIndicator.setMax((float)mGrid.getGeneration(GridResource.Power));
+				mPowerGridIndicator.setValue(mGrid.getConsumption(GridResource.Power));
+				mPowerGridIndicator.setMax(mGrid.getGeneration(GridResource.Power));
 			}
 			if(mWaterGridIndicator != null && mGrid != null)
 			{
 				mWaterGridIndicator.setName(StringList.get("water_grid"));
-				mWaterGridIndicator.setValue((float)mGrid.getConsumption(GridResource.Water));
-				mWaterGridIndicator.setMax((float)mGrid.getGeneration(GridResource.Water));
+				mWaterGridIndicator.setValue(mGrid.getConsumption(GridResource.Water));
+				mWaterGridIndicator.setMax(mGrid.getGeneration(GridResource.Water));
 			}
 		}
 
@@ -961,15 +961,15 @@ namespace Planetbase
 			if(mState == BuildableState.Built && !isExtremelyDamaged())
 			{
 				float targetTopAlpha = mTargetTopAlpha;
-				Vector3 vector = CameraManager.getInstance().getPosition() - getPosition();
-				vector.y = 0.0f;
-				float offset = 90.0f;
+				Vector3 toCamera = CameraManager.getInstance().getPosition() - getPosition();
+				toCamera.y = 0.0f;
+				float renderDistance = Constants.RenderDomesDistance;
 				float factor = ExtraQualitySettings.getQualityLevelSettings().LayerDistanceFactor;
 				if(factor < 1.0f)
 				{
-					offset = offset * factor;
+					renderDistance = renderDistance * factor;
 				}
-				if(vector.sqrMagnitude > offset * offset)
+				if(toCamera.sqrMagnitude > renderDistance * renderDistance)
 				{
 					targetTopAlpha = 1.0f;
 				}
@@ -1322,10 +1322,10 @@ namespace Planetbase
 			if(mWaterDescriptionItem != null)
 			{
 				int generation = getWaterGeneration();
-				int level = getMaxWaterGeneration();
-				Texture2D icon = level > 0 ? ResourceList.StaticIcons.WaterGeneration : ResourceList.StaticIcons.WaterConsumption;
+				int maxGeneration = getMaxWaterGeneration();
+				Texture2D icon = maxGeneration > 0 ? ResourceList.StaticIcons.WaterGeneration : ResourceList.StaticIcons.WaterConsumption;
 				mWaterDescriptionItem.setIcon(icon);
-				if(level > 0)
+				if(maxGeneration > 0)
 				{
 					mWaterDescriptionItem.setText(Util.gridResourceToString(generation) + "/" + Util.gridResourceToString(getMaxWaterGeneration()));
 					mWaterDescriptionItem.setTooltip(StringList.get("tooltip_water_generation") + ": " + Util.gridResourceToString(generation));
@@ -1440,10 +1440,10 @@ namespace Planetbase
 		private Light createLight(float intensity)
 		{
 			EnvironmentManager environmentManager = Singleton<EnvironmentManager>.getInstance();
-			GameObject gameObject = new GameObject();
-			gameObject.transform.parent = mObject.transform;
-			gameObject.name = "Light";
-			Light light = gameObject.AddComponent<Light>();
+			GameObject lightObject = new GameObject();
+			lightObject.transform.parent = mObject.transform;
+			lightObject.name = "Light";
+			Light light = lightObject.AddComponent<Light>();
 			light.type = LightType.Point;
 			light.intensity = intensity;
 			light.renderMode = LightRenderMode.ForceVertex;
@@ -1615,18 +1615,18 @@ namespace Planetbase
 			if(!isTopOn())
 			{
 				int mComponentCount = mComponents.Count;
-				float distance2 = float.PositiveInfinity;
+				float closestDistance = float.PositiveInfinity;
 				ConstructionComponent selectedComponent = null;
 				for(int j = 0; j < mComponentCount; j++)
 				{
-					float distance3 = float.PositiveInfinity;
-					if(mComponents[j].selectionCast(ray, out distance3) && distance3 < distance2)
+					float componentDistance = float.PositiveInfinity;
+					if(mComponents[j].selectionCast(ray, out componentDistance) && componentDistance < closestDistance)
 					{
-						distance2 = distance3;
+						closestDistance = componentDistance;
 						selectedComponent = mComponents[j];
 					}
 				}
-				distance = distance2;
+				distance = closestDistance;
 				return selectedComponent;
 			}
 			distance = float.PositiveInfinity;
@@ -1659,14 +1659,14 @@ namespace Planetbase
 				Construction construction = mConstructions[i];
 				construction.update(timeStep, frameIndex);
 			}
-			float initiativeTimeStep = timeStep * 64.0f;
+			float initiativeTimeStep = timeStep * Definitions.TimeSlicingFrames;
 			for(int j = 0; j < count; ++j)
 			{
-				Construction construction2 = mConstructions[j];
+				Construction construction = mConstructions[j];
 				// each construction ticks once every 64 frames, spread by id
-				if((construction2.getId() & 63) == frameIndex)
+				if((construction.getId() & Definitions.TimeSlicingMask) == frameIndex)
 				{
-					construction2.tick(initiativeTimeStep);
+					construction.tick(initiativeTimeStep);
 				}
 			}
 		}
@@ -2020,7 +2020,7 @@ namespace Planetbase
 						float magnitude = (construction.getPosition() - character.getPosition()).magnitude;
 						if(construction.isHighPriority())
 						{
-							magnitude -= 100.0f;
+							magnitude -= GameplayConstants.HighPriorityDistanceOffset;
 						}
 
 						if(construction.mConditionIndicator.isExtremelyLow())

@@ -43,8 +43,8 @@ namespace Planetbase
         private DescriptionItem mWaterGenerationItem;
         private DescriptionItem mOwnedByDescriptionItem;
         private SoundDefinition mSound;
-        private int mSparksSoundId = -1;
-        private int mSoundId = -1;
+        private int mSparksSoundId = AudioSlot.InvalidId;
+        private int mSoundId = AudioSlot.InvalidId;
 
         /// <summary>
         /// Find a component
@@ -228,7 +228,7 @@ namespace Planetbase
                         float distance = (component.getPosition() - character.getPosition()).magnitude;
                         if (component.isHighPriority())
                         {
-                            distance -= 100;
+                            distance -= GameplayConstants.HighPriorityDistanceOffset;
                         }
                         if (component.mConditionIndicator.isExtremelyLow())
                         {
@@ -587,21 +587,21 @@ namespace Planetbase
             Vector3 localPosition = getParentConstruction().getTransform().InverseTransformPoint(getPosition());
             float offset = 1.0f;
             float margin = 0.25f;
-            float position = offset + margin;
+            float anchorOffset = offset + margin;
             GameObject anchor = new GameObject();
             anchor.name = "Auto Generated Anchor";
             Vector3 anchorPosition;
             if (Mathf.Abs(localPosition.x) < (offset * 2.0f))
             {
-                anchorPosition = new Vector3(-Mathf.Sign(localPosition.x) * position, 0.0f, 0.0f);
+                anchorPosition = new Vector3(-Mathf.Sign(localPosition.x) * anchorOffset, 0.0f, 0.0f);
             }
             else if (Mathf.Abs(localPosition.z) < (offset * 2.0f))
             {
-                anchorPosition = new Vector3(0.0f, 0.0f, -Mathf.Sign(localPosition.z) * position);
+                anchorPosition = new Vector3(0.0f, 0.0f, -Mathf.Sign(localPosition.z) * anchorOffset);
             }
             else
             {
-                anchorPosition = new Vector3(Mathf.Sign(localPosition.x) * position, 0.0f, Mathf.Sign(localPosition.z) * position);
+                anchorPosition = new Vector3(Mathf.Sign(localPosition.x) * anchorOffset, 0.0f, Mathf.Sign(localPosition.z) * anchorOffset);
             }
             anchor.tag = "AnchorPoint";
             anchor.transform.position = anchorPosition;
@@ -623,10 +623,10 @@ namespace Planetbase
 
         public List<ResourceType> getNeededResources()
         {
-            List<ResourceType> resourceType = mComponentType.getStoredResources();
-            if (resourceType != null)
+            List<ResourceType> storedResources = mComponentType.getStoredResources();
+            if (storedResources != null)
             {
-                return mResourceContainer.isSpaceAvailable() ? resourceType : null;
+                return mResourceContainer.isSpaceAvailable() ? storedResources : null;
             }
 
             List<ResourceType> resourceConsumption = mComponentType.getResourceConsumption();
@@ -713,8 +713,7 @@ namespace Planetbase
         {
             if (mResourceContainer != null)
             {
-                Resource resource = mResourceContainer.extract(resourceType);
-                return resource;
+                return mResourceContainer.extract(resourceType);
             }
             return null;
         }
@@ -880,7 +879,7 @@ namespace Planetbase
 
         public override void onPlaced()
         {
-            Material constructionMaterial = UnityEngine.Object.Instantiate(ResourceList.getInstance().Materials.ComponentUnderConstruction) as Material;
+            Material constructionMaterial = UnityEngine.Object.Instantiate(ResourceList.getInstance().Materials.ComponentUnderConstruction);
             constructionMaterial.mainTexture = mModel.getFirstMaterial().mainTexture;
             mModel.setMaterialRecursive(constructionMaterial, false);
             base.onPlaced();
@@ -892,7 +891,7 @@ namespace Planetbase
             if (immediate)
             {
                 mColor = color;
-                mModel.setColorRecursive(color, isBuilt() ? 32768 : -1);
+                mModel.setColorRecursive(color, isBuilt() ? Constants.LayerMaskComponents : -1);
             }
         }
 
@@ -972,9 +971,9 @@ namespace Planetbase
                 mTime += timeStep;
                 if (mTree != null)
                 {
-                    if (mTime < 120.0f)
+                    if (mTime < GameplayConstants.TreeGrowthTime)
                     {
-                        mTree.transform.localScale = Vector3.one * mTime / 120.0f;
+                        mTree.transform.localScale = Vector3.one * mTime / GameplayConstants.TreeGrowthTime;
                     }
                 }
             }
@@ -1071,7 +1070,7 @@ namespace Planetbase
         private void playSparksSound()
         {
             SoundDefinition sound = SoundList.getInstance().Sparks;
-            if (CameraManager.getInstance().isSoundInRange(sound, getPosition()) && mSparksSoundId == -1)
+            if (CameraManager.getInstance().isSoundInRange(sound, getPosition()) && mSparksSoundId == AudioSlot.InvalidId)
             {
                 mSparksSoundId = AudioPlayer.getInstance().playLoop(sound, this);
             }
@@ -1079,10 +1078,10 @@ namespace Planetbase
 
         private void stopSparksSound()
         {
-            if (mSparksSoundId != -1)
+            if (mSparksSoundId != AudioSlot.InvalidId)
             {
                 AudioPlayer.getInstance().stopSound(mSparksSoundId);
-                mSparksSoundId = -1;
+                mSparksSoundId = AudioSlot.InvalidId;
             }
         }
 
@@ -1102,7 +1101,7 @@ namespace Planetbase
                 {
                     mColor = mTargetColor;
                 }
-                mModel.setColorRecursive(mColor, 32768);
+                mModel.setColorRecursive(mColor, Constants.LayerMaskComponents);
             }
         }
 
@@ -1637,8 +1636,8 @@ namespace Planetbase
                     foreach (Vector2 resourcePosition in resourcePositions)
                     {
                         Vector3 worldPosition = constructionTransform.position + constructionTransform.right * resourcePosition.x + constructionTransform.forward * resourcePosition.y;
-                        float xzDistance = (componentPosition - worldPosition).magnitude;
-                        if (xzDistance < maxDistance)
+                        float distance = (componentPosition - worldPosition).magnitude;
+                        if (distance < maxDistance)
                         {
                             validPositions.Add(worldPosition);
                         }
@@ -1648,14 +1647,14 @@ namespace Planetbase
                         validPositions.Add(getPosition() + (getTransform().forward * 2.25f));
                     }
                     mNextProductionPosition = (mNextProductionPosition + 1) % validPositions.Count;
-                    Vector3 resourcePosition2 = validPositions[mNextProductionPosition];
+                    Vector3 productionPosition = validPositions[mNextProductionPosition];
                     Vector3 floorPosition;
-                    if (PhysicsUtil.findFloor(resourcePosition2, out floorPosition, 5120))
+                    if (PhysicsUtil.findFloor(productionPosition, out floorPosition, 5120))
                     {
                         float height = floorPosition.y - getPosition().y;
                         if (height < 2)
                         {
-                            Resource resource = Resource.create(resourceType, subtype, resourcePosition2, Location.Interior);
+                            Resource resource = Resource.create(resourceType, subtype, productionPosition, Location.Interior);
                             resource.setRotation(mObject.transform.rotation);
                             resource.drop(Resource.State.Idle);
                         }
@@ -1919,21 +1918,21 @@ namespace Planetbase
                         for (int i = 0; i < mParentConstruction.getComponentCount(); ++i)
                         {
                             ConstructionComponent component = mParentConstruction.getComponent(i);
-                            if (component.mSound == mSound && component.mSoundId != -1)
+                            if (component.mSound == mSound && component.mSoundId != AudioSlot.InvalidId)
                             {
                                 foundMySound = true;
                             }
                         }
-                        if (!foundMySound && mSoundId == -1)
+                        if (!foundMySound && mSoundId == AudioSlot.InvalidId)
                         {
                             mSoundId = AudioPlayer.getInstance().playLoop(mSound, this);
                         }
                     }
                 }
-                else if (mSoundId != -1)
+                else if (mSoundId != AudioSlot.InvalidId)
                 {
                     AudioPlayer.getInstance().fadeSound(mSoundId);
-                    mSoundId = -1;
+                    mSoundId = AudioSlot.InvalidId;
                 }
             }
         }

@@ -13,14 +13,14 @@ namespace Planetbase
 
 			// Recover comfort over time.
 			this.mStatusRecoveryTimes = new float[(int)CharacterIndicator.Count];
-			this.mStatusRecoveryTimes[(int)CharacterIndicator.Morale] = 360f;
+			this.mStatusRecoveryTimes[(int)CharacterIndicator.Morale] = GameplayConstants.DefaultMoraleRestoreTime;
 			this.mPrimaryStatusRecovery = CharacterIndicator.Morale;
 			this.addUsageAnimation(CharacterAnimationType.Idle);
 
 			// Other properties.
 			this.mMaxUsageTime = 10;
 			this.mUsageCooldown = 120;
-			this.mFlags = 16;
+			this.mFlags = FlagRelaxing;
 			this.mRadius = 0.5f;
 			this.initStrings();
 		}

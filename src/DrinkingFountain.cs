@@ -15,7 +15,7 @@ namespace Planetbase
 
 			// Recover hydration over time.
 			this.mStatusRecoveryTimes = new float[(int)CharacterIndicator.Count];
-			this.mStatusRecoveryTimes[(int)CharacterIndicator.Hydration] = 20f;
+			this.mStatusRecoveryTimes[(int)CharacterIndicator.Hydration] = GameplayConstants.DrinkingFountainWaterRecoveryTime;
 			this.mPrimaryStatusRecovery = CharacterIndicator.Hydration;
 
 			// Water generation.

@@ -119,8 +119,7 @@ namespace Planetbase
             int flags = builtOnly ? FlagBuiltOnly : 0;
             // Connectivity is judged by comparing counts: the walk from the first construction
             // must reach as many constructions as exist in total.
-            HashSet<Construction> grid = calculateGrid(Construction.getFirst(), null, flags);
-            return grid.Count == Construction.getCount();
+            return calculateGrid(Construction.getFirst(), null, flags).Count == Construction.getCount();
         }
 
         // Calculates grid from a starting construction. Uses breadth-first search algorithm.
@@ -311,14 +310,14 @@ namespace Planetbase
                     {
                         string text = StringList.get("message_structure_no_power", construction.getName());
                         Texture2D icon = ResourceList.StaticIcons.PowerConsumption;
-                        message = new Message(text, icon, construction, 2);
+                        message = new Message(text, icon, construction, Message.FlagPowerDown);
                         message.setCondensedMessage(Message.StructuresNoPower);
                     }
                     else
                     {
                         string text = StringList.get("message_structure_no_water", construction.getName());
                         Texture2D icon = ResourceList.StaticIcons.WaterConsumption;
-                        message = new Message(text, icon, construction, 1);
+                        message = new Message(text, icon, construction, Message.FlagWarning);
                         message.setCondensedMessage(Message.StructuresNoWater);
                     }
                     Singleton<MessageLog>.getInstance().addMessage(message);

@@ -18,7 +18,7 @@ namespace Planetbase
 			this.mResourceConsumption.Add(ResourceTypeList.find<Ore>());
 			this.addResourceProduction<Metal>();
 			this.mEmbeddedResourceCount = 3;
-			this.mResourceProductionPeriod = 120;
+			this.mResourceProductionPeriod = GameplayConstants.MetalProductionTime;
 			this.mPowerGeneration = -1000;
 			this.mFlags = 1572904;
 			this.mOperatorSpecialization = SpecializationList.find<Worker>();

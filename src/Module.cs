@@ -35,10 +35,10 @@ namespace Planetbase
         private bool                    mRotating                       = false;
         private GameObject              mLinkableModuleLines;
         private ResourceStorage         mResourceStorage;
-        private int                     mLaserSoundId                   = -1;
-        private int                     mAmbientSoundId                 = -1;
-        private int                     mTurnSoundId                    = -1;
-        private int                     mReleaseSoundId                 = -1;
+        private int                     mLaserSoundId                   = AudioSlot.InvalidId;
+        private int                     mAmbientSoundId                 = AudioSlot.InvalidId;
+        private int                     mTurnSoundId                    = AudioSlot.InvalidId;
+        private int                     mReleaseSoundId                 = AudioSlot.InvalidId;
         private BlinkingLight[]         mBlinkingLights;
         private Quaternion              mMobileRotation;
         private GameObject              mTargetMeteor                   = null;
@@ -106,7 +106,7 @@ namespace Planetbase
             mSizeIndex  = sizeIndex;
             createIndicators();
 
-            mOxygenIndicator.setValue( getLocation() == Location.Exterior ? -1.0f : 0.0f );
+            mOxygenIndicator.setValue( getLocation() == Location.Exterior ? Indicator.InvalidValue : 0.0f );
             
             if ( mModuleType.getWaterStorageCapacity( getSizeFactor() ) > 0 )
             {
@@ -294,7 +294,7 @@ namespace Planetbase
         {
             base.tick( timeStep );
 
-            if ( isBuilt() && mModuleType.getConditionDecayTime( mSizeIndex ) > 0.0f && mTimeBuilt > 2400.0 )
+            if ( isBuilt() && mModuleType.getConditionDecayTime( mSizeIndex ) > 0.0f && mTimeBuilt > GameplayConstants.ConditionDecayGracePeriod )
             {
                 if ( mEnabled && !anyInteractions() )
                 {
@@ -401,8 +401,7 @@ namespace Planetbase
         {
             if ( mModuleType.hasFlag( ModuleType.FlagNeedsWind ) )
             {
-                float windSpeed = base.getAnimationSpeed() * EnvironmentManager.getInstance().getWindIndicator().getValue();
-                return windSpeed;
+                return base.getAnimationSpeed() * EnvironmentManager.getInstance().getWindIndicator().getValue();
             }
             else
             {
@@ -633,15 +632,15 @@ namespace Planetbase
                 bool inRange = CameraManager.getInstance().isSoundInRange( mAmbientSound, getPosition() );
                 if ( inRange && isOperational() && (getMaxPowerGeneration() <= 0 || getPowerGeneration() > 0) )
                 {
-                    if ( mAmbientSoundId == -1 )
+                    if ( mAmbientSoundId == AudioSlot.InvalidId )
                     {
                         mAmbientSoundId = AudioPlayer.getInstance().playLoop( mAmbientSound, this );
                     }
                 }
-                else if ( mAmbientSoundId != -1 )
+                else if ( mAmbientSoundId != AudioSlot.InvalidId )
                 {
                     AudioPlayer.getInstance().fadeSound( mAmbientSoundId );
-                    mAmbientSoundId = -1;
+                    mAmbientSoundId = AudioSlot.InvalidId;
                 }
             }
         }
@@ -650,7 +649,7 @@ namespace Planetbase
         {
             if ( mRotating )
             {
-                if ( mTurnSoundId == -1 )
+                if ( mTurnSoundId == AudioSlot.InvalidId )
                 {
                     SoundDefinition turnLoop    = SoundList.getInstance().getModuleSound( mModuleType, ModuleAction.TurnLoop );
                     SoundDefinition turnStart   = SoundList.getInstance().getModuleSound( mModuleType, ModuleAction.TurnStart );
@@ -659,14 +658,14 @@ namespace Planetbase
                     mTurnSoundId = AudioPlayer.getInstance().playLoop( turnLoop, this );
                 }
             }
-            else if ( mTurnSoundId != -1 )
+            else if ( mTurnSoundId != AudioSlot.InvalidId )
             {
                 AudioPlayer.getInstance().stopSound( mTurnSoundId );
 
                 SoundDefinition turnEnd = SoundList.getInstance().getModuleSound( mModuleType, ModuleAction.TurnEnd );
                 AudioPlayer.getInstance().play( turnEnd, this );
 
-                mTurnSoundId = -1;
+                mTurnSoundId = AudioSlot.InvalidId;
             }
         }
 
@@ -677,16 +676,16 @@ namespace Planetbase
                 if ( (mGrid.getCollector( GridResource.Power ) == this && mGrid.getBalance( GridResource.Power ) < 0) ||
                      (mGrid.getCollector( GridResource.Water ) == this && mGrid.getBalance( GridResource.Water ) < 0) )
                 {
-                    if ( mReleaseSoundId == -1 )
+                    if ( mReleaseSoundId == AudioSlot.InvalidId )
                     {
                         SoundDefinition releaseLoop = SoundList.getInstance().getModuleSound( mModuleType, ModuleAction.Release );
                         mReleaseSoundId = AudioPlayer.getInstance().playLoop( releaseLoop, this );
                     }
                 }
-                else if ( mReleaseSoundId != -1 )
+                else if ( mReleaseSoundId != AudioSlot.InvalidId )
                 {
                     AudioPlayer.getInstance().stopSound( mReleaseSoundId );
-                    mReleaseSoundId = -1;
+                    mReleaseSoundId = AudioSlot.InvalidId;
                 }
             }
         }
@@ -705,14 +704,14 @@ namespace Planetbase
                     {
                         GameObject.Destroy( mLaserLine );
                         AudioPlayer.getInstance().stopSound( mLaserSoundId );
-                        mLaserSoundId = -1;
+                        mLaserSoundId = AudioSlot.InvalidId;
                         mLaserLine = null;
                     }
 
                     // lTurretHead realign with terrain's normal and reset position to default
                     if ( !mLaserChargeIndicator.isMaxedOut() )
                     {
-                        mLaserChargeIndicator.increase( timeStep / 120);
+                        mLaserChargeIndicator.increase( timeStep / GameplayConstants.LaserRechargeTime);
 
                         // Reset rotation
                         Vector3 lCurrentEulerAngles = lTurretHead.transform.rotation.eulerAngles;
@@ -728,7 +727,7 @@ namespace Planetbase
                         Vector3 lDestinationHorizon = new Vector3( lDestination.x, 0.0f, lDestination.z ).normalized;
                         Vector3 lNormalUp           = ( lDestinationHorizon + Vector3.up ).normalized;
                         
-                        if ( Vector3.Dot( lDestination, lNormalUp ) < 0.9961946f )
+                        if ( Vector3.Dot( lDestination, lNormalUp ) < MathUtil.Cos5 )
                         {
                             lTurretHead.transform.forward = Vector3.RotateTowards( lDestination, lNormalUp, 0.03f, 2.0f);
                         }
@@ -742,7 +741,7 @@ namespace Planetbase
                     lTurretHead.transform.forward   = Vector3.RotateTowards( lTurretHead.transform.forward, lDirection, 0.3f, 2.0f );
 
                     GameObject  lAnchorPoint    = mModel.findTaggedObject( "AnchorPoint" );
-                    if ( Vector3.Dot( lTurretHead.transform.forward, lDirection ) > 0.9998476f && mLaserLine == null )
+                    if ( Vector3.Dot( lTurretHead.transform.forward, lDirection ) > MathUtil.Cos1 && mLaserLine == null )
                     {
                         // Laser Turret lined up with the target
                         Vector3     lHeadPosition   = lAnchorPoint.transform.position;
@@ -768,7 +767,7 @@ namespace Planetbase
 
                     mTargetMeteor.GetComponent<MeteorBehaviour>().laserHit( this, timeStep );
 
-                    if ( mLaserChargeIndicator.decrease( timeStep / 4.0f ) )
+                    if ( mLaserChargeIndicator.decrease( timeStep / GameplayConstants.LaserDepletionTime ) )
                     {
                         this.setTargetMeteor( null );
                     }
@@ -1168,7 +1167,7 @@ namespace Planetbase
             return true;
         }
 
-        private bool isHittingComponent( Vector3 position )
+        private bool isClearOfComponents( Vector3 position )
         {
             for ( int i = 0; i < mComponents.Count; ++i )
             {
@@ -1428,10 +1427,10 @@ namespace Planetbase
                 mSurveyorComponent.removeSurveyedModule( this );
             }
 
-            if ( mLaserSoundId != -1 )
+            if ( mLaserSoundId != AudioSlot.InvalidId )
             {
                 AudioPlayer.getInstance().stopSound( mLaserSoundId );
-                mLaserSoundId = -1;
+                mLaserSoundId = AudioSlot.InvalidId;
             }
         }
 
@@ -1617,7 +1616,7 @@ namespace Planetbase
         public Module getLinkedModule( int i )
         {
             Connection connection = (Connection) mLinks[ i ];
-            if ( (Module) connection.getModule1() == this )
+            if ( connection.getModule1() == this )
             {
                 return connection.getModule2();
             }
@@ -1675,7 +1674,7 @@ namespace Planetbase
 
                 Character character     = mInteractions[ 0 ].getCharacter();
                 float interactionBoost  = 0.5f + getInteractionCount() * 0.5f;
-                if ( mProductionProgressIndicator.increase( timeStep * character.getWorkSpeed() * interactionBoost / 150.0f ) )
+                if ( mProductionProgressIndicator.increase( timeStep * character.getWorkSpeed() * interactionBoost / GameplayConstants.MiningTime ) )
                 {
                     mProductionProgressIndicator.setValue( 0.0f );
 
@@ -1867,7 +1866,7 @@ namespace Planetbase
 
             // Check distance from center (of map, not colony which will move)
             position.y = 0.0f;
-            Vector2 mapCenter = new Vector2( 2000.0f, 2000.0f ) * 0.5f;
+            Vector2 mapCenter = new Vector2( GameplayConstants.TerrainSize, GameplayConstants.TerrainSize ) * 0.5f;
             float distance = (mapCenter - new Vector2( position.x, position.z )).magnitude;
             if ( distance > 375.0f )
             {
@@ -1923,7 +1922,7 @@ namespace Planetbase
                 Vector3 orePosition = project.normalized;
 
                 // If the mine is not facing within 30 degrees of the slope direction, face it that way
-                if ( Vector3.Dot( mObject.transform.forward, orePosition ) < 0.8660254f /* cos 30 deg */ )
+                if ( Vector3.Dot( mObject.transform.forward, orePosition ) < MathUtil.Cos30 /* cos 30 deg */ )
                 {
                     mObject.transform.forward = orePosition;
                 }
@@ -1959,7 +1958,7 @@ namespace Planetbase
                 for (int i = 0; i < amountCount2; ++i)
                 {
                     ResourceAmount resourceAmount = resourceAmounts.get(i);
-                    resourceAmount.setAmount(Mathf.CeilToInt(resourceAmount.getAmount() * 0.8f));
+                    resourceAmount.setAmount(Mathf.CeilToInt(resourceAmount.getAmount() * GameplayConstants.ConstructionRecycleRatio));
                 }
             }
 
@@ -2252,7 +2251,7 @@ namespace Planetbase
                 if ( anchorPoint != null )
                 {
                     // Is access position hitting another component?
-                    if ( !isHittingComponent( anchorPoint.position ) )
+                    if ( !isClearOfComponents( anchorPoint.position ) )
                     {
                         return false;
                     }
@@ -2572,8 +2571,7 @@ namespace Planetbase
                 direction               = buildTask.getBuildDirection( direction );
 
                 // Target should be in front of building object, considering object size
-                Vector3 objectPosition  = buildTask.getPosition() - direction * (buildTask.getExtents().z + 0.75f);
-                return objectPosition;
+                return buildTask.getPosition() - direction * (buildTask.getExtents().z + 0.75f);
             }
             else
             {
@@ -2624,16 +2622,16 @@ namespace Planetbase
             }
         }
 
-        public static void linkModules( Module m1, Module m2, bool renderTops )
+        public static void linkModules( Module module1, Module module2, bool renderTops )
         {
-            if ( Connection.canLink( m1, m2 ) )
+            if ( Connection.canLink( module1, module2 ) )
             {
-                Connection link = Connection.create( m1, m2 );
+                Connection link = Connection.create( module1, module2 );
                 link.onUserPlaced();
                 link.setRenderTop( renderTops );
 
-                m1.recycleLinkComponents();
-                m2.recycleLinkComponents();
+                module1.recycleLinkComponents();
+                module2.recycleLinkComponents();
             }
         }
 

@@ -28,7 +28,7 @@ namespace Planetbase
 
         public override int getPriority()
         {
-            return ModuleAction != 0 ? 140 : 150;
+            return ModuleAction != 0 ? SoundList.ModulePriority : SoundList.ModuleAmbientPriority;
         }
 
         public override bool is3D()

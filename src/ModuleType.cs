@@ -98,17 +98,17 @@ namespace Planetbase
 				Debug.LogError("Trying to create " + getName() + " of size " + sizeIndex + " and min is " + mMinSize);
 			}
 
-			GameObject gm = null;
+			GameObject model = null;
 			if(mModels[sizeIndex] == null)
 			{
 				Debug.LogError("Model for " + GetType().Name + sizeIndex + " is NULL");
 			}
 
-			gm = (GameObject)GameObject.Instantiate(mModels[sizeIndex]);
-			gm.name = "Module Model";
-			gm.SetActive(true);
+			model = GameObject.Instantiate(mModels[sizeIndex]);
+			model.name = "Module Model";
+			model.SetActive(true);
 
-			return gm;
+			return model;
 		}
 
 		public virtual bool isExterior()
@@ -210,20 +210,19 @@ namespace Planetbase
 		protected Texture2D loadIcon()
 		{
 			string iconName = "Modules/icon_"+Util.camelCaseToLowercase(GetType().Name.Replace("ModuleType", string.Empty));
-			var colored = ResourceUtil.loadIconColor(iconName);
-			return colored;
+			return ResourceUtil.loadIconColor(iconName);
 		}
 
-		public float getConditionDecayTime(int mSizeIndex)
+		public float getConditionDecayTime(int sizeIndex)
 		{
-			float mod = mCondicionDecayTime;
+			float decayTime = mCondicionDecayTime;
 
-			if (mSizeIndex == 0)
-				mod *= 1.5f;
-			else if (mSizeIndex == 1)
-				mod *= 1.25f;
+			if (sizeIndex == 0)
+				decayTime *= 1.5f;
+			else if (sizeIndex == 1)
+				decayTime *= 1.25f;
 
-			return mod;
+			return decayTime;
 		}
 
 		public ModuleType.LayoutType getLayoutType() { return mLayoutType; }

@@ -49,47 +49,47 @@ namespace Planetbase
 			mResourcePositions = new System.Collections.Generic.List<Vector2>[5];
 
             {
-                System.Collections.Generic.List<Vector2> position = new System.Collections.Generic.List<Vector2>();
+                System.Collections.Generic.List<Vector2> positions = new System.Collections.Generic.List<Vector2>();
                 // Size 1 passes the offsets (1.25, 3.25) and (3.25, 1.25) through
                 // addQuadrantPositions.
-                ModuleType.addQuadrantPositions(position, padBoundary, stride);
-                ModuleType.addQuadrantPositions(position, stride, padBoundary);
-                mResourcePositions[1] = position;
+                ModuleType.addQuadrantPositions(positions, padBoundary, stride);
+                ModuleType.addQuadrantPositions(positions, stride, padBoundary);
+                mResourcePositions[1] = positions;
             }
 
 			{
-                System.Collections.Generic.List<Vector2> position = new System.Collections.Generic.List<Vector2>();
+                System.Collections.Generic.List<Vector2> positions = new System.Collections.Generic.List<Vector2>();
                 // Size 2 uses the offsets (3.25, 3.25), (3.25, 4.25) and (4.25, 3.25).
-                ModuleType.addQuadrantPositions(position, stride, stride);
-                ModuleType.addQuadrantPositions(position, stride, stride + space);
-                ModuleType.addQuadrantPositions(position, stride + space, stride);
-                mResourcePositions[2] = position;
+                ModuleType.addQuadrantPositions(positions, stride, stride);
+                ModuleType.addQuadrantPositions(positions, stride, stride + space);
+                ModuleType.addQuadrantPositions(positions, stride + space, stride);
+                mResourcePositions[2] = positions;
 			}
 
             // stride2 is 3.25 + 2 + 0.1 = 5.35, the outer offset for sizes 3 and 4.
             float stride2 = stride + size2 + 0.1f;
 
             {
-                System.Collections.Generic.List<Vector2> position = new System.Collections.Generic.List<Vector2>();
+                System.Collections.Generic.List<Vector2> positions = new System.Collections.Generic.List<Vector2>();
                 // Size 3 uses the offsets (3.25, 5.35), (4.25, 5.35), (5.35, 3.25) and (5.35,
                 // 4.25).
-                ModuleType.addQuadrantPositions(position, stride, stride2);
-                ModuleType.addQuadrantPositions(position, stride + space, stride2);
-                ModuleType.addQuadrantPositions(position, stride2, stride);
-                ModuleType.addQuadrantPositions(position, stride2, stride + space);
-                mResourcePositions[3] = position;
+                ModuleType.addQuadrantPositions(positions, stride, stride2);
+                ModuleType.addQuadrantPositions(positions, stride + space, stride2);
+                ModuleType.addQuadrantPositions(positions, stride2, stride);
+                ModuleType.addQuadrantPositions(positions, stride2, stride + space);
+                mResourcePositions[3] = positions;
             }
 			
 			{
-                System.Collections.Generic.List<Vector2> position = new System.Collections.Generic.List<Vector2>();
+                System.Collections.Generic.List<Vector2> positions = new System.Collections.Generic.List<Vector2>();
                 // Size 4 keeps the size 3 offsets and adds (3.25, 6.35) and (6.35, 3.25).
-                ModuleType.addQuadrantPositions(position, stride, stride2);
-                ModuleType.addQuadrantPositions(position, stride, stride2 + space);
-                ModuleType.addQuadrantPositions(position, stride + space, stride2);
-                ModuleType.addQuadrantPositions(position, stride2, stride);
-                ModuleType.addQuadrantPositions(position, stride2, stride + space);
-                ModuleType.addQuadrantPositions(position, stride2 + space, stride);
-                mResourcePositions[4] = position;
+                ModuleType.addQuadrantPositions(positions, stride, stride2);
+                ModuleType.addQuadrantPositions(positions, stride, stride2 + space);
+                ModuleType.addQuadrantPositions(positions, stride + space, stride2);
+                ModuleType.addQuadrantPositions(positions, stride2, stride);
+                ModuleType.addQuadrantPositions(positions, stride2, stride + space);
+                ModuleType.addQuadrantPositions(positions, stride2 + space, stride);
+                mResourcePositions[4] = positions;
             }
             mRequiredStructure.set<ModuleTypeOxygenGenerator>();
 			// One base cost for each size index from 0 through 4, so size 4 costs 10.

@@ -10,7 +10,7 @@ namespace Planetbase
 			this.mMinSize = 0;
 			this.mMaxSize = 1;
 			this.mOxygenGeneration = 20;
-			this.mFlags = 16;
+			this.mFlags = ModuleType.FlagDome;
 			this.mLayoutType = ModuleType.LayoutType.Circular;
 			this.initStrings ();
 		}

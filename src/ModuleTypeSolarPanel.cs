@@ -20,8 +20,8 @@ namespace Planetbase
             mExtraSize = 4;
             mExtraSizeTech = TypeList<Tech, TechList>.find<TechColossalPanel>();
             mHeight = 1.5f;
-            mCondicionDecayTime = 2400.0f;
-            mFlags = 128;
+            mCondicionDecayTime = GameplayConstants.SolarPanelConditionDecayTime;
+            mFlags = FlagNeedsLight;
             mRepairResource = TypeList<ResourceType, ResourceTypeList>.find<Spares>();
             mExteriorNavRadius = 2.0f;
             

@@ -18,7 +18,7 @@ namespace Planetbase
 
             mHeight = 2.0f;
 
-            mCondicionDecayTime = 3300.0f;
+            mCondicionDecayTime = GameplayConstants.WindTurbineConditionDecayTime;
 
             mFlags = 65600;
 

@@ -6,9 +6,9 @@ namespace Planetbase
 	/// </summary>
 	public class ProductAmount
 	{
-		public ProductAmount(Product resourceType, int amount)
+		public ProductAmount(Product product, int amount)
 		{
-			mProduct = resourceType;
+			mProduct = product;
 			mAmount  = amount;
 		}
 

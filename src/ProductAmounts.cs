@@ -40,11 +40,11 @@ namespace Planetbase
 
 		public void add(Product product, int amount = 1)
 		{
-			ProductAmount container = null;
-			string        key       = product.getId();
-			if(mProductAmounts.TryGetValue(key, out container))
+			ProductAmount productAmount = null;
+			string        key           = product.getId();
+			if(mProductAmounts.TryGetValue(key, out productAmount))
 			{
-				container.setAmount(container.getAmount() + amount);
+				productAmount.setAmount(productAmount.getAmount() + amount);
 			}
 			else
 			{
@@ -65,14 +65,14 @@ namespace Planetbase
 
 		public void remove(Product product, int amount = 1)
 		{
-			ProductAmount container = null;
-			string        key       = product.getId();
-			if(mProductAmounts.TryGetValue(key, out container))
+			ProductAmount productAmount = null;
+			string        key           = product.getId();
+			if(mProductAmounts.TryGetValue(key, out productAmount))
 			{
-				int result = container.getAmount() - amount;
+				int result = productAmount.getAmount() - amount;
 				if(result > 0)
 				{
-					container.setAmount(result);
+					productAmount.setAmount(result);
 				}
 				else
 				{
@@ -84,9 +84,9 @@ namespace Planetbase
 		public int getValue()
 		{
 			int productsValue = 0;
-			foreach(ProductAmount resourceAmount in mProductAmounts.Values)
+			foreach(ProductAmount productAmount in mProductAmounts.Values)
 			{
-				productsValue += resourceAmount.getProduct().getValue() * resourceAmount.getAmount();
+				productsValue += productAmount.getProduct().getValue() * productAmount.getAmount();
 			}
 
 			return productsValue;
@@ -100,9 +100,9 @@ namespace Planetbase
 		public int getCargoSpace()
 		{
 			int result = 0;
-			foreach(ProductAmount resourceAmount in mProductAmounts.Values)
+			foreach(ProductAmount productAmount in mProductAmounts.Values)
 			{
-				result += resourceAmount.getProduct().getCargoSpace() * resourceAmount.getAmount();
+				result += productAmount.getProduct().getCargoSpace() * productAmount.getAmount();
 			}
 
 			return result;
@@ -111,9 +111,9 @@ namespace Planetbase
 		public int getTotalAmount()
 		{
 			int result = 0;
-			foreach(ProductAmount resourceAmount in mProductAmounts.Values)
+			foreach(ProductAmount productAmount in mProductAmounts.Values)
 			{
-				result += resourceAmount.getAmount();
+				result += productAmount.getAmount();
 			}
 
 			return result;
@@ -132,9 +132,9 @@ namespace Planetbase
 		{
 			XmlNode node = Serialization.createNode(parent, name);
 			Serialization.serializeString(node, "name", mName);
-			foreach(ProductAmount container in mProductAmounts.Values)
+			foreach(ProductAmount productAmount in mProductAmounts.Values)
 			{
-				container.serialize(node, "product-amount");
+				productAmount.serialize(node, "product-amount");
 			}
 		}
 
@@ -145,9 +145,9 @@ namespace Planetbase
 			{
 				if(child.Name == "product-amount")
 				{
-					ProductAmount container = new ProductAmount();
-					container.deserialize(child);
-					add(container.getProduct(), container.getAmount());
+					ProductAmount productAmount = new ProductAmount();
+					productAmount.deserialize(child);
+					add(productAmount.getProduct(), productAmount.getAmount());
 				}
 			}
 		}

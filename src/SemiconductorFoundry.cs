@@ -21,7 +21,7 @@ namespace Planetbase
 			this.addResourceProduction<Semiconductors>();
 			this.mEmbeddedResourceCount = 2;
 			this.mPowerGeneration = -500;
-			this.mResourceProductionPeriod = 300;
+			this.mResourceProductionPeriod = GameplayConstants.SemiconductorProductionTime;
 
 			// Other properties.
 			this.mFlags = 1048616;

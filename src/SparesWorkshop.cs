@@ -21,7 +21,7 @@ namespace Planetbase
 			this.addResourceProduction<Spares>();
 			this.mEmbeddedResourceCount = 2;
 			this.mPowerGeneration = -500;
-			this.mResourceProductionPeriod = 120;
+			this.mResourceProductionPeriod = GameplayConstants.SparesProductionTime;
 
 			// Other properties.
 			this.mFlags = 9437224;

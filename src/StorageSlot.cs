@@ -94,8 +94,7 @@ namespace Planetbase
             {
                 if (child.Name == "resource")
                 {
-                    Resource resource = Resource.create(child);
-                    addResource(resource);
+                    addResource(Resource.create(child));
                 }
             }
         }

@@ -16,7 +16,7 @@ namespace Planetbase
 
 			// Recover comfort over time.
 			this.mStatusRecoveryTimes = new float[(int)CharacterIndicator.Count];
-			this.mStatusRecoveryTimes[(int)CharacterIndicator.Morale] = 360f;
+			this.mStatusRecoveryTimes[(int)CharacterIndicator.Morale] = GameplayConstants.DefaultMoraleRestoreTime;
 			this.mPrimaryStatusRecovery = CharacterIndicator.Morale;
 			this.addUsageAnimation(CharacterAnimationType.Run);
 

@@ -136,10 +136,10 @@ namespace Planetbase
 				for(int x=-140; x<=140; x+=20)
 				{
 					Vector3 pos = startPos + new Vector3(x, 0.0f, z);
-					float h = getStartPosHeight(pos);
-					if(h < minHeightPosition.y)
+					float height = getStartPosHeight(pos);
+					if(height < minHeightPosition.y)
 					{
-						minHeightPosition = new Vector3(pos.x, h, pos.z);
+						minHeightPosition = new Vector3(pos.x, height, pos.z);
 					}
 				}
 			}
@@ -168,8 +168,7 @@ namespace Planetbase
 
 			if(PhysicsUtil.findFloor(thisPos + otherPos1, out pos1) && PhysicsUtil.findFloor(thisPos + otherPos2, out pos2) && PhysicsUtil.findFloor(thisPos + otherPos3, out pos3) && PhysicsUtil.findFloor(thisPos + otherPos4, out pos4) && PhysicsUtil.findFloor(thisPos + otherPos5, out pos5))
 			{
-				Vector3 pos = (pos1 + pos2 + pos3 + pos4 + pos5) * 0.2f;
-				return pos.y;
+				return ((pos1 + pos2 + pos3 + pos4 + pos5) * 0.2f).y;
 			}
 
 			Debug.LogWarning("Not hit while trying to find pos to spawn: " + thisPos);
@@ -826,12 +825,12 @@ namespace Planetbase
 			{
 				Vector3 selectedPos = Selection.getSelected().getPosition();
 				Vector3 linkPos = Selection.getLinkTarget().getPosition();
-				Vector3 diff = linkPos - selectedPos;
-				diff.y = 0.0f;
-				diff.Normalize();
+				Vector3 direction = linkPos - selectedPos;
+				direction.y = 0.0f;
+				direction.Normalize();
 
-				selectedPos += diff * Selection.getSelected().getRadius();
-				linkPos -= diff * Selection.getLinkTarget().getRadius();
+				selectedPos += direction * Selection.getSelected().getRadius();
+				linkPos -= direction * Selection.getLinkTarget().getRadius();
 
 				selectedPos = Camera.main.WorldToScreenPoint(selectedPos);
 				selectedPos.y = Screen.height - selectedPos.y;
@@ -1152,9 +1151,9 @@ namespace Planetbase
 			mPlacedComponent.playSound(SoundList.getInstance().ComponentPlace);
 
 			// If shift is down keep placing this component type
-			bool leftShift = Input.GetKey(KeyCode.LeftShift) || (Input.GetKey(KeyCode.RightShift));
+			bool shiftDown = Input.GetKey(KeyCode.LeftShift) || (Input.GetKey(KeyCode.RightShift));
 			ComponentType newComponentType = null;
-			if(leftShift && mPlacedComponent != null)
+			if(shiftDown && mPlacedComponent != null)
 			{
 				if(!inTutorial())
 				{
@@ -1503,10 +1502,10 @@ namespace Planetbase
 					Selectable selectable = Selection.getSelected();
 					if(selectable != null)
 					{
-						ResourceAmounts metalAmounts = Selection.getSelected().calculateRecycleAmounts();
-						if(metalAmounts != null && metalAmounts.getCount() > 0)
+						ResourceAmounts recycleAmounts = Selection.getSelected().calculateRecycleAmounts();
+						if(recycleAmounts != null && recycleAmounts.getCount() > 0)
 						{
-							mGameGui.setWindow(new GuiConfirmWindow(StringList.get("confirm_recycle"), onRecycle, null, metalAmounts));
+							mGameGui.setWindow(new GuiConfirmWindow(StringList.get("confirm_recycle"), onRecycle, null, recycleAmounts));
 						}
 						else
 						{
@@ -1649,14 +1648,14 @@ namespace Planetbase
 
 		private void updateMiniPanelVisibility()
 		{
-			if(mGameGui.isMiniPanelVisible(1))	// Left
+			if(mGameGui.isMiniPanelVisible(GameGui.FlagMiniPanelGeneral))	// Left
 			{
 				if(mGeneralPanel == null)
 				{
 					mGeneralPanel = new GuiGeneralPanel();
 				}
 
-				if(mGameGui.isMiniPanelVisible(2))	// Top left
+				if(mGameGui.isMiniPanelVisible(GameGui.FlagMiniPanelResources))	// Top left
 				{
 					mGuiResourcePanel = new GuiResourcePanel(5, GuiStyles.getIconSize());
 				}
@@ -1665,7 +1664,7 @@ namespace Planetbase
 					mGuiResourcePanel = null;
 				}
 			}
-			else if(mGameGui.isMiniPanelVisible(2))
+			else if(mGameGui.isMiniPanelVisible(GameGui.FlagMiniPanelResources))
 			{
 				mGeneralPanel = null;
 				mGuiResourcePanel = new GuiResourcePanel(7, 0.0f);
@@ -1747,14 +1746,14 @@ namespace Planetbase
 		{
 			Milestone milestone = (Milestone)parameter;
 			string message = StringList.get("milestone_x_reached", milestone.getName());
-			MessageLog.getInstance().addMessage(new Message(message, ResourceList.StaticIcons.Milestone, onMilestoneMessageClick, parameter, 4));
+			MessageLog.getInstance().addMessage(new Message(message, ResourceList.StaticIcons.Milestone, onMilestoneMessageClick, parameter, Message.FlagImportant));
 		}
 
 		private void onTech(object parameter)
 		{
 			Tech tech = (Tech)parameter;
 			string message = StringList.get("tech_x_acquired", tech.getName());
-			MessageLog.getInstance().addMessage(new Message(message, ResourceList.StaticIcons.Tech, onTechMessageClick, parameter, 4));
+			MessageLog.getInstance().addMessage(new Message(message, ResourceList.StaticIcons.Tech, onTechMessageClick, parameter, Message.FlagImportant));
 		}
 
 		private void onMilestoneMessageClick(object parameter)
@@ -1850,7 +1849,7 @@ namespace Planetbase
 			if(isSaveAllowed() && mGameGui.getWindow() == null && !TimeManager.getInstance().isPaused())
 			{
 				mTimeSinceAutosave += unscaledTimeStep;
-				if(mTimeSinceAutosave > 15.0f * 60.0f)
+				if(mTimeSinceAutosave > GameplayConstants.AutoSaveFrequency)
 				{
 					mSavePath = Planetbase.SaveData.getAutosavePath();
 					mTimeSinceAutosave = 0.0f;

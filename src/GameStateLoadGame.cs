@@ -57,8 +57,7 @@ namespace Planetbase
                     bool visible = y + width > listRect.y + mScrollPosition.y && y < listRect.y + listRect.height + mScrollPosition.y;
                     if (visible && renderSaveData(new Rect(x + iconMargin, y, contentRect.width - iconMargin * 2.0f, width), saveData, buttonStyle))
                     {
-                        GameManager gameManager = GameManager.getInstance();
-                        gameManager.setGameStateGameLoad(saveData.getPath(), saveData.getPlanetIndex());
+                        GameManager.getInstance().setGameStateGameLoad(saveData.getPath(), saveData.getPlanetIndex());
                     }
                     y += width + iconMargin;
                 }
@@ -83,9 +82,8 @@ namespace Planetbase
             buttonRect.y += marginSize * 3.0f;
             buttonRect.height -= marginSize * 6.0f;
 
-            bool result = false;
             GUI.enabled = saveData.isValid();
-            result = mGuiRenderer.renderButton(buttonRect, saveData.getDescription());
+            bool result = mGuiRenderer.renderButton(buttonRect, saveData.getDescription());
             GUI.enabled = true;
 
             Rect screenshotRect = new Rect(rect.x + marginSize, rect.y + marginSize, screenshotWidth, rect.height - marginSize * 2.0f);

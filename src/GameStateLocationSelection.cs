@@ -292,8 +292,8 @@ namespace Planetbase
             {
                 Vector3 screenPos = Camera.main.WorldToScreenPoint(mPlanets[i].transform.position);
                 Vector2 screenPos2d = new Vector2(screenPos.x, Screen.height - screenPos.y);
-                float distanceSq = (screenPos2d - new Vector2(Input.mousePosition.x, Input.mousePosition.y)).magnitude;
-                if (distanceSq < (Screen.width * 0.1f) && TypeList<Planet, PlanetList>.get()[i].getMilestonesToUnlock() <= Singleton<Profile>.getInstance().getTotalMilestoneCount())
+                float distance = (screenPos2d - new Vector2(Input.mousePosition.x, Input.mousePosition.y)).magnitude;
+                if (distance < (Screen.width * 0.1f) && TypeList<Planet, PlanetList>.get()[i].getMilestonesToUnlock() <= Singleton<Profile>.getInstance().getTotalMilestoneCount())
                 {
                     mHighlightedPlanet = i;
                 }

@@ -10,8 +10,8 @@ namespace Planetbase
 			CameraManager.getInstance().onLogoStart();
 
 			// load miscellaneous resources now
-			SoundListMenu soundList = SoundListMenu.getInstance();
-			AchievementManager achievementManager = AchievementManager.getInstance();
+			SoundListMenu.getInstance();
+			AchievementManager.getInstance();
 		}
 		public override void onGui()
 		{

@@ -122,7 +122,7 @@ namespace Planetbase
             location.y += verticalMargin;
 
             // Subtitle
-            GUIStyle subtitleStyle = mGuiRenderer.getLabelStyle(FontSize.VeryLarge, FontStyle.Normal, TextAnchor.MiddleCenter, FontType.Title);
+            mGuiRenderer.getLabelStyle(FontSize.VeryLarge, FontStyle.Normal, TextAnchor.MiddleCenter, FontType.Title);
 
             location.y += verticalMargin * 0.5f;
             foreach (Setting setting in mVideoSettings)

@@ -12,9 +12,9 @@ namespace Planetbase
 			// set current planet to be the most recent save game
 			if (previousState is GameStateLogo)
 			{
-				int savegameIndex = 0;
-				SaveData.getMostRecentSave(out savegameIndex);
-				PlanetManager.getInstance().setCurrentPlanetIndex(savegameIndex);
+				int planetIndex = 0;
+				SaveData.getMostRecentSave(out planetIndex);
+				PlanetManager.getInstance().setCurrentPlanetIndex(planetIndex);
 			}
 		}
 		public override bool isTitleState()

@@ -573,7 +573,7 @@ namespace Planetbase
     {
         public MainLight()
         {
-            mGameObject = (GameObject)UnityEngine.Object.Instantiate(ResourceUtil.loadPrefab("Prefabs/Misc/PrefabMainLight"));
+            mGameObject = UnityEngine.Object.Instantiate(ResourceUtil.loadPrefab("Prefabs/Misc/PrefabMainLight"));
             mGameObject.name = "Main Light";
             mComponent = mGameObject.GetComponent<Light>();
         }

@@ -202,17 +202,17 @@ namespace Planetbase
 			float iconSize = GuiStyles.getIconSize ();
 			using (List<ProductionItem>.Enumerator enumerator = production.GetEnumerator ()) {
 				while (enumerator.MoveNext()) {
-					ProductionItem current = enumerator.Current;
+					ProductionItem productionItem = enumerator.Current;
 					bool enabled = true;
-					if (current.getBotType () != null) {
-						enabled = Singleton<TechManager>.getInstance ().isBotSpecializationEnabled (current.getBotType ());
+					if (productionItem.getBotType () != null) {
+						enabled = Singleton<TechManager>.getInstance ().isBotSpecializationEnabled (productionItem.getBotType ());
 					}
 					GUI.enabled = enabled;
-					string text = current.getName ();
+					string text = productionItem.getName ();
 					if (!enabled) {
 						text = text + " (" + StringList.get ("tech_required") + ")";
 					}
-					if (this.mGuiRenderer.renderBigButton (new Rect (x, y, iconSize, iconSize), this.mGuiRenderer.getContent (null, current.getIcon (), text), FontSize.Huge, null)) {
+					if (this.mGuiRenderer.renderBigButton (new Rect (x, y, iconSize, iconSize), this.mGuiRenderer.getContent (null, productionItem.getIcon (), text), FontSize.Huge, null)) {
 						component.setProducedItemIndex (index);
 						UnityEngine.Event.current.Use ();
 						break;

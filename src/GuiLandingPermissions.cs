@@ -140,26 +140,26 @@ namespace Planetbase
 			int i                      = (changedIndex + 1) % specializationCount;
 			while(difference > 0)
 			{
-				GuiAmountSelector specialization = mSpecializationAmountSelectors[i];
-				int amount = specialization.getCurrent();
+				GuiAmountSelector selector = mSpecializationAmountSelectors[i];
+				int amount = selector.getCurrent();
 				if(amount > 0)
 				{
 					int adjustment = Mathf.Min(difference, amount);
 					difference -= adjustment;
-					specialization.setCurrent(amount - adjustment);
+					selector.setCurrent(amount - adjustment);
 				}
 
 				i = (i + 1) % specializationCount;
 			}
 			while(difference < 0)
 			{
-				GuiAmountSelector specialization = mSpecializationAmountSelectors[i];
-				int amount = specialization.getCurrent();
+				GuiAmountSelector selector = mSpecializationAmountSelectors[i];
+				int amount = selector.getCurrent();
 				if(amount < 100)
 				{
 					int adjustment = Mathf.Min(-difference, 100 - amount);
 					difference += adjustment;
-					specialization.setCurrent(amount + adjustment);
+					selector.setCurrent(amount + adjustment);
 				}
 
 				i = (i + 1) % specializationCount;

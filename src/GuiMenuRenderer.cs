@@ -103,8 +103,8 @@ namespace Planetbase
 		{
 			int count = this.mHighlightedPositions.Count;
 			for (int i = 0; i < count; i++) {
-				Vector2 vector = this.mHighlightedPositions [i];
-				GUI.DrawTexture (new Rect (vector.x, vector.y, this.mIconSize * 2f, this.mIconSize * 2f), ResourceList.getInstance ().TextureHighlight);
+				Vector2 highlightPosition = this.mHighlightedPositions [i];
+				GUI.DrawTexture (new Rect (highlightPosition.x, highlightPosition.y, this.mIconSize * 2f, this.mIconSize * 2f), ResourceList.getInstance ().TextureHighlight);
 			}
 		}
 	}

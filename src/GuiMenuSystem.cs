@@ -17,10 +17,10 @@ namespace Planetbase
 
 			// Main menu
 			mMenuMain = addMenu( string.Empty,int.MaxValue );
-			mItemBuild = new GuiMenuItem(resourceList.Icons.Build,StringList.get("build"),new GuiDefinitions.Callback(this.onButtonBuild),1);
+			mItemBuild = new GuiMenuItem(resourceList.Icons.Build,StringList.get("build"),new GuiDefinitions.Callback(this.onButtonBuild),GuiMenuItem.FlagMenuSwitch);
 			mMenuMain.addItem( mItemBuild );
-			mMenuMain.addItem( new GuiMenuItem(resourceList.Icons.BaseManagement,StringList.get("menu_base_management"),new GuiDefinitions.Callback(this.onButtonBaseManagement),1) );
-			mItemSpeed = new GuiMenuItem(resourceList.Icons.Speed,StringList.get("menu_speed"),new GuiDefinitions.Callback(this.onButtonSpeed),1);
+			mMenuMain.addItem( new GuiMenuItem(resourceList.Icons.BaseManagement,StringList.get("menu_base_management"),new GuiDefinitions.Callback(this.onButtonBaseManagement),GuiMenuItem.FlagMenuSwitch) );
+			mItemSpeed = new GuiMenuItem(resourceList.Icons.Speed,StringList.get("menu_speed"),new GuiDefinitions.Callback(this.onButtonSpeed),GuiMenuItem.FlagMenuSwitch);
 			mMenuMain.addItem( mItemSpeed );
 			mItemRenderTops = new GuiMenuItem(resourceList.Icons.RenderTopsOn,StringList.get("tooltip_render_tops"),KeyCode.Tab,new GuiDefinitions.Callback(this.onButtonRenderTops));
 			mMenuMain.addItem( mItemRenderTops );
@@ -29,26 +29,26 @@ namespace Planetbase
 			mMenuMain.addItem( mItemQuicksave );
 			mItemGameMenu = new GuiMenuItem(resourceList.Icons.Menu,StringList.get("game_menu"),KeyCode.F10,new GuiDefinitions.Callback(mGameStateGame.onGameMenu));
 			mMenuMain.addItem( mItemGameMenu );
-			mItemHelp = new GuiMenuItem(resourceList.Icons.Help,StringList.get("help"),KeyCode.F1,new GuiDefinitions.Callback(mGameStateGame.onHelp),null,2);
+			mItemHelp = new GuiMenuItem(resourceList.Icons.Help,StringList.get("help"),KeyCode.F1,new GuiDefinitions.Callback(mGameStateGame.onHelp),null,GuiMenuItem.FlagInfo);
 			mMenuMain.addItem( mItemHelp );
 
 			// Base management menu
 			mMenuBaseManagement = addMenu( StringList.get("menu_base_management") );
-			mMenuBaseManagement.addItem( new GuiMenuItem(resourceList.Icons.Stats,StringList.get("stats"),KeyCode.F2,new GuiDefinitions.Callback(mGameStateGame.toggleWindow<GuiStatsWindow>),null,2) );
-			mMenuBaseManagement.addItem( new GuiMenuItem(resourceList.Icons.Charts,StringList.get("charts"),KeyCode.F3,new GuiDefinitions.Callback(mGameStateGame.toggleWindow<GuiChartsWindow>),null,2) );
-			mMenuBaseManagement.addItem( new GuiMenuItem(resourceList.Icons.Grids,StringList.get("grid"),KeyCode.F4,new GuiDefinitions.Callback(mGameStateGame.toggleWindow<GuiGridWindow>),null,2) );
-			GuiMenuItem landingPermissionsItem = new GuiMenuItem(resourceList.Icons.LandingPermissions,StringList.get("landing_permissions"),KeyCode.F5,new GuiDefinitions.Callback(mGameStateGame.toggleWindow<GuiLandingPermissions>),null,2);
+			mMenuBaseManagement.addItem( new GuiMenuItem(resourceList.Icons.Stats,StringList.get("stats"),KeyCode.F2,new GuiDefinitions.Callback(mGameStateGame.toggleWindow<GuiStatsWindow>),null,GuiMenuItem.FlagInfo) );
+			mMenuBaseManagement.addItem( new GuiMenuItem(resourceList.Icons.Charts,StringList.get("charts"),KeyCode.F3,new GuiDefinitions.Callback(mGameStateGame.toggleWindow<GuiChartsWindow>),null,GuiMenuItem.FlagInfo) );
+			mMenuBaseManagement.addItem( new GuiMenuItem(resourceList.Icons.Grids,StringList.get("grid"),KeyCode.F4,new GuiDefinitions.Callback(mGameStateGame.toggleWindow<GuiGridWindow>),null,GuiMenuItem.FlagInfo) );
+			GuiMenuItem landingPermissionsItem = new GuiMenuItem(resourceList.Icons.LandingPermissions,StringList.get("landing_permissions"),KeyCode.F5,new GuiDefinitions.Callback(mGameStateGame.toggleWindow<GuiLandingPermissions>),null,GuiMenuItem.FlagInfo);
 			landingPermissionsItem.setRequiredModuleType( TypeList<ModuleType,ModuleTypeList>.find<ModuleTypeLandingPad>(),
 				TypeList<ModuleType,ModuleTypeList>.find<ModuleTypeStarport>() );
 			mMenuBaseManagement.addItem( landingPermissionsItem );
-			GuiMenuItem securityItem = new GuiMenuItem(resourceList.Icons.Security,StringList.get("security_controls"),KeyCode.F6,new GuiDefinitions.Callback(mGameStateGame.toggleWindow<GuiSecurityWindow>),null,2);
+			GuiMenuItem securityItem = new GuiMenuItem(resourceList.Icons.Security,StringList.get("security_controls"),KeyCode.F6,new GuiDefinitions.Callback(mGameStateGame.toggleWindow<GuiSecurityWindow>),null,GuiMenuItem.FlagInfo);
 			securityItem.setRequiredModuleType( TypeList<ModuleType,ModuleTypeList>.find<ModuleTypeControlCenter>() );
 			mMenuBaseManagement.addItem( securityItem );
-			GuiMenuItem manufactureLimitsItem = new GuiMenuItem(TypeList<ModuleType, ModuleTypeList>.find<ModuleTypeFactory>().getIcon(),StringList.get("manufacture_limits"),KeyCode.F7,new GuiDefinitions.Callback(mGameStateGame.toggleWindow<GuiManufactureLimitsWindow>),null,2);
+			GuiMenuItem manufactureLimitsItem = new GuiMenuItem(TypeList<ModuleType, ModuleTypeList>.find<ModuleTypeFactory>().getIcon(),StringList.get("manufacture_limits"),KeyCode.F7,new GuiDefinitions.Callback(mGameStateGame.toggleWindow<GuiManufactureLimitsWindow>),null,GuiMenuItem.FlagInfo);
 			manufactureLimitsItem.setRequiredModuleType( TypeList<ModuleType, ModuleTypeList>.find<ModuleTypeFactory>() );
 			mMenuBaseManagement.addItem( manufactureLimitsItem );
-			mMenuBaseManagement.addItem( new GuiMenuItem(resourceList.Icons.Tech,StringList.get("techs"),KeyCode.F8,new GuiDefinitions.Callback(mGameStateGame.toggleWindow<GuiTechsWindow>),null,2) );
-			mMenuBaseManagement.addItem( new GuiMenuItem(resourceList.Icons.Milestone,StringList.get("milestones"),new GuiDefinitions.Callback(mGameStateGame.toggleWindow<GuiMilestonesWindow>),null,2) );
+			mMenuBaseManagement.addItem( new GuiMenuItem(resourceList.Icons.Tech,StringList.get("techs"),KeyCode.F8,new GuiDefinitions.Callback(mGameStateGame.toggleWindow<GuiTechsWindow>),null,GuiMenuItem.FlagInfo) );
+			mMenuBaseManagement.addItem( new GuiMenuItem(resourceList.Icons.Milestone,StringList.get("milestones"),new GuiDefinitions.Callback(mGameStateGame.toggleWindow<GuiMilestonesWindow>),null,GuiMenuItem.FlagInfo) );
 			mMenuBaseManagement.addBackItem( new GuiDefinitions.Callback(this.onButtonMainMenu) );
 
 			// Build menu 
@@ -192,11 +192,11 @@ namespace Planetbase
 			{
 				if( enabled )
 				{
-					mItemEnable = new GuiMenuItem(ResourceList.StaticIcons.Enable,StringList.get("tooltip_enable"),new GuiDefinitions.Callback(onButtonEnable),null,4);
+					mItemEnable = new GuiMenuItem(ResourceList.StaticIcons.Enable,StringList.get("tooltip_enable"),new GuiDefinitions.Callback(onButtonEnable),null,GuiMenuItem.FlagSilent);
 				}
 				else
 				{
-					mItemEnable = new GuiMenuItem(ResourceList.StaticIcons.Disable,StringList.get("tooltip_disable"),new GuiDefinitions.Callback(onButtonDisable),null,4);
+					mItemEnable = new GuiMenuItem(ResourceList.StaticIcons.Disable,StringList.get("tooltip_disable"),new GuiDefinitions.Callback(onButtonDisable),null,GuiMenuItem.FlagSilent);
 				}
 				mItemEnable.setEnabled( actionMenuEnabled );
 				if( !actionMenuEnabled )
@@ -211,11 +211,11 @@ namespace Planetbase
 				GuiMenuItem item;
 				if( locked )
 				{
-					item = new GuiMenuItem(ResourceList.StaticIcons.Lock,StringList.get("tooltip_lock"),new GuiDefinitions.Callback(onButtonLock),null,4);
+					item = new GuiMenuItem(ResourceList.StaticIcons.Lock,StringList.get("tooltip_lock"),new GuiDefinitions.Callback(onButtonLock),null,GuiMenuItem.FlagSilent);
 				}
 				else
 				{
-					item = new GuiMenuItem(ResourceList.StaticIcons.Unlock,StringList.get("tooltip_unlock"),new GuiDefinitions.Callback(onButtonUnlock),null,4);
+					item = new GuiMenuItem(ResourceList.StaticIcons.Unlock,StringList.get("tooltip_unlock"),new GuiDefinitions.Callback(onButtonUnlock),null,GuiMenuItem.FlagSilent);
 				}
 				item.setEnabled( actionMenuEnabled );
 				if( !actionMenuEnabled )
@@ -378,7 +378,7 @@ namespace Planetbase
 		private void updateBuidItem()
 		{
 			int moduleCount = Module.getModuleCount();
-			int maxModules = 200;
+			int maxModules = GameplayConstants.ModuleLimit;
 			if(moduleCount<maxModules)
 			{
 				mItemBuild.setEnabled(true);

@@ -160,8 +160,7 @@ namespace Planetbase
 			// Add empty items to fill extra rows
 			for( int i = section.getChildren().Count; i < rows; ++i )
 			{
-				GuiRowItem rowItem = new GuiRowItem( ItemsInRow );
-				section.addChild( rowItem );
+				section.addChild( new GuiRowItem( ItemsInRow ) );
 			}
 
 			// Add value line

@@ -14,7 +14,7 @@ namespace Planetbase
 			{
 				bool    completed = Singleton<MilestoneManager>.getInstance().isCompleted(milestone);
 				Texture2D icon      = completed ? ResourceList.getInstance().TextureMilestoneGaugeCompleted : ResourceList.getInstance().TextureMilestoneGauge;
-				row.addChild(new GuiLabelItem(milestone.getName(), icon, milestone.getDescription(), 1));
+				row.addChild(new GuiLabelItem(milestone.getName(), icon, milestone.getDescription(), GuiLabelItem.FlagNobackground));
 				if(row.getChildren().Count >= 2)
 				{
 					row = new GuiRowItem(2);

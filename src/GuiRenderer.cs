@@ -680,7 +680,7 @@ namespace Planetbase
             float labelTop = top + halfIconMargin * 2;
             float labelHeight = iconSizeSmall;
             float indicatorWidth = panelWidth * 0.25f;
-            float indicatorLeft = labelTop;
+            float indicatorTop = labelTop;
             
             ResourceList resourceList = ResourceList.getInstance();
             
@@ -704,12 +704,12 @@ namespace Planetbase
             left += botRect.width + halfIconMargin;
             
             // Render time indicator.
-            renderIndicator( new Rect( left, indicatorLeft, indicatorWidth, labelHeight ),
+            renderIndicator( new Rect( left, indicatorTop, indicatorWidth, labelHeight ),
                              environment.getTimeIndicator(), countStyle );
             left += indicatorWidth + halfIconMargin * 2;
             
             // Render wind indicator.
-            renderIndicator( new Rect( left, indicatorLeft, indicatorWidth, labelHeight ),
+            renderIndicator( new Rect( left, indicatorTop, indicatorWidth, labelHeight ),
                              environment.getWindIndicator(), countStyle );
             
             renderSwitchPanelButton( callback );
@@ -757,7 +757,7 @@ namespace Planetbase
         
         public void renderResourcePanel( GuiResourcePanel resourcePanel, GuiDefinitions.Callback callback )
         {
-            float halfIconMargin = GuiStyles.getIconMargin() * 0.75f;
+            float panelMargin = GuiStyles.getIconMargin() * 0.75f;
             float iconSizeSmall = GuiStyles.getIconSizeSmall();
             
             ResourceAmounts resourceTotals = Resource.getTotalAmounts();
@@ -767,18 +767,18 @@ namespace Planetbase
             float left = Screen.width - panelWidth - GuiStyles.getIconMargin() * 0.5f;
             float top = GuiStyles.getIconMargin() * 0.5f + resourcePanel.getYOffset();
             int rows = (resourceTotals.getCount() - 1) / columns + 1;
-            float lineHeight = iconSizeSmall + halfIconMargin;
-            float panelHeight = rows * lineHeight + halfIconMargin * 2;
+            float lineHeight = iconSizeSmall + panelMargin;
+            float panelHeight = rows * lineHeight + panelMargin * 2;
             float evolutionIconSize = iconSizeSmall * 0.5f;
             float evolutionIconOffset = evolutionIconSize * 0.5f;
-            float columnWidth = (panelWidth - halfIconMargin * 2) / columns;
+            float columnWidth = (panelWidth - panelMargin * 2) / columns;
             
             // Render background.
             renderBigBox( new Rect( left, top, panelWidth, panelHeight ), true, resourcePanel.getYOffset() != 0 );
             
             // Render resource amounts.
-            left += halfIconMargin * 1.5f;
-            top += halfIconMargin * 1.5f;
+            left += panelMargin * 1.5f;
+            top += panelMargin * 1.5f;
             
             GUIStyle labelStyle = getLabelStyle( FontSize.Normal, FontStyle.Bold, TextAnchor.LowerLeft );
             StatsCollector statsCollector = StatsCollector.getInstance();
@@ -795,13 +795,13 @@ namespace Planetbase
                 ResourceInfo info = resourcePanel.getResourceInfo( infoIndex );
                 
                 // Render evolution.
-                int historyFlags = statsCollector.getEvolution( info.getResourceType().GetType() );
+                int evolution = statsCollector.getEvolution( info.getResourceType().GetType() );
                 Texture2D evolutionTexture = null;
-                if ( historyFlags < 0 )
+                if ( evolution < 0 )
                 {
                     evolutionTexture = ResourceList.StaticIcons.EvolutionDown;
                 }
-                else if ( historyFlags > 0 )
+                else if ( evolution > 0 )
                 {
                     evolutionTexture = ResourceList.StaticIcons.EvolutionUp;
                 }
@@ -940,8 +940,8 @@ namespace Planetbase
             GUI.color = indicator.getColor();
             Texture2D barTexture = ResourceList.getInstance().TextureBarVertical;
             float y = rect.y + (1 - ratio) * rect.height;
-            float h = ratio * rect.height;
-            var barRect = new Rect( rect.x + borderSize, y + borderSize, rect.width - borderSize * 2, h - borderSize * 2 );
+            float barHeight = ratio * rect.height;
+            var barRect = new Rect( rect.x + borderSize, y + borderSize, rect.width - borderSize * 2, barHeight - borderSize * 2 );
             GUI.DrawTexture( barRect, barTexture );
             GUI.color = Color.white;
         }
@@ -1036,7 +1036,7 @@ namespace Planetbase
             string name = amounts.getName();
             
             float xIndent = x;
-            float h = iconSize * 2.5f + iconMargin;
+            float itemWidth = iconSize * 2.5f + iconMargin;
             GUIStyle style = new GUIStyle( getLabelStyle( FontSize.Large, FontStyle.Bold ) );
             GUIStyle boxStyle = getBoxStyle( FontSize.Large, FontStyle.Bold );
             style.alignment = TextAnchor.MiddleLeft;
@@ -1050,22 +1050,22 @@ namespace Planetbase
                 xMargin = iconMargin;
                 yIndent = iconMargin;
                 
-                float frameHeight = h * Mathf.Min( amounts.getCount(), limit );
+                float frameWidth = itemWidth * Mathf.Min( amounts.getCount(), limit );
                 float defaultHeight = iconSize + iconMargin * 2;
                 if ( name != null )
                 {
                     Vector2 titleSize = style.CalcSize( getContent( name ) );
                     defaultHeight += titleSize.y;
-                    frameHeight = Mathf.Max( frameHeight, titleSize.x + iconMargin * 2 );
+                    frameWidth = Mathf.Max( frameWidth, titleSize.x + iconMargin * 2 );
                     
                     // Render box.
-                    GUI.Box( new Rect( x, y, frameHeight, defaultHeight ), name, boxStyle );
+                    GUI.Box( new Rect( x, y, frameWidth, defaultHeight ), name, boxStyle );
                     y += titleSize.y;
                 }
                 else
                 {
                     // Render unnamed box.
-                    GUI.Box( new Rect( x, y, frameHeight, defaultHeight), string.Empty, boxStyle );
+                    GUI.Box( new Rect( x, y, frameWidth, defaultHeight), string.Empty, boxStyle );
                 }
             }
             
@@ -1082,7 +1082,7 @@ namespace Planetbase
                 GUI.DrawTexture( new Rect( xIndent, y, iconSize, iconSize ), ResourceList.getInstance().Ui.Icon );
                 GUI.Label( new Rect( xIndent, y, style.CalcSize( content ).x, iconSize ), content, style );
                 
-                xIndent += h;
+                xIndent += itemWidth;
             }
         }
         
@@ -1118,22 +1118,22 @@ namespace Planetbase
         {
             int iconMargin = GuiStyles.getIconMargin();
             int iconSize = GuiStyles.getIconSize();
-            float width = 5.0f;
-            float height = iconSize * width;
+            float aspect = 5.0f;
+            float messageWidth = iconSize * aspect;
             
             float quarterIconMargin = iconMargin * 0.25f;
             
             GUIStyle style = new GUIStyle( getLabelStyle() );
             
-            Rect rect = new Rect( x, y, iconSize * width, iconSize );
-            GUIStyle buttonStyle = new GUIStyle( GuiStyles.getInstance().getExtraButtonStyle( FontSize.Large, width ) );
+            Rect rect = new Rect( x, y, iconSize * aspect, iconSize );
+            GUIStyle buttonStyle = new GUIStyle( GuiStyles.getInstance().getExtraButtonStyle( FontSize.Large, aspect ) );
             style.fontStyle = FontStyle.Bold;
             
             float flashing = message.getFlashing();
             if ( flashing > 0 )
             {
                 style.normal.textColor = GuiStyles.UiColorMain;
-                buttonStyle.normal.background = GuiStyles.getInstance().getButtonActiveTexture( width );
+                buttonStyle.normal.background = GuiStyles.getInstance().getButtonActiveTexture( aspect );
             }
             
             if ( GUI.Button( rect, new GUIContent( string.Empty, null, StringList.get( "tooltip_message" ) ), buttonStyle ) )
@@ -1151,7 +1151,7 @@ namespace Planetbase
             GUI.DrawTexture( iconRect, message.getIcon() );
             if ( message.getTargetIcon() != null )
             {
-                iconRect.x = x + height - iconRect.width - quarterIconMargin;
+                iconRect.x = x + messageWidth - iconRect.width - quarterIconMargin;
                 GUI.DrawTexture( iconRect, message.getTargetIcon() );
             }
             
@@ -1223,12 +1223,12 @@ namespace Planetbase
 
             float margin = iconMargin * 2;
             float height = rect.height - margin * 2;
-            float iconSize = rect.width - margin * 2;
+            float innerWidth = rect.width - margin * 2;
             float right = rect.x + rect.width - margin;
             float bottom = rect.y + rect.height - margin;
             
             GUI.DrawTextureWithTexCoords( new Rect( rect.x, rect.y, margin, margin ), texture, new Rect( 0.00f, 0.74f, 0.26f, 0.26f ) );
-            GUI.DrawTextureWithTexCoords( new Rect( rect.x + margin, rect.y, iconSize, margin ), texture, new Rect( 0.26f, 0.74f, 0.48f, 0.26f ) );
+            GUI.DrawTextureWithTexCoords( new Rect( rect.x + margin, rect.y, innerWidth, margin ), texture, new Rect( 0.26f, 0.74f, 0.48f, 0.26f ) );
 
             if ( dontCutTopRight )
             {
@@ -1241,11 +1241,11 @@ namespace Planetbase
             
 
             GUI.DrawTextureWithTexCoords( new Rect( rect.x, rect.y + margin, margin, height ), texture, new Rect( 0.00f, 0.26f, 0.26f, 0.48f ) );
-            GUI.DrawTextureWithTexCoords( new Rect( rect.x + margin, rect.y + margin, iconSize, height ), texture, new Rect( 0.26f, 0.26f, 0.48f, 0.48f ) );
+            GUI.DrawTextureWithTexCoords( new Rect( rect.x + margin, rect.y + margin, innerWidth, height ), texture, new Rect( 0.26f, 0.26f, 0.48f, 0.48f ) );
             GUI.DrawTextureWithTexCoords( new Rect( right, rect.y + margin, margin, height ), texture, new Rect( 0.74f, 0.26f, 0.26f, 0.48f ) );
 
             GUI.DrawTextureWithTexCoords( new Rect( rect.x, bottom, margin, margin ), texture, new Rect( 0.00f, 0.00f, 0.26f, 0.26f ) );
-            GUI.DrawTextureWithTexCoords( new Rect( rect.x + margin, bottom, iconSize, margin ), texture, new Rect( 0.26f, 0.00f, 0.48f, 0.26f ) );
+            GUI.DrawTextureWithTexCoords( new Rect( rect.x + margin, bottom, innerWidth, margin ), texture, new Rect( 0.26f, 0.00f, 0.48f, 0.26f ) );
             GUI.DrawTextureWithTexCoords( new Rect( right, bottom, margin, margin ), texture, new Rect( 0.74f, 0.00f, 0.26f, 0.26f ) );
         }
         

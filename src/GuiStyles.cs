@@ -7,103 +7,103 @@ namespace Planetbase
 	{
 		public GuiStyles()
 		{
-			ResourceList instance = ResourceList.getInstance();
+			ResourceList resourceList = ResourceList.getInstance();
 
 			for (int i = 0; i < mButtonTextures.Length; ++i)
 			{
 				float aspect = i + 1f;
 
-				mButtonTextures[i] = Util.stretchToAspect(instance.Ui.Button, aspect);
-				mButtonHoverTextures[i] = Util.stretchToAspect(instance.Ui.ButtonHover, aspect);
-				mButtonActiveTextures[i] = Util.stretchToAspect(instance.Ui.ButtonActive, aspect);
-				mBigButtonTextures[i] = Util.stretchToAspect(instance.Ui.ButtonBig, aspect);
-				mBigButtonHoverTextures[i] = Util.stretchToAspect(instance.Ui.ButtonBigHover, aspect);
-				mBigButtonActiveTextures[i] = Util.stretchToAspect(instance.Ui.ButtonBigActive, aspect);
-				mBigTextButtonTextures[i] = Util.stretchToAspect(instance.Ui.ButtonBigText, aspect * 0.5f);
-				mBigTextButtonHoverTextures[i] = Util.stretchToAspect(instance.Ui.ButtonBigTextHover, aspect * 0.5f);
-				mBigTextButtonActiveTextures[i] = Util.stretchToAspect(instance.Ui.ButtonBigTextActive, aspect * 0.5f);
-				mExtraButtonTextures[i] = Util.stretchToAspect(instance.Ui.ButtonExtra, aspect);
-				mExtraButtonHoverTextures[i] = Util.stretchToAspect(instance.Ui.ButtonExtraHover, aspect);
-				mExtraButtonActiveTextures[i] = Util.stretchToAspect(instance.Ui.ButtonExtraActive, aspect);
+				mButtonTextures[i] = Util.stretchToAspect(resourceList.Ui.Button, aspect);
+				mButtonHoverTextures[i] = Util.stretchToAspect(resourceList.Ui.ButtonHover, aspect);
+				mButtonActiveTextures[i] = Util.stretchToAspect(resourceList.Ui.ButtonActive, aspect);
+				mBigButtonTextures[i] = Util.stretchToAspect(resourceList.Ui.ButtonBig, aspect);
+				mBigButtonHoverTextures[i] = Util.stretchToAspect(resourceList.Ui.ButtonBigHover, aspect);
+				mBigButtonActiveTextures[i] = Util.stretchToAspect(resourceList.Ui.ButtonBigActive, aspect);
+				mBigTextButtonTextures[i] = Util.stretchToAspect(resourceList.Ui.ButtonBigText, aspect * 0.5f);
+				mBigTextButtonHoverTextures[i] = Util.stretchToAspect(resourceList.Ui.ButtonBigTextHover, aspect * 0.5f);
+				mBigTextButtonActiveTextures[i] = Util.stretchToAspect(resourceList.Ui.ButtonBigTextActive, aspect * 0.5f);
+				mExtraButtonTextures[i] = Util.stretchToAspect(resourceList.Ui.ButtonExtra, aspect);
+				mExtraButtonHoverTextures[i] = Util.stretchToAspect(resourceList.Ui.ButtonExtraHover, aspect);
+				mExtraButtonActiveTextures[i] = Util.stretchToAspect(resourceList.Ui.ButtonExtraActive, aspect);
 			}
 
-			mBarBackgroundTextures.Add(BarSmallAspect, Util.stretchToAspect(instance.TextureBarBackground, BarSmallAspect));
-			mBarBackgroundTextures.Add(BarMediumAspect, Util.stretchToAspect(instance.TextureBarBackground, BarMediumAspect));
-			mBarBackgroundTextures.Add(BarLargeAspect, Util.stretchToAspect(instance.TextureBarBackground, BarLargeAspect));
+			mBarBackgroundTextures.Add(BarSmallAspect, Util.stretchToAspect(resourceList.TextureBarBackground, BarSmallAspect));
+			mBarBackgroundTextures.Add(BarMediumAspect, Util.stretchToAspect(resourceList.TextureBarBackground, BarMediumAspect));
+			mBarBackgroundTextures.Add(BarLargeAspect, Util.stretchToAspect(resourceList.TextureBarBackground, BarLargeAspect));
 
-			mVerticalBarBackgroundTextures.Add(BarVerticalAspect, Util.stretchToAspectVertical(instance.TextureBarVerticalBackground, BarVerticalAspect));
+			mVerticalBarBackgroundTextures.Add(BarVerticalAspect, Util.stretchToAspectVertical(resourceList.TextureBarVerticalBackground, BarVerticalAspect));
 
 			mLabelStyle = new GUIStyle();
 			mLabelStyle.normal.textColor = Color.white;
 			mLabelStyle.fontSize = 20;
 			mLabelStyle.clipping = TextClipping.Overflow;
 			mLabelStyle.wordWrap = true;
-			mLabelStyle.font = instance.FontMain;
+			mLabelStyle.font = resourceList.FontMain;
 
 			mIndicatorStyle = new GUIStyle(GUI.skin.label);
 			mIndicatorStyle.fontSize = 20;
-			mIndicatorStyle.font = instance.FontMain;
+			mIndicatorStyle.font = resourceList.FontMain;
 
 			mBoxStyle = new GUIStyle(GUI.skin.box);
 			mBoxStyle.fontSize = 20;
-			mBoxStyle.normal.background = instance.Ui.Box;
+			mBoxStyle.normal.background = resourceList.Ui.Box;
 			mBoxStyle.border = new RectOffset(BoxBorder, BoxBorder, BoxBorder, BoxBorder);
 			mBoxStyle.normal.textColor = Color.white;
 			mBoxStyle.padding.top = BoxPadding;
-			mBoxStyle.font = instance.FontMain;
+			mBoxStyle.font = resourceList.FontMain;
 
 			mTooltipStyle = new GUIStyle();
 			mTooltipStyle.fontSize = 20;
 			mTooltipStyle.fontStyle = FontStyle.Bold;
 			mTooltipStyle.normal.textColor = Color.white;
-			mTooltipStyle.normal.background = instance.Ui.Tooltip;
+			mTooltipStyle.normal.background = resourceList.Ui.Tooltip;
 			mTooltipStyle.contentOffset = new Vector2(0, 0);
 			mTooltipStyle.wordWrap = true;
-			mTooltipStyle.font = instance.FontMain;
+			mTooltipStyle.font = resourceList.FontMain;
 
 			mButtonStyle = new GUIStyle();
 			mButtonStyle.fontSize = 20;
 			mButtonStyle.border = new RectOffset(0, 0, 0, 0);
-			mButtonStyle.normal.background = instance.Ui.Button;
-			mButtonStyle.hover.background = instance.Ui.ButtonHover;
-			mButtonStyle.active.background = instance.Ui.ButtonActive;
+			mButtonStyle.normal.background = resourceList.Ui.Button;
+			mButtonStyle.hover.background = resourceList.Ui.ButtonHover;
+			mButtonStyle.active.background = resourceList.Ui.ButtonActive;
 			mButtonStyle.normal.textColor = Color.white;
 			mButtonStyle.hover.textColor = Color.white;
 			mButtonStyle.active.textColor = Color.white;
 			mButtonStyle.alignment = TextAnchor.MiddleCenter;
-			mButtonStyle.font = instance.FontMain;
+			mButtonStyle.font = resourceList.FontMain;
 
 			mBigButtonStyle = new GUIStyle(mButtonStyle);
-			mBigButtonStyle.normal.background = instance.Ui.ButtonBig;
-			mBigButtonStyle.hover.background = instance.Ui.ButtonBigHover;
-			mBigButtonStyle.active.background = instance.Ui.ButtonBigActive;
-			mBigButtonStyle.font = instance.FontTitles;
+			mBigButtonStyle.normal.background = resourceList.Ui.ButtonBig;
+			mBigButtonStyle.hover.background = resourceList.Ui.ButtonBigHover;
+			mBigButtonStyle.active.background = resourceList.Ui.ButtonBigActive;
+			mBigButtonStyle.font = resourceList.FontTitles;
 			mBigButtonStyle.alignment = TextAnchor.MiddleCenter;
 
 			mBigTextButtonStyle = new GUIStyle(mButtonStyle);
-			mBigTextButtonStyle.normal.background = instance.Ui.ButtonBig;
-			mBigTextButtonStyle.hover.background = instance.Ui.ButtonBigHover;
-			mBigTextButtonStyle.active.background = instance.Ui.ButtonBigActive;
-			mBigTextButtonStyle.font = instance.FontTitles;
+			mBigTextButtonStyle.normal.background = resourceList.Ui.ButtonBig;
+			mBigTextButtonStyle.hover.background = resourceList.Ui.ButtonBigHover;
+			mBigTextButtonStyle.active.background = resourceList.Ui.ButtonBigActive;
+			mBigTextButtonStyle.font = resourceList.FontTitles;
 			mBigTextButtonStyle.alignment = TextAnchor.MiddleCenter;
 
 			mExtraButtonStyle = new GUIStyle(mButtonStyle);
-			mExtraButtonStyle.normal.background = instance.Ui.ButtonExtra;
-			mExtraButtonStyle.hover.background = instance.Ui.ButtonExtraHover;
-			mExtraButtonStyle.active.background = instance.Ui.ButtonExtraActive;
+			mExtraButtonStyle.normal.background = resourceList.Ui.ButtonExtra;
+			mExtraButtonStyle.hover.background = resourceList.Ui.ButtonExtraHover;
+			mExtraButtonStyle.active.background = resourceList.Ui.ButtonExtraActive;
 			mExtraButtonStyle.fontStyle = FontStyle.Bold;
 
 			mToggleStyle = new GUIStyle(GUI.skin.toggle);
 			mToggleStyle.fontSize = 20;
-			mToggleStyle.font = instance.FontMain;
+			mToggleStyle.font = resourceList.FontMain;
 
 			mTextFieldStyle = new GUIStyle(GUI.skin.textField);
 			mTextFieldStyle.fontSize = 20;
-			mTextFieldStyle.font = instance.FontMain;
+			mTextFieldStyle.font = resourceList.FontMain;
 
 			// Setup default textures
-			GUI.skin.verticalScrollbarThumb.normal.background = instance.Ui.Scrollbar;
-			GUI.skin.verticalScrollbar.normal.background = instance.Ui.ScrollbarBackground;
+			GUI.skin.verticalScrollbarThumb.normal.background = resourceList.Ui.Scrollbar;
+			GUI.skin.verticalScrollbar.normal.background = resourceList.Ui.ScrollbarBackground;
 
 			mScrollbarStyle = new GUIStyle(GUI.skin.verticalScrollbar);
 		}
@@ -245,24 +245,24 @@ namespace Planetbase
 			{
 				mLastHeight = Screen.height;
 
-				ResourceList instance = ResourceList.getInstance();
+				ResourceList resourceList = ResourceList.getInstance();
 
 				// Box
-				var box = instance.Ui.Box;
+				var box = resourceList.Ui.Box;
 				int scaledBox = scaleDimension(box.height);
 				int scaledBorder = scaleDimension(BoxBorder);
 
-				mBoxStyle.normal.background = Util.createRescaled(instance.Ui.Box, scaledBox, scaledBox);
+				mBoxStyle.normal.background = Util.createRescaled(resourceList.Ui.Box, scaledBox, scaledBox);
 				mBoxStyle.border = new RectOffset(scaledBorder, scaledBorder, scaledBorder, scaledBorder);
 				mBoxStyle.padding.top = scaleDimension(BoxPadding);
 
 				// Tooltip
-				var tooltip = instance.Ui.Tooltip;
+				var tooltip = resourceList.Ui.Tooltip;
 				int scaledTooltip = scaleDimension(tooltip.height);
 				int tooltipBorder = scaleDimension(TooltipBorder);
 				int tooltipPadding = scaleDimension(TooltipPadding);
 
-				mTooltipStyle.normal.background = Util.createRescaled(instance.Ui.Tooltip, scaledTooltip, scaledTooltip);
+				mTooltipStyle.normal.background = Util.createRescaled(resourceList.Ui.Tooltip, scaledTooltip, scaledTooltip);
 				mTooltipStyle.border = new RectOffset(tooltipBorder, tooltipBorder, tooltipBorder, tooltipBorder);
 				mTooltipStyle.padding = new RectOffset(tooltipPadding, tooltipPadding, tooltipPadding, tooltipPadding);
 			}

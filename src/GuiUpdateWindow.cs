@@ -13,11 +13,11 @@ namespace Planetbase
 			// line.
 			TextAsset updateText = (TextAsset)Resources.Load("Text/update");
 
-			GuiScrollTextItem mUpdateText = new GuiScrollTextItem(updateText.text);
+			GuiScrollTextItem updateTextItem = new GuiScrollTextItem(updateText.text);
 			// The scroll area is 40% of screen height, and the width below is 75% of screen
 			// height.
-			mUpdateText.setHeight(Screen.height * 0.4f);
-			mRootItem.addChild(mUpdateText);
+			updateTextItem.setHeight(Screen.height * 0.4f);
+			mRootItem.addChild(updateTextItem);
 		}
 
 		

@@ -327,15 +327,13 @@ namespace Planetbase
 		/// </summary>
 		public bool isLessOrEquals(IndicatorLevel refLevel)
 		{
-			IndicatorLevel level = this.getLevel();
-			return level <= refLevel;
+			return this.getLevel() <= refLevel;
 		}
 
 
 		public bool isExtremelyLow()
 		{
-			IndicatorLevel level = this.getLevel();
-			return level == IndicatorLevel.ExtremelyLow;
+			return this.getLevel() == IndicatorLevel.ExtremelyLow;
 		}
 
 
@@ -416,8 +414,7 @@ namespace Planetbase
 			{
 				if (this.mMax != 1f)
 				{
-					string str = text;
-					text = str + (int)this.mValue + " / " + (int)this.mMax;
+					text = text + (int)this.mValue + " / " + (int)this.mMax;
 				}
 			}
 			else if (this.mType == IndicatorType.Oxygen)
@@ -563,8 +560,7 @@ namespace Planetbase
 			{
 				return 0f;
 			}
-			float ratio = this.mValue / this.mMax;
-			return Mathf.Clamp01(ratio);
+			return Mathf.Clamp01(this.mValue / this.mMax);
 		}
 
 

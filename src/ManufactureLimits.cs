@@ -44,8 +44,8 @@ namespace Planetbase
 						// The key comes from the runtime class name of the resource type, so a
 						// type whose class is X is stored as "X-limit"; deserialize must build the
 						// same key to read it back.
-						string name2 = resourceType.GetType().Name;
-						Serialization.serializeInt( node, name2 + "-limit", m_resourceLimits[resourceType].get() );
+						string typeName = resourceType.GetType().Name;
+						Serialization.serializeInt( node, typeName + "-limit", m_resourceLimits[resourceType].get() );
 					}
 				}
 			}

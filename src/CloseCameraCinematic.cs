@@ -79,8 +79,7 @@ namespace Planetbase
 			Vector3 toCameraVector;
 
 			// center the camera on the character, keeping in mind its relative rotation
-			Quaternion relativeHeading = character.getRotation();
-			Vector3 relativeHeadingEuler = relativeHeading.eulerAngles;
+			Vector3 relativeHeadingEuler = character.getRotation().eulerAngles;
 			heading = relativeHeadingEuler.y;
 			// Lean follows how far the heading turned since the last step, scaled by a quarter and
 			// clamped to ±0.5, so the camera swings sideways on turns: a 1 degree turn gives 0.25,

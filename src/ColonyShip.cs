@@ -62,7 +62,7 @@ namespace Planetbase
 
 		private void postInit()
 		{
-			mModel = (GameObject)Object.Instantiate(ResourceUtil.loadPrefab("Prefabs/Ships/PrefabColonyShip"));
+			mModel = Object.Instantiate(ResourceUtil.loadPrefab("Prefabs/Ships/PrefabColonyShip"));
 			mModel.transform.SetParent(mObject.transform, false);
 			mModel.name = "Colony Ship Model";
 			mModel.disablePhysics();

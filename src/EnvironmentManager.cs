@@ -73,7 +73,7 @@ namespace Planetbase
         /// <summary>
         /// -1 means no ambient loop is playing; any other value is the id returned by playLoop.
         /// </summary>
-        private int mAmbientSoundId = -1;
+        private int mAmbientSoundId = AudioSlot.InvalidId;
 
         /// <summary>
         /// Reads MainLight, the PlanetManager's current planet and ResourceList, so all three must
@@ -89,25 +89,25 @@ namespace Planetbase
             mTimeIndicator       = new Indicator(StringList.get("time_of_day"), ResourceList.StaticIcons.Day, IndicatorType.Time, 0.0f, 1.0f, SignType.Unknown);
 
             mPlanetDefinition = PlanetManager.getCurrentPlanet().getDefinition();
-            mEnvironmentParamatersObject = (GameObject)GameObject.Instantiate(mPlanetDefinition.EnvironmentParameters);
+            mEnvironmentParamatersObject = GameObject.Instantiate(mPlanetDefinition.EnvironmentParameters);
             mEnvironmentParamaters = mEnvironmentParamatersObject.GetComponent<EnvironmentParameters>();
 
             if(mPlanetDefinition.SunFlare != null)
             {
-                mSunFlare = (GameObject)GameObject.Instantiate(mPlanetDefinition.SunFlare);
+                mSunFlare = GameObject.Instantiate(mPlanetDefinition.SunFlare);
             }
 
-            mSkydome = (GameObject)GameObject.Instantiate(ResourceList.getInstance().PrefabSkydome);
+            mSkydome = GameObject.Instantiate(ResourceList.getInstance().PrefabSkydome);
             mSkydome.name = "Skydome";
 
             // The material is cloned so per-frame SetVector calls change this copy rather than the
             // shared asset; the texture scale is copied from the source material explicitly.
-            mSkydomeMaterial = (Material)Object.Instantiate(ResourceList.getInstance().Materials.Skydome);
+            mSkydomeMaterial = Object.Instantiate(ResourceList.getInstance().Materials.Skydome);
             mSkydomeMaterial.mainTextureScale = ResourceList.getInstance().Materials.Skydome.mainTextureScale;
 
             if(mPlanetDefinition.MaterialSkydomeClose != null)
             {
-                mSkydomeCloseMaterial = (Material)Object.Instantiate(mPlanetDefinition.MaterialSkydomeClose);
+                mSkydomeCloseMaterial = Object.Instantiate(mPlanetDefinition.MaterialSkydomeClose);
                 mSkydomeCloseMaterial.mainTextureScale = ResourceList.getInstance().Materials.SkydomeClose.mainTextureScale;
             }
 
@@ -117,7 +117,7 @@ namespace Planetbase
                 mSatelliteRenderers = new List<Renderer>();
                 for(int i = 0; i < mPlanetDefinition.Satellites.Length; ++i)
                 {
-                    GameObject satellite = (GameObject)GameObject.Instantiate(mPlanetDefinition.Satellites[i].Prefab);
+                    GameObject satellite = GameObject.Instantiate(mPlanetDefinition.Satellites[i].Prefab);
                     // Each satellite is placed straight down -z at its configured Distance from
                     // the origin and moved to layer 20; all of its child renderers are kept for
                     // lighting and later destruction.
@@ -215,7 +215,7 @@ namespace Planetbase
         {
             // A loop is started only when none is playing. Sandstorm takes priority over solar
             // flare, and solar flare over the plain ambient loop.
-            if(mAmbientSoundId == -1)
+            if(mAmbientSoundId == AudioSlot.InvalidId)
             {
                 if(Singleton<SandstormManager>.getInstance().isSandstormInprogress())
                 {
@@ -238,10 +238,10 @@ namespace Planetbase
         {
             // The old loop is faded and its id dropped first; otherwise updateAmbientSound would
             // see a playing loop and start nothing.
-            if(mAmbientSoundId != -1)
+            if(mAmbientSoundId != AudioSlot.InvalidId)
             {
                 Singleton<AudioPlayer>.getInstance().fadeSound(mAmbientSoundId);
-                mAmbientSoundId = -1;
+                mAmbientSoundId = AudioSlot.InvalidId;
             }
 
             updateAmbientSound();
@@ -419,9 +419,9 @@ namespace Planetbase
             }
 
             // Swap parameter sets
-            RenderParameters temp = mPreviousRenderParameters;
+            RenderParameters previousParameters = mPreviousRenderParameters;
             mPreviousRenderParameters = mRenderParameters;
-            mRenderParameters = temp;
+            mRenderParameters = previousParameters;
         }
         /// <summary>
         /// Shows the flare only in the day half. It is placed 4500 units along the sun vector from
@@ -513,8 +513,7 @@ namespace Planetbase
             Vector3 maxScattering;
             Vector3 minScattering;
             
-            Vector3 maxScatteringVector = maxScatteringQuaternion * Vector3.forward;
-            maxScattering = -maxScatteringVector.normalized;
+            maxScattering = -(maxScatteringQuaternion * Vector3.forward).normalized;
 
             minScattering = -(minScatteringQuaternion * Vector3.forward).normalized;
 

@@ -54,7 +54,7 @@ namespace Planetbase
 		/// <summary>
 		/// 各クオリティのパラメータ
 		/// </summary>
-		public ExtraQualityLevelSettings[] QualityLevels = new ExtraQualityLevelSettings[4];
+		public ExtraQualityLevelSettings[] QualityLevels = new ExtraQualityLevelSettings[Definitions.QualityLevels];
 
 		/// <summary>
 		/// コンストラクタ
@@ -76,7 +76,7 @@ namespace Planetbase
 			{
 				// Reached only when no instance exists yet. The per-level records then come from
 				// the prefab's serialized data rather than the four empty slots.
-				mInstance = (Instantiate(ResourceUtil.loadPrefab("Prefabs/Misc/PrefabExtraQualitySettings")) as GameObject).GetComponent<ExtraQualitySettings>();
+				mInstance = Instantiate(ResourceUtil.loadPrefab("Prefabs/Misc/PrefabExtraQualitySettings")).GetComponent<ExtraQualitySettings>();
 			}
 			return mInstance;
 		}

@@ -20,13 +20,13 @@ namespace Planetbase
 		public GameHintManager()
 		{
 			// Colony link
-			add(new GameHint("connection", 1, 40f));
+			add(new GameHint("connection", GameHint.FlagNoConnections, 40f));
 
 			// Expansion link
-			add(new GameHint("connection", 1, 70f));
+			add(new GameHint("connection", GameHint.FlagNoConnections, 70f));
 
 			// Extension link
-			add(new GameHint("connection", 1, 100f));
+			add(new GameHint("connection", GameHint.FlagNoConnections, 100f));
 
 			// Power grid when a second solar panel is built
 			add(new GameHint("power_grid", 0, 120f, new ModuleType[] { TypeList<ModuleType, ModuleTypeList>.find<ModuleTypeSolarPanel>() }));
@@ -34,7 +34,7 @@ namespace Planetbase
 			// Landing permissions
 			add(new GameHint("landing_permissions", new ModuleType[] { TypeList<ModuleType, ModuleTypeList>.find<ModuleTypeLandingPad>() }));
 
-			add(new GameHint("security_controls", 4, 0f));
+			add(new GameHint("security_controls", GameHint.FlagOnDisaster, 0f));
 
 			// Security controls when module is built
 			add(new GameHint("security_controls", new ModuleType[] { TypeList<ModuleType, ModuleTypeList>.find<ModuleTypeControlCenter>() }));
@@ -43,7 +43,7 @@ namespace Planetbase
 			add(new GameHint("oxygen_flow", 0, 180f, new ModuleType[] { TypeList<ModuleType, ModuleTypeList>.find<ModuleTypeOxygenGenerator>() }));
 
 			// Colony ship purchase when requirements have been met (wait a bit so the amount of resources can be understood)
-			add(new GameHint("colony_ship", 2, 240f));
+			add(new GameHint("colony_ship", GameHint.FlagColonyShip, 240f));
 
 			// Resources if no purchases have been made for a while (wait a bit so that ship requirements can be understood before telling them to buy ships)
 			add(new GameHint("resources", 0, 1800f));

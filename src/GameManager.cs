@@ -192,7 +192,7 @@ namespace Planetbase
 					CameraManager.getInstance().fixedUpdate(timeStep);
 				}
 				// Characters, constructions and resources tick when (id & 63) equals it, windows when it is 0
-				mFrameIndex = (mFrameIndex + 1) & 63;
+				mFrameIndex = (mFrameIndex + 1) & Definitions.TimeSlicingMask;
 			}
 		}
 

@@ -202,13 +202,12 @@ namespace Planetbase
             var meshFilter = gameObject.GetComponent<MeshFilter>();
             if (meshFilter != null && meshFilter.sharedMesh != null)
             {
-                var meshComponent = gameObject.GetComponent<MeshComponent>();
                 var smoothMesh = MeshUtil.smoothVertices(meshFilter.sharedMesh);
                 if (gameObject.GetComponent<MeshComponent>() != null)
                 {
                     Debug.LogError("Smooth mesh already there: " + gameObject.name);
                 }
-                meshComponent = gameObject.AddComponent<MeshComponent>();
+                var meshComponent = gameObject.AddComponent<MeshComponent>();
                 meshComponent.setMesh(smoothMesh, true);
             }
             var childCount = gameObject.transform.childCount;
@@ -228,9 +227,9 @@ namespace Planetbase
                 {
                     if (meshComponent.isSmooth())
                     {
-                        var temp = meshFilter.sharedMesh;
+                        var currentMesh = meshFilter.sharedMesh;
                         meshFilter.sharedMesh = meshComponent.getMesh();
-                        meshComponent.setMesh(temp, false);
+                        meshComponent.setMesh(currentMesh, false);
                     }
                 }
                 else
@@ -250,9 +249,9 @@ namespace Planetbase
                     {
                         if (meshComponent.isSmooth())
                         {
-                            var temp = skinnedMeshRender.sharedMesh;
+                            var currentMesh = skinnedMeshRender.sharedMesh;
                             skinnedMeshRender.sharedMesh = meshComponent.getMesh();
-                            meshComponent.setMesh(temp, false);
+                            meshComponent.setMesh(currentMesh, false);
                         }
                     }
                     else
@@ -307,18 +306,18 @@ namespace Planetbase
                 var meshFilter = gameObject.GetComponent<MeshFilter>();
                 if (meshFilter != null)
                 {
-                    var temp = meshFilter.sharedMesh;
+                    var currentMesh = meshFilter.sharedMesh;
                     meshFilter.sharedMesh = meshComponent.getMesh();
-                    meshComponent.setMesh(temp, true);
+                    meshComponent.setMesh(currentMesh, true);
                 }
                 else
                 {
                     var skinnedMeshRender = gameObject.GetComponent<SkinnedMeshRenderer>();
                     if (skinnedMeshRender != null)
                     {
-                        var temp = skinnedMeshRender.sharedMesh;
+                        var currentMesh = skinnedMeshRender.sharedMesh;
                         skinnedMeshRender.sharedMesh = meshComponent.getMesh();
-                        meshComponent.setMesh(temp, true);
+                        meshComponent.setMesh(currentMesh, true);
                     }
                 }
             }

@@ -111,7 +111,7 @@ namespace Planetbase
 		protected virtual void postInit()
 		{
 			// Model
-			mModel = (GameObject)GameObject.Instantiate(getPrefab());
+			mModel = GameObject.Instantiate(getPrefab());
 			mModel.transform.parent = mObject.transform;
 			mModel.transform.position = mObject.transform.position;
 			mModel.transform.rotation = mObject.transform.rotation;
@@ -343,27 +343,27 @@ namespace Planetbase
 		{
 			Vector3 position = getPosition();
 			Vector3 floorPosition = mTargetModule.getFloorPosition();
-			float distanceSqr = (position - floorPosition).magnitude;
+			float distance = (position - floorPosition).magnitude;
 
-			if (distanceSqr < 5 && !mGearDeployed)
+			if (distance < 5 && !mGearDeployed)
 			{
 				mGearDeployed = true;
 				playAnimation(AnimationNameGearOut);
 			}
 
 			// Wait until it's close to landing before playing the sound.
-			if (!mAudioSource.isPlaying && distanceSqr < 25.0f && distanceSqr > 5.0f)
+			if (!mAudioSource.isPlaying && distance < 25.0f && distance > 5.0f)
 			{
 				mAudioSource.play(SoundList.getInstance().ShipEngineLanding, false,
 								  Singleton<Profile>.getInstance().getSfxVolumeNormalized());
 			}
 
 			// Pin it down to the landing floor.
-			if (distanceSqr < 0.1f)
+			if (distance < 0.1f)
 			{
 				setState(State.OpeningDoor);
 			}
-			else if (distanceSqr < 1 && Mathf.Abs(mRotationSpeed) < 2)
+			else if (distance < 1 && Mathf.Abs(mRotationSpeed) < 2)
 			{
 				mVelocity *= 0.5f;
 				mRotationSpeed *= 0.5f;
@@ -372,7 +372,7 @@ namespace Planetbase
 
 				if (seek.magnitude > 0.01f)
 				{
-					mObject.transform.position += seek * Mathf.Min(timeStep, distanceSqr);
+					mObject.transform.position += seek * Mathf.Min(timeStep, distance);
 				}
 			}
 			else
@@ -585,9 +585,7 @@ namespace Planetbase
 			Vector3 position = getPosition();
 			Vector3 targetPosition = mTargetModule.getPosition();
 			float distance = (position - targetPosition).magnitude;
-			float speed = Speed * Mathf.Min(20, distance) * 0.05f;
-
-			return (speed);
+			return (Speed * Mathf.Min(20, distance) * 0.05f);
 		}
 
 		protected Vector3 getSpawnPosition(int i)

@@ -45,27 +45,27 @@ namespace Planetbase
 
 			int colonistCount = Character.getCountOfType<Colonist>();
 
-			float prestigeIndicator = Colony.getInstance().getPrestigeIndicator().getRatio();
-			float welfareIndicator = Colony.getInstance().getWelfareIndicator().getRatio();
+			float prestigeRatio = Colony.getInstance().getPrestigeIndicator().getRatio();
+			float welfareRatio = Colony.getInstance().getWelfareIndicator().getRatio();
 
 			float badPlaceMultiplier = 1f;
-			badPlaceMultiplier *= 1.25f - prestigeIndicator * 0.5f;
-			badPlaceMultiplier *= 1.25f - welfareIndicator * 0.5f;
+			badPlaceMultiplier *= 1.25f - prestigeRatio * 0.5f;
+			badPlaceMultiplier *= 1.25f - welfareRatio * 0.5f;
 			badPlaceMultiplier *= 1.25f - Mathf.Clamp01(Character.getCount() * 0.0025f);
 
 			float colonistCountMultiplier = 1f;
-			if (colonistCount > 300)
+			if (colonistCount > GameplayConstants.PopulationSoftLimit)
 			{
-				colonistCountMultiplier *= Mathf.Lerp(1f, 4f, (colonistCount - 300) / 200f);
+				colonistCountMultiplier *= Mathf.Lerp(1f, 4f, (colonistCount - GameplayConstants.PopulationSoftLimit) / 200f);
 			}
 
 			// Keep track of the time until the next intruders
 			if (mLandingPermissions.areColonistsAllowed() ||
 				mLandingPermissions.areVisitorsAllowed())
 			{
-				if (prestigeIndicator > PlanetManager.getCurrentPlanet().getIntruderMinPrestige())
+				if (prestigeRatio > PlanetManager.getCurrentPlanet().getIntruderMinPrestige())
 				{
-					mTimeToNextIntruder -= timeStep * Mathf.Lerp(1f, 4f, prestigeIndicator);
+					mTimeToNextIntruder -= timeStep * Mathf.Lerp(1f, 4f, prestigeRatio);
 				}
 			}
 
@@ -73,12 +73,12 @@ namespace Planetbase
 			bool solarFlareInprogress = SolarFlareManager.getInstance().isSolarFlareInprogress();
 			bool sandstormInprogress = SandstormManager.getInstance().isSandstormInprogress();
 			if (!solarFlareInprogress && !sandstormInprogress &&
-				colonistCount < 500 &&
-				welfareIndicator > 0.5f &&
+				colonistCount < GameplayConstants.PopulationHardLimit &&
+				welfareRatio > GameplayConstants.MinStatusForColonistLanding &&
 				mLandingPermissions.areColonistsAllowed())
 			{
 				mTimeSinceLastColonistLanding += timeStep;
-				if (mTimeSinceLastColonistLanding > 240 * badPlaceMultiplier * colonistCountMultiplier)
+				if (mTimeSinceLastColonistLanding > GameplayConstants.ColonistShipPeriod * badPlaceMultiplier * colonistCountMultiplier)
 				{
 					mTimeSinceLastColonistLanding = 0;
 					trySpawnColonistShip();
@@ -91,7 +91,7 @@ namespace Planetbase
 				mLandingPermissions.areMerchantsAllowed())
 			{
 				mTimeSinceLastMerchantLanding += timeStep;
-				if (mTimeSinceLastMerchantLanding > 540 * badPlaceMultiplier)
+				if (mTimeSinceLastMerchantLanding > GameplayConstants.MerchantShipPeriod * badPlaceMultiplier)
 				{
 					mTimeSinceLastMerchantLanding = 0;
 					trySpawnMerchantShip();
@@ -101,12 +101,12 @@ namespace Planetbase
 			// Visitor ships
 			if (!solarFlareInprogress &&
 				!sandstormInprogress &&
-				welfareIndicator > 0.5f &&
-				prestigeIndicator > 0.075f &&
+				welfareRatio > 0.5f &&
+				prestigeRatio > GameplayConstants.MinPrestigeForVisitorLanding &&
 				mLandingPermissions.areVisitorsAllowed())
 			{
 				mTimeSinceLastVisitorLanding += timeStep;
-				if (mTimeSinceLastVisitorLanding > 300 * badPlaceMultiplier)
+				if (mTimeSinceLastVisitorLanding > GameplayConstants.VisitorShipPeriod * badPlaceMultiplier)
 				{
 					mTimeSinceLastVisitorLanding = 0;
 					trySpawnVisitorShip();
@@ -175,7 +175,7 @@ namespace Planetbase
 
 		private void resetIntruderTimer()
 		{
-			mTimeToNextIntruder = 4200f + Random.Range(-1800f, 1800f);
+			mTimeToNextIntruder = GameplayConstants.IntruderPeriod + Random.Range(-1800f, 1800f);
 		}
 
 		public void trySpawnMerchantShip()

@@ -18,15 +18,15 @@ namespace Planetbase
             float sqrRadius = radius * radius;
             int[] triangles = mesh.triangles;
             int tLength = triangles.Length;
-            int triangleCount = 3;
-            int[] triangle = new int[triangleCount];
-            var outside = new bool[triangleCount];
+            int triangleVertexCount = 3;
+            int[] triangle = new int[triangleVertexCount];
+            var outside = new bool[triangleVertexCount];
 
             indices.Clear();
 
-            for (int i = 0; i < tLength; i += triangleCount) {
-                // triangleCount is always 3
-                for (int j = 0; j < triangleCount; ++j) {
+            for (int i = 0; i < tLength; i += triangleVertexCount) {
+                // triangleVertexCount is always 3
+                for (int j = 0; j < triangleVertexCount; ++j) {
                     int index = triangles[i + j];
 
                     triangle[j] = index;
@@ -40,7 +40,7 @@ namespace Planetbase
                     outIndices[outIndicesIdx++] = triangles[i + 2];
 
                     if (!(outside[0] && outside[1] && outside[2])) {
-                        for (int j = 0; j < triangleCount; ++j) {
+                        for (int j = 0; j < triangleVertexCount; ++j) {
                             if (!outside[j]) {
                                 indices.Add(triangle[j]);
                             }
@@ -81,7 +81,7 @@ namespace Planetbase
 
         public static Mesh smoothVertices(Mesh mesh) {
             if (mesh != null) {
-                var smoothedMesh = Object.Instantiate(mesh) as Mesh;
+                var smoothedMesh = Object.Instantiate(mesh);
                 var vertices = smoothedMesh.vertices;
                 var normals = smoothedMesh.normals;
                 var vertexCount = vertices.Length;

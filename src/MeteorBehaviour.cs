@@ -13,8 +13,7 @@ namespace Planetbase
 
         private void Start() {
             var profile = Singleton<Profile>.getInstance();
-            var soundList = SoundList.getInstance();
-            var sound = soundList.MeteorFly;
+            var sound = SoundList.getInstance().MeteorFly;
             this.mAudioSource = this.gameObject.AddComponent<AudioSource>();
             this.mAudioSource.play(sound, true, profile.getSfxVolumeNormalized(), -1);
             this.mAudioSource.spatialBlend = 1f;
@@ -26,8 +25,7 @@ namespace Planetbase
 
         private void applyFilterParameters(MeteorSoundDefinition sound) {
             var resourceList = ResourceList.getInstance();
-            var vector = CameraManager.getInstance().getPosition() - base.transform.position;
-            var distance = vector.magnitude;
+            var distance = (CameraManager.getInstance().getPosition() - base.transform.position).magnitude;
             var nearSoundObject = resourceList.PrefabMeteorSoundEffectsNear;
             var farSoundObject = resourceList.PrefabMeteorSoundEffectsFar;
             var nearEchoFilter = nearSoundObject.GetComponent<AudioEchoFilter>();

@@ -129,9 +129,9 @@ namespace Planetbase
 			}
 			if(mRequiredComponents != null)
 			{
-				foreach(ComponentType moduleType in mRequiredComponents)
+				foreach(ComponentType componentType in mRequiredComponents)
 				{
-					if(ConstructionComponent.findOperational(moduleType) == null)
+					if(ConstructionComponent.findOperational(componentType) == null)
 					{
 						return false;
 					}

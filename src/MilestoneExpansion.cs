@@ -4,7 +4,7 @@ namespace Planetbase
     {
         public MilestoneExpansion()
         {
-            mFlags = 2;
+            mFlags = FlagIncreasePopulation;
         }
     }
 }

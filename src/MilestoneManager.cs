@@ -45,9 +45,9 @@ namespace Planetbase
 		public void serialize(XmlNode rootNode, string name)
 		{
 			var _node = Serialization.createNode(rootNode, name, null);
-			foreach (var current in mCompletedMilestones)
+			foreach (var milestone in mCompletedMilestones)
 			{
-				Serialization.serializeString(_node, "milestone", current.GetType().Name);
+				Serialization.serializeString(_node, "milestone", milestone.GetType().Name);
 			}
 		}
 

@@ -78,9 +78,7 @@ namespace Planetbase
 		private string[] loadList(string name)
 		{
 			var file = Resources.Load("Text/" + name) as TextAsset;
-			string[] list = file.text.Split(Separators, StringSplitOptions.RemoveEmptyEntries);
-
-			return list;
+			return file.text.Split(Separators, StringSplitOptions.RemoveEmptyEntries);
 		}
 		
 		private string getRandomLastName()

@@ -15,7 +15,7 @@ namespace Planetbase
 		public ParticleSystemData create( GameObject prefab )
 		{
 			// Creates a new particle system from the prefab and keeps track of it
-			GameObject gameObject = Object.Instantiate( prefab ) as GameObject;
+			GameObject gameObject = Object.Instantiate( prefab );
 			ParticleSystemData particleSystem = new ParticleSystemData( gameObject );
 			mParticleSystems.Add( particleSystem );
 

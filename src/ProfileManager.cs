@@ -127,10 +127,10 @@ namespace Planetbase
 		}
 		private void addStatsRecursive(string id, GameObject gameObject)
 		{
-			string tempId = getObjectId(gameObject);
-			if (tempId != null)
+			string objectId = getObjectId(gameObject);
+			if (objectId != null)
 			{
-				id = tempId;
+				id = objectId;
 			}
 			string key = id;
 			if (key == null)
@@ -144,10 +144,10 @@ namespace Planetbase
 			}
 			if (gameObject.activeInHierarchy && gameObject.GetComponent<Renderer>() != null && gameObject.GetComponent<Renderer>().enabled)
 			{
-				int temp = 0;
-				if (mObjectStats.TryGetValue(key, out temp))
+				int count = 0;
+				if (mObjectStats.TryGetValue(key, out count))
 				{
-					mObjectStats[key] = temp + 1;
+					mObjectStats[key] = count + 1;
 				}
 				else
 				{
@@ -156,8 +156,7 @@ namespace Planetbase
 			}
 			foreach (Transform child in gameObject.transform)
 			{
-				var gameObjectChild = child.gameObject;
-				addStatsRecursive(id, gameObjectChild);
+				addStatsRecursive(id, child.gameObject);
 			}
 		}
 		// Remove an active object (i.e. they was destroyed before new statistics were gathered)

@@ -40,11 +40,11 @@ namespace Planetbase
 
 		public static Texture2D loadIconColor(string path)
 		{
-			string scheme = "Textures/Icons/" + path;
-			Texture2D texture = load<Texture2D>(scheme);
+			string iconPath = "Textures/Icons/" + path;
+			Texture2D texture = load<Texture2D>(iconPath);
 			if (texture == null)
 			{
-				Debug.LogWarning("Could not load icon: " + scheme);
+				Debug.LogWarning("Could not load icon: " + iconPath);
 			}
 
 			texture = Util.applyColor(texture);

@@ -139,11 +139,11 @@ namespace Planetbase
 		private void updateDetection( float timeLeft, float timeStep )
 		{
 			// Early detection of the storm, reported with the telescope icon if the colony's disaster interception chance allows it
-			if( timeLeft > 300f
-			    && timeLeft - timeStep <= 300f
+			if( timeLeft > GameplayConstants.DisasterWarningTime1
+			    && timeLeft - timeStep <= GameplayConstants.DisasterWarningTime1
 			    && Random.value <= Colony.getInstance().getDisasterInterceptionChance() )
 			{
-				MessageLog.getInstance().addMessage( new Message( StringList.get( "message_sandstorm_detected" ), TypeList<ModuleType, ModuleTypeList>.find<ModuleTypeTelescope>().getIcon(), 4 ) );
+				MessageLog.getInstance().addMessage( new Message( StringList.get( "message_sandstorm_detected" ), TypeList<ModuleType, ModuleTypeList>.find<ModuleTypeTelescope>().getIcon(), Message.FlagImportant ) );
 			}
 			
 			// Sandstorm detection closer to the storm
@@ -151,7 +151,7 @@ namespace Planetbase
 			    && timeLeft - timeStep <= SandstormTime
 			    && Random.value <= Colony.getInstance().getDisasterInterceptionChance() )
 			{
-				MessageLog.getInstance().addMessage( new Message( StringList.get( "message_sandstorm_soon" ), TypeList<ModuleType, ModuleTypeList>.find<ModuleTypeTelescope>().getIcon(), 4 ) );
+				MessageLog.getInstance().addMessage( new Message( StringList.get( "message_sandstorm_soon" ), TypeList<ModuleType, ModuleTypeList>.find<ModuleTypeTelescope>().getIcon(), Message.FlagImportant ) );
 			}
 		}
 
@@ -170,14 +170,14 @@ namespace Planetbase
 			// When there is a sandstorm, the time will be normal (1X)
 			TimeManager.getInstance().setNormalSpeed();
 
-			mParticles = Object.Instantiate( ResourceList.getInstance().Particles.Sandstorm ) as GameObject;
+			mParticles = Object.Instantiate( ResourceList.getInstance().Particles.Sandstorm );
 			mParticleSystem = mParticles.GetComponent<ParticleSystem>();
 			mParticleSystem.playbackSpeed = TimeManager.getInstance().getReducedTimeScale();
 			mOriginalEmissionRate = mParticleSystem.emissionRate;
 			updatePositon();
 
 			// Message for alert that the sandstorm is occuring
-			MessageLog.getInstance().addMessage( new Message( StringList.get( "message_sandstorm_now" ), ResourceList.StaticIcons.MessageAlert, 1 ) );
+			MessageLog.getInstance().addMessage( new Message( StringList.get( "message_sandstorm_now" ), ResourceList.StaticIcons.MessageAlert, Message.FlagWarning ) );
 			EnvironmentManager.getInstance().refreshAmbientSound();
 		}
 

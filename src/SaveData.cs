@@ -23,7 +23,7 @@ namespace Planetbase
             mPath = path;
             mDate = date;
 
-            mValid = Serialization.getVersionNumber(path) == 8;
+            mValid = Serialization.getVersionNumber(path) == Definitions.SavegameVersion;
         }
 
         /// <summary>
@@ -37,8 +37,7 @@ namespace Planetbase
 
             public int Compare(SaveData x, SaveData y)
             {
-                int compareResult = Comparer<DateTime>.Default.Compare(x.getDate(), y.getDate());
-                return 0 - compareResult;
+                return 0 - Comparer<DateTime>.Default.Compare(x.getDate(), y.getDate());
             }
         }
 

@@ -10,7 +10,7 @@ namespace Planetbase
 		//! Find closest Buildable awaiting materials from a specified collection.
 		public static Buildable findAwaitingMaterials<T>(IEnumerable<T> buildables, Character character, ResourceType resourceType)
 		{
-			float closestSqrDistance = float.MaxValue;
+			float closestDistance = float.MaxValue;
 			Buildable closest = null;
 			Vector3 position = character.getPosition();
 			foreach(T buildableT in buildables)
@@ -33,9 +33,9 @@ namespace Planetbase
 								distance -= 500;
 							}
 
-							if(distance < closestSqrDistance)
+							if(distance < closestDistance)
 							{
-								closestSqrDistance = distance;
+								closestDistance = distance;
 								closest = buildable;
 							}
 						}

@@ -9,13 +9,13 @@ namespace Planetbase
 {
     public class SecurityManager : Singleton<SecurityManager>
     {
-        private const int CombatantFlag = 32;
+        private const int CombatantFlag = Specialization.FlagSecurity;
 
         /// <summary>
         /// -1 means no alarm is playing; checking it keeps repeated alerts from starting a second
         /// loop.
         /// </summary>
-        private int mAlertSoundId = -1;
+        private int mAlertSoundId = AudioSlot.InvalidId;
         private AlertState mAlertState;
 
         public void setAlertState(AlertState alertState)
@@ -24,16 +24,16 @@ namespace Planetbase
 
             if (mAlertState == AlertState.NoAlert)
             {
-                if (mAlertSoundId != -1)
+                if (mAlertSoundId != AudioSlot.InvalidId)
                 {
                     AudioPlayer.getInstance().fadeSound(mAlertSoundId);
-                    mAlertSoundId = -1;
+                    mAlertSoundId = AudioSlot.InvalidId;
                 }
             }
             else
             {
                 Character.onAlert();
-                if (mAlertSoundId == -1)
+                if (mAlertSoundId == AudioSlot.InvalidId)
                 {
                     mAlertSoundId = AudioPlayer.getInstance().playLoop(SoundList.getInstance().RedAlert, null);
                 }

@@ -153,8 +153,7 @@ namespace Planetbase
                 sign.destroy();
             }
 
-            AudioPlayer audioPlayer = AudioPlayer.getInstance();
-            audioPlayer.stopSelectableSounds(this);
+            AudioPlayer.getInstance().stopSelectableSounds(this);
         }
 
         public virtual ICollection<Indicator> getIndicators() { return null; }
@@ -498,10 +497,10 @@ namespace Planetbase
         /// </summary>
         public void stopSound(ref int soundId)
         {
-            if (soundId != -1)
+            if (soundId != AudioSlot.InvalidId)
             {
                 AudioPlayer.getInstance().stopSound(soundId);
-                soundId = -1;
+                soundId = AudioSlot.InvalidId;
             }
         }
         public virtual bool isCloseCameraAvailable() { return false; }

@@ -442,7 +442,7 @@ namespace Planetbase
 		{
 			// Instantiate copies the whole hierarchy, so the children and the collider are removed
 			// to leave a single mesh copy on layer 0.
-			GameObject clone = (GameObject)UnityEngine.Object.Instantiate( gameObject );
+			GameObject clone = UnityEngine.Object.Instantiate( gameObject );
 			clone.layer = 0;
 
 			// Unity's Destroy is deferred until the end of the frame, so childCount does not

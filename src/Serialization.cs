@@ -48,7 +48,7 @@ namespace Planetbase
 
 			XmlAttribute attribute = mDocument.CreateAttribute("version");
 			// This root attribute is what getVersionNumber reads back.
-			attribute.Value = 8.ToString();
+			attribute.Value = Definitions.SavegameVersion.ToString();
 			mRootNode.Attributes.Append(attribute);
 
 			return mRootNode;

@@ -92,18 +92,18 @@ namespace Planetbase
 
 		private void updateDetection( float timeLeft, float timeStep )
 		{
-			if( timeLeft > 300f
-			    && timeLeft - timeStep <= 300f
+			if( timeLeft > GameplayConstants.DisasterWarningTime1
+			    && timeLeft - timeStep <= GameplayConstants.DisasterWarningTime1
 			    && Random.value <= Colony.getInstance().getDisasterInterceptionChance() )
 			{
-				MessageLog.getInstance().addMessage( new Message( StringList.get( "message_solar_flare_detected" ), TypeList<ModuleType, ModuleTypeList>.find<ModuleTypeTelescope>().getIcon(), 4 ) );
+				MessageLog.getInstance().addMessage( new Message( StringList.get( "message_solar_flare_detected" ), TypeList<ModuleType, ModuleTypeList>.find<ModuleTypeTelescope>().getIcon(), Message.FlagImportant ) );
 			}
 
-			if( timeLeft > 120f
-			    && timeLeft - timeStep <= 120f
+			if( timeLeft > GameplayConstants.DisasterWarningTime2
+			    && timeLeft - timeStep <= GameplayConstants.DisasterWarningTime2
 			    && Random.value <= Colony.getInstance().getDisasterInterceptionChance() )
 			{
-				MessageLog.getInstance().addMessage( new Message( StringList.get( "message_solar_flare_soon" ), TypeList<ModuleType, ModuleTypeList>.find<ModuleTypeTelescope>().getIcon(), 4 ) );
+				MessageLog.getInstance().addMessage( new Message( StringList.get( "message_solar_flare_soon" ), TypeList<ModuleType, ModuleTypeList>.find<ModuleTypeTelescope>().getIcon(), Message.FlagImportant ) );
 			}
 		}
 
@@ -120,7 +120,7 @@ namespace Planetbase
 		private void onStart()
 		{
 			TimeManager.getInstance().setNormalSpeed();
-			MessageLog.getInstance().addMessage( new Message( StringList.get( "message_solar_flare_now" ), ResourceList.StaticIcons.MessageAlert, 1 ) );
+			MessageLog.getInstance().addMessage( new Message( StringList.get( "message_solar_flare_now" ), ResourceList.StaticIcons.MessageAlert, Message.FlagWarning ) );
 			EnvironmentManager.getInstance().refreshAmbientSound();
 		}
 

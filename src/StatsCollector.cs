@@ -99,7 +99,7 @@ namespace Planetbase
 
 			mData[StatPowerBalance].add( Module.getOverallPowerBalance() );
 			mData[StatWaterBalance].add( Module.getOverallWaterBalance() );
-			mData[StatOxygenBalance].add( Module.getOverallOxygenGeneration() - (colonistCount + guestCount)*1 );
+			mData[StatOxygenBalance].add( Module.getOverallOxygenGeneration() - (colonistCount + guestCount)*GameplayConstants.HumanOxygenConsumption );
 
 			mData[StatPowerStorage].add( Module.getOverallPowerStorage() );
 			mData[StatWaterStorage].add( Module.getOverallWaterStorage() );
@@ -112,8 +112,7 @@ namespace Planetbase
 
 		public int getEvolution( string name )
 		{
-			CountHistory counter = mData[name];
-			return counter.getEvolution();
+			return mData[name].getEvolution();
 		}
 			
 		public void serialize( XmlNode parent, string name )

@@ -21,9 +21,9 @@ namespace Planetbase
 		public void serialize(XmlNode rootNode, string name)
 		{
 			var _node = Serialization.createNode(rootNode, name, null);
-			foreach (var current in mAcquiredTechs)
+			foreach (var tech in mAcquiredTechs)
 			{
-				Serialization.serializeString(_node, "tech", current.GetType().Name);
+				Serialization.serializeString(_node, "tech", tech.GetType().Name);
 			}
 		}
 

@@ -129,12 +129,12 @@ namespace Planetbase
         public bool generateBackdrops()
         {
             GameObject[]    backdrops   = PlanetManager.getCurrentPlanet().getBackdrops();
-            GameObject      obj         = new GameObject();
-            obj.transform.parent = mTerrains.transform;
-            obj.name = "Backdrops";
+            GameObject      parent      = new GameObject();
+            parent.transform.parent = mTerrains.transform;
+            parent.name = "Backdrops";
 
             Vector3     center  = getCenter();
-            if ( obj != null )
+            if ( parent != null )
             {
                 for ( int layer = 0; layer < BackdropLayers; ++layer )
                 {
@@ -145,23 +145,23 @@ namespace Planetbase
                         float   backdropAngle   = angle + 2.0f * Mathf.PI * i / count + UnityEngine.Random.Range( 0.0f, 0.25f * Mathf.PI );
                         float   x               = radius * Mathf.Cos( backdropAngle );
                         float   z               = radius * Mathf.Sin( backdropAngle );
-                        GameObject  gameObj = UnityEngine.Object.Instantiate( backdrops[UnityEngine.Random.Range( 0, backdrops.Length)] ) as GameObject;
-                        gameObj.transform.parent = obj.transform;
-                        gameObj.transform.position = center + new Vector3( x, 0, z );
-                        gameObj.transform.localScale = new Vector3( UnityEngine.Random.Range( BackdropMinScale, BackdropMaxScale ), UnityEngine.Random.Range( BackdropMinScale, BackdropMaxScale ), UnityEngine.Random.Range( BackdropMinScale, BackdropMaxScale ) );
-                        gameObj.transform.forward = -new Vector3( x, 0, z ).normalized;
-                        gameObj.transform.rotation *= Quaternion.Euler( 0.0f, UnityEngine.Random.Range( -10.0f, 10.0f ), 0 );
-                        gameObj.name = "Backdrop" + layer + "_" + i;
+                        GameObject  backdrop = UnityEngine.Object.Instantiate( backdrops[UnityEngine.Random.Range( 0, backdrops.Length)] );
+                        backdrop.transform.parent = parent.transform;
+                        backdrop.transform.position = center + new Vector3( x, 0, z );
+                        backdrop.transform.localScale = new Vector3( UnityEngine.Random.Range( BackdropMinScale, BackdropMaxScale ), UnityEngine.Random.Range( BackdropMinScale, BackdropMaxScale ), UnityEngine.Random.Range( BackdropMinScale, BackdropMaxScale ) );
+                        backdrop.transform.forward = -new Vector3( x, 0, z ).normalized;
+                        backdrop.transform.rotation *= Quaternion.Euler( 0.0f, UnityEngine.Random.Range( -10.0f, 10.0f ), 0 );
+                        backdrop.name = "Backdrop" + layer + "_" + i;
 
-                        Renderer    renderer    = gameObj.GetComponent<Renderer>();
+                        Renderer    renderer    = backdrop.GetComponent<Renderer>();
                         if ( mBackdropMaterial == null )
                         {
-                            mBackdropMaterial = UnityEngine.Object.Instantiate( renderer.sharedMaterial ) as Material;
+                            mBackdropMaterial = UnityEngine.Object.Instantiate( renderer.sharedMaterial );
                         }
                         renderer.sharedMaterial = mBackdropMaterial;
                         if ( layer == 0 )
                         {
-                            gameObj.transform.localScale *= 0.75f;
+                            backdrop.transform.localScale *= 0.75f;
                         }
                     }
                 }
@@ -172,7 +172,7 @@ namespace Planetbase
 
         public bool generateAssets()
         {
-            int         numberBlocks    = 4;
+            int         numberBlocks    = PatchCountX;
             mTerrains = new GameObject();
             mTerrains.name = "Terrains";
 
@@ -211,7 +211,7 @@ namespace Planetbase
             }
 
             ExtraQualityLevelSettings   qualityLevelSettings    = ExtraQualitySettings.getQualityLevelSettings();
-            Material                    materialTemplate        = UnityEngine.Object.Instantiate( ResourceList.getInstance().Materials.Terrain ) as Material;
+            Material                    materialTemplate        = UnityEngine.Object.Instantiate( ResourceList.getInstance().Materials.Terrain );
             for ( int i = 0; i < numberBlocks; ++i )
             {
                 for ( int j = 0; j < numberBlocks; ++j )
@@ -233,12 +233,12 @@ namespace Planetbase
                     }
 
                     terrainData.name = "Terrain Data (" + i + "," + j + ")";
-                    GameObject  obj     = Terrain.CreateTerrainGameObject( terrainData );
-                    obj.layer = Constants.LayerTerrain;
-                    obj.transform.parent = mTerrains.transform;
-                    obj.isStatic = false;
+                    GameObject  terrainObject = Terrain.CreateTerrainGameObject( terrainData );
+                    terrainObject.layer = Constants.LayerTerrain;
+                    terrainObject.transform.parent = mTerrains.transform;
+                    terrainObject.isStatic = false;
 
-                    Terrain terrain = obj.GetComponent<Terrain>();
+                    Terrain terrain = terrainObject.GetComponent<Terrain>();
                     terrain.transform.position = new Vector3( PatchSize * i, 0, PatchSize * j );
                     terrain.name = "Terrain (" + i + ", " + j + ")";
 
@@ -408,8 +408,8 @@ namespace Planetbase
             int     n   = mRocks.transform.childCount;
             for ( int i = 0; i < n; ++i )
             {
-                GameObject  obj     = mRocks.transform.GetChild( i ).gameObject;
-                Bounds      bounds  = getRockBounds( obj );
+                GameObject  rock    = mRocks.transform.GetChild( i ).gameObject;
+                Bounds      bounds  = getRockBounds( rock );
                 NavigationGraph.getExterior().addBlocker( bounds.center, bounds.extents.x );
             }
         }
@@ -574,16 +574,16 @@ namespace Planetbase
             int     n   = mRocks.transform.childCount;
             for ( int i = 0; i < n; ++i )
             {
-                GameObject  obj     = mRocks.transform.GetChild( i ).gameObject;
-                Bounds      bounds  = getRockBounds( obj );
+                GameObject  rock    = mRocks.transform.GetChild( i ).gameObject;
+                Bounds      bounds  = getRockBounds( rock );
                 float       offset  = bounds.extents.x + 2;
                 float       size    = radius * radius + offset * offset + 2 * offset * radius;
-                if ( obj.activeSelf )
+                if ( rock.activeSelf )
                 {
-                    Vector3     delta   = obj.transform.position - position;
+                    Vector3     delta   = rock.transform.position - position;
                     if ( delta.sqrMagnitude < size )
                     {
-                        obj.SetActive( false );
+                        rock.SetActive( false );
                         NavigationGraph.getExterior().removeBlocker( bounds.center, bounds.extents.x );
                     }
                 }
@@ -595,7 +595,7 @@ namespace Planetbase
             Vector3     center      = gameObject.transform.position;
             Vector3     extents     = Vector3.Scale( gameObject.GetComponent<MeshFilter>().mesh.bounds.extents, gameObject.transform.localScale );
             Bounds      bounds      = new Bounds();
-            extents.x = Mathf.Max( extents.x, extents.z ) * 1.4142135f;
+            extents.x = Mathf.Max( extents.x, extents.z ) * MathUtil.Sqrt2;
             extents.z = extents.x;
             bounds.center = center;
             bounds.extents = extents;
@@ -775,9 +775,9 @@ namespace Planetbase
             if ( newValue > oldValue )
             {
                 float   factor  = 1.0f - ( newValue - oldValue );
-                alphas[i,j,0] *= factor;
-                alphas[i,j,1] *= factor;
-                alphas[i,j,2] *= factor;
+                alphas[i,j,TextureFlat1] *= factor;
+                alphas[i,j,TextureFlat2] *= factor;
+                alphas[i,j,TextureSlope] *= factor;
                 alphas[i,j,textureIndex] = newValue;
             }
         }
@@ -832,8 +832,7 @@ namespace Planetbase
                     int     yHeightmap  = yCenter + i;
                     if ( xHeightmap >= 0 && xHeightmap < HeightmapSize && yHeightmap >= 0 && yHeightmap < HeightmapSize )
                     {
-                        Vector2     vec             = new Vector2( j, i );
-                        float       distance        = vec.magnitude / radius;
+                        float       distance        = new Vector2( j, i ).magnitude / radius;
                         float       height          = 0;
                         if ( distance < outerRimTop )
                         {
@@ -874,7 +873,7 @@ namespace Planetbase
 
         private bool calculateTextures()
         {
-            mAlphas = new float[AlphamapSize,AlphamapSize,4];
+            mAlphas = new float[AlphamapSize,AlphamapSize,AlphaLayers];
             int     horizontalFactor    = 1;
             int     verticalFactor      = 1;
 
@@ -897,11 +896,11 @@ namespace Planetbase
                     float   flat1       = Mathf.Clamp01( 1.0f - slopy );
                     float   flat2       = Mathf.Clamp01( flat1 * height2 );
 
-                    mAlphas[x,z,2] = slopy;
-                    mAlphas[x,z,1] = flat2;
-                    mAlphas[x,z,0] = Mathf.Clamp01( 1.0f - flat2 - slopy );
+                    mAlphas[x,z,TextureSlope] = slopy;
+                    mAlphas[x,z,TextureFlat2] = flat2;
+                    mAlphas[x,z,TextureFlat1] = Mathf.Clamp01( 1.0f - flat2 - slopy );
 
-                    if ( Mathf.Abs( mAlphas[x,z,2] + mAlphas[x,z,1] + mAlphas[x,z,0] - 1.0f ) > 0.01f )
+                    if ( Mathf.Abs( mAlphas[x,z,TextureSlope] + mAlphas[x,z,TextureFlat2] + mAlphas[x,z,TextureFlat1] - 1.0f ) > 0.01f )
                     {
                         Debug.LogWarning( "Cell has non 1 sun weights" );
                     }
@@ -915,7 +914,7 @@ namespace Planetbase
             int     horizontalFactor    = 2;
             int     verticalFactor      = 2;
 
-            mDetails = new int[DetailSize,DetailSize,3];
+            mDetails = new int[DetailSize,DetailSize,DetailLayers];
 
             for ( int z = 0; z < DetailSize; ++z )
             {
@@ -950,7 +949,7 @@ namespace Planetbase
                 for ( int x = maxSize; x < ( HeightmapSize - maxSize ); x += 2 )
                 {
                     float           height      = mHeights[x,z];
-                    GameObject      obj         = null;
+                    GameObject      rock        = null;
                     if ( rocks.Length > 0 )
                     {
                         if ( height < -0.15f )
@@ -958,28 +957,28 @@ namespace Planetbase
                             int         max         = ( height < -0.2f ) ? 15 : 40;
                             if ( UnityEngine.Random.Range( 0, max ) == 0 )
                             {
-                                obj = UnityEngine.Object.Instantiate( rocks[UnityEngine.Random.Range( 0, rocks.Length )] ) as GameObject;
+                                rock = UnityEngine.Object.Instantiate( rocks[UnityEngine.Random.Range( 0, rocks.Length )] );
                             }
                         }
                         else if ( sideRocks.Length > 0 && height >= 0.0f && height <= 0.01f && UnityEngine.Random.Range( 0, 35 ) == 0 )
                         {
-                            obj = UnityEngine.Object.Instantiate( sideRocks[UnityEngine.Random.Range( 0, sideRocks.Length )] ) as GameObject;
+                            rock = UnityEngine.Object.Instantiate( sideRocks[UnityEngine.Random.Range( 0, sideRocks.Length )] );
                         }
                     }
 
-                    if ( obj != null )
+                    if ( rock != null )
                     {
                         float       xPos    = TotalSize * x / HeightmapSize;
                         float       zPos    = TotalSize * z / HeightmapSize;
-                        obj.layer = Constants.LayerTerrainRocks;
-                        obj.transform.position = new Vector3( xPos, 0, zPos );
-                        obj.transform.parent = mRocks.transform;
-                        obj.transform.rotation = Quaternion.Euler( 0, UnityEngine.Random.Range( 0.0f, 360.0f ), 0 );
-                        obj.name = "Rock " + count;
-                        GameObjectExtensions.setLayerRecursive( obj, 19 );
+                        rock.layer = Constants.LayerTerrainRocks;
+                        rock.transform.position = new Vector3( xPos, 0, zPos );
+                        rock.transform.parent = mRocks.transform;
+                        rock.transform.rotation = Quaternion.Euler( 0, UnityEngine.Random.Range( 0.0f, 360.0f ), 0 );
+                        rock.name = "Rock " + count;
+                        GameObjectExtensions.setLayerRecursive( rock, Constants.LayerTerrainRocks );
                         float   scale   = UnityEngine.Random.Range( 0.75f, 1.5f );
-                        obj.transform.localScale = new Vector3( scale, scale, scale );
-                        mRockBounds.Add( getRockBounds( obj ) );
+                        rock.transform.localScale = new Vector3( scale, scale, scale );
+                        mRockBounds.Add( getRockBounds( rock ) );
                         ++count;
                     }
                 }

@@ -17,7 +17,7 @@ namespace Planetbase
 			light.intensity = 0.9f;
 			light.shadows = LightShadows.Hard;
 			Planet planet = PlanetManager.getCurrentPlanet();
-			mSceneObject = (GameObject)Object.Instantiate(planet.getDefinition().TitleScene);
+			mSceneObject = Object.Instantiate(planet.getDefinition().TitleScene);
 			mSceneObject.name = "TitleScene";
 			mSunPosPlanet = findNamed("SunPosPlanet");
 			mShip = findNamed("MenuShip");

@@ -42,7 +42,7 @@ namespace Planetbase
 
 		private string processMessage(string message)
 		{
-			string[] separators = message.Split(Util.Separators);
+			string[] messageTokens = message.Split(Util.Separators);
 
 			// Highlight important things (resources, modules, techs).
 			// Module names.
@@ -51,21 +51,21 @@ namespace Planetbase
 			for(int i = 0; i < count; ++i)
 			{
 				string name = TypeList<ModuleType, ModuleTypeList>.get()[i].getName();
-				Util.smartHighlight(ref message, separators, name);
+				Util.smartHighlight(ref message, messageTokens, name);
 			}
 			// Component names.
 			count = TypeList<ComponentType, ComponentTypeList>.getCount();
 			for(int i = 0; i < count; ++i)
 			{
 				string name = TypeList<ComponentType, ComponentTypeList>.get()[i].getName();
-				Util.smartHighlight(ref message, separators, name);
+				Util.smartHighlight(ref message, messageTokens, name);
 			}
 			// Resource names.
 			count = TypeList<ResourceType, ResourceTypeList>.getCount();
 			for(int i = 0; i < count; ++i)
 			{
 				string name = TypeList<ResourceType, ResourceTypeList>.get()[i].getName();
-				Util.smartHighlight(ref message, separators, name);
+				Util.smartHighlight(ref message, messageTokens, name);
 			}
 
 			// Specialization names.
@@ -73,19 +73,19 @@ namespace Planetbase
 			for(int i = 0; i < count; ++i)
 			{
 				string name = TypeList<Specialization, SpecializationList>.get()[i].getName(Human.Gender.Unknown);
-				Util.smartHighlight(ref message, separators, name);
+				Util.smartHighlight(ref message, messageTokens, name);
 			}
 
 			// Other interesting words.
 			string colonyShipLabel = StringList.get("colony_ship");
 			if(message.Contains(colonyShipLabel))
 			{
-				Util.smartHighlight(ref message, separators, colonyShipLabel);
+				Util.smartHighlight(ref message, messageTokens, colonyShipLabel);
 			}
 			string renderingTopsLabel = StringList.get("tooltip_render_tops");
 			if(message.Contains(renderingTopsLabel))
 			{
-				Util.smartHighlight(ref message, separators, renderingTopsLabel);
+				Util.smartHighlight(ref message, messageTokens, renderingTopsLabel);
 			}
 
 			return message;
@@ -570,10 +570,10 @@ namespace Planetbase
 	public class TutorialTaskConnectStructures : TutorialTask
 	{
 		/// Parameters constitute two adjacent module types to be connected.
-		public TutorialTaskConnectStructures(ModuleType m1 = null, ModuleType m2 = null)
+		public TutorialTaskConnectStructures(ModuleType moduleType1 = null, ModuleType moduleType2 = null)
 		{
-			mModuleType1 = m1;
-			mModuleType2 = m2;
+			mModuleType1 = moduleType1;
+			mModuleType2 = moduleType2;
 		}
 		
 		public override string getString()

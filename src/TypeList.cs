@@ -28,14 +28,14 @@ namespace Planetbase
 		{
 			// The key is the object's runtime class name, so a duplicate class logs a warning and
 			// then Dictionary.Add throws ArgumentException.
-			var index = t.GetType().Name;
-			if(mTypeDictionary.ContainsKey(index))
+			var typeName = t.GetType().Name;
+			if(mTypeDictionary.ContainsKey(typeName))
 			{
-				Debug.LogWarning("Type list already contains entry: " + index);
+				Debug.LogWarning("Type list already contains entry: " + typeName);
 			}
 
 			mTypeList.Add(t);
-			mTypeDictionary.Add(index, t);
+			mTypeDictionary.Add(typeName, t);
 		}
 
 		public override void initStrings()
@@ -120,14 +120,12 @@ namespace Planetbase
 		/// </summary>
 		public static List<T> get()
 		{
-			var typeList = getInstance();
-			return typeList.mTypeList;
+			return getInstance().mTypeList;
 		}
 
 		public static int getCount()
 		{
-			var typeList = getInstance();
-			return typeList.mTypeList.Count;
+			return getInstance().mTypeList.Count;
 		}
 
 		public static LT getInstance()

@@ -36,7 +36,7 @@ namespace Planetbase
         }
         public static Texture2D createRescaled(Texture2D texture, int width, int height)
         {
-            var duplicate = (Texture2D) Texture2D.Instantiate(texture);
+            var duplicate = Texture2D.Instantiate(texture);
             rescaleTexture(duplicate, width, height);
             return duplicate;
         }
@@ -364,15 +364,14 @@ namespace Planetbase
             return keycode.ToString();
         }
         public static string getLocationString(int latitude, int longitude) {
-            var latitudeString = (latitude < 0 ? StringList.get("south") : StringList.get("north")) + " " + Mathf.Abs((int)latitude) + StringList.get("degrees");
-            var longitudeString = (longitude < 0 ? StringList.get("west") : StringList.get("east")) + " " + Mathf.Abs((int)longitude) + StringList.get("degrees");
+            var latitudeString = (latitude < 0 ? StringList.get("south") : StringList.get("north")) + " " + Mathf.Abs(latitude) + StringList.get("degrees");
+            var longitudeString = (longitude < 0 ? StringList.get("west") : StringList.get("east")) + " " + Mathf.Abs(longitude) + StringList.get("degrees");
             return latitudeString + " " + longitudeString;
         }
         public static string getTempSavePath(string path)
         {
             var folder = System.IO.Path.GetDirectoryName(path);
-            var newPath = folder + "/temp.sav";
-            return newPath;
+            return folder + "/temp.sav";
         }
 
         public static string buildHighlighted(string text)

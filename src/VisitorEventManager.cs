@@ -60,7 +60,7 @@ namespace Planetbase
                 // The integer Random.Range excludes its upper bound, so the ship size is between 5
                 // and 15.
                 mNextEvent = new VisitorEvent(getRandomEvent(), Random.Range(5, 16));
-                mNextEventTime = 900.0f;
+                mNextEventTime = GameplayConstants.EventPeriod;
             }
 
             mNextEventTime -= timeStep;
@@ -98,7 +98,7 @@ namespace Planetbase
         {
             Message message = new Message(StringList.get("message_incoming_transmission"),
                 TypeList<ModuleType, ModuleTypeList>.find<ModuleTypeRadioAntenna>().getIcon(),
-                new GuiDefinitions.Callback(onEventClicked), visitorEvent, 4);
+                new GuiDefinitions.Callback(onEventClicked), visitorEvent, Message.FlagImportant);
             Singleton<MessageLog>.getInstance().addMessage(message);
         }
 

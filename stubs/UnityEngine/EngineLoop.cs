@@ -37,7 +37,7 @@ namespace UnityEngine
 			run(Message.Update);
 			resume(false);
 			run(Message.LateUpdate);
-			GUIUtility.RunGuiPasses(() => run(Message.OnGUI));
+			GuiPasses.Run(() => run(Message.OnGUI));
 			resume(true);
 			destroyPending();
 			Time.frameCount++;
@@ -149,7 +149,7 @@ namespace UnityEngine
 		static bool hasMessages(Component c)
 		{
 			MethodInfo[] methods = messages(c.GetType());
-			for (int i = 1; i < methods.Length; i++)
+			for (int i = (int)Message.Start; i < methods.Length; i++)
 				if (methods[i] != null) return true;
 			return false;
 		}

@@ -213,11 +213,11 @@ namespace UnityEngine
 		}
 	}
 
-	public static class GUIUtility
+	public static class GuiPasses
 	{
 		// Runs OnGUI as the engine does each frame: a layout pass and an event pass for each input event of the
 		// frame, then a layout pass and the repaint pass, whose controls become the TextScreen.
-		public static void RunGuiPasses(Action onGui)
+		public static void Run(Action onGui)
 		{
 			Event[] events = Input.sEvents.ToArray();
 			Input.sEvents.Clear();

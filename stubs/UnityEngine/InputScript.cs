@@ -20,7 +20,6 @@ namespace UnityEngine
 		int mNext, mWait, mTries;
 		readonly Queue<Action> mQueued = new Queue<Action>();
 
-		public readonly List<string> Screens = new List<string>();
 		public TextWriter Output = Console.Out;
 
 		public InputScript(string text) { mLines = (text ?? "").Split('\n'); }
@@ -51,11 +50,10 @@ namespace UnityEngine
 			}
 		}
 
-		// Prints the last complete text screen and keeps it in Screens.
+		// Prints the last complete text screen.
 		public void PrintScreen()
 		{
 			string screen = TextScreen.Print();
-			Screens.Add(screen);
 			Output.WriteLine("--- screen (frame " + Time.frameCount + ") ---");
 			Output.Write(screen);
 		}
@@ -72,15 +70,15 @@ namespace UnityEngine
 			{
 				case "wait":
 					if (text != null) return find(text) != null;
-					mWait = (int)number(rest, 1, 1)[0];
+					mWait = (int)numbers(rest, 1, 1)[0];
 					break;
 				case "move":
-					float[] m = number(rest, 2, 2);
+					float[] m = numbers(rest, 2, 2);
 					mQueued.Enqueue(() => Input.moveMouse(m[0], m[1]));
 					break;
 				case "down":
 				case "up":
-					float[] p = number(rest, 2, 3);
+					float[] p = numbers(rest, 2, 3);
 					// A player's mouse is there the frame before it is pressed
 					if (command == "down") mQueued.Enqueue(() => Input.moveMouse(p[0], p[1]));
 					mQueued.Enqueue(() => press(p[0], p[1], button(p, 2), command == "down"));
@@ -92,13 +90,13 @@ namespace UnityEngine
 						if (item == null) return false;
 						p = new[] { item.Rect.x + item.Rect.width * 0.5f, item.Rect.y + item.Rect.height * 0.5f };
 					}
-					else p = number(rest, 2, 3);
+					else p = numbers(rest, 2, 3);
 					mQueued.Enqueue(() => Input.moveMouse(p[0], p[1]));
 					mQueued.Enqueue(() => press(p[0], p[1], button(p, 2), true));
 					mQueued.Enqueue(() => press(p[0], p[1], button(p, 2), false));
 					break;
 				case "drag":
-					float[] d = number(rest, 4, 5);
+					float[] d = numbers(rest, 4, 5);
 					mQueued.Enqueue(() => press(d[0], d[1], button(d, 4), true));
 					mQueued.Enqueue(() => Input.moveMouse(d[2], d[3]));
 					mQueued.Enqueue(() => press(d[2], d[3], button(d, 4), false));
@@ -114,7 +112,7 @@ namespace UnityEngine
 					mQueued.Enqueue(() => Input.typeText(text ?? rest));
 					break;
 				case "scroll":
-					float n = number(rest, 1, 1)[0];
+					float n = numbers(rest, 1, 1)[0];
 					mQueued.Enqueue(() => Input.scroll(n));
 					break;
 				case "screen":
@@ -147,7 +145,7 @@ namespace UnityEngine
 			return item;
 		}
 
-		float[] number(string args, int min, int max)
+		float[] numbers(string args, int min, int max)
 		{
 			string[] parts = args.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 			float[] result = new float[parts.Length];

@@ -92,10 +92,10 @@ namespace UnityEngine
 			foreach (Component c in original.mComponents)
 			{
 				if (c is Transform) continue;
-				Component cc = (Component)Activator.CreateInstance(c.GetType(), true);
-				cc.mGameObject = copy;
-				copy.mComponents.Add(cc);
-				map[c] = cc;
+				Component componentCopy = (Component)Activator.CreateInstance(c.GetType(), true);
+				componentCopy.mGameObject = copy;
+				copy.mComponents.Add(componentCopy);
+				map[c] = componentCopy;
 			}
 			foreach (Transform child in from.mChildren)
 				cloneHierarchy(child.gameObject, map).transform.SetParent(to, false);

@@ -153,11 +153,11 @@ namespace UnityEngine
 		{
 			if (Math.Abs(n.z) > 0.70710678f)
 			{
-				float k = 1f / Mathf.Sqrt(n.y * n.y + n.z * n.z);
-				return new Vector3(0f, -n.z * k, n.y * k);
+				float inverseLengthYZ = 1f / Mathf.Sqrt(n.y * n.y + n.z * n.z);
+				return new Vector3(0f, -n.z * inverseLengthYZ, n.y * inverseLengthYZ);
 			}
-			float k2 = 1f / Mathf.Sqrt(n.x * n.x + n.y * n.y);
-			return new Vector3(-n.y * k2, n.x * k2, 0f);
+			float inverseLengthXY = 1f / Mathf.Sqrt(n.x * n.x + n.y * n.y);
+			return new Vector3(-n.y * inverseLengthXY, n.x * inverseLengthXY, 0f);
 		}
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }

@@ -223,7 +223,7 @@ public class ColonyTests : IClassFixture<ExteriorColony>, IClassFixture<Interior
 	}
 }
 
-// The rules the building jobs rest on, and a machine's product chosen by the player in a base finished at once,
+// The placement and linking rules that building rests on, and a machine's product chosen by the player in a base finished at once,
 // run in this process through the game's own classes
 [Collection("Engine")]
 public class ColonyRuleTests
@@ -232,7 +232,7 @@ public class ColonyRuleTests
 	static Vector3 ground(float x, float y)
 	{
 		RaycastHit hit;
-		Assert.True(Physics.Raycast(Camera.main.ScreenPointToRay(new Vector3(x, Screen.height - y, 0)), out hit, 500.0f, 1 << 8));
+		Assert.True(Physics.Raycast(Camera.main.ScreenPointToRay(new Vector3(x, Screen.height - y, 0)), out hit, 500.0f, Constants.LayerMaskTerrain));
 		return hit.point;
 	}
 

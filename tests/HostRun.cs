@@ -30,7 +30,7 @@ public static class HostRun
 		return home;
 	}
 
-	public static HostResult Run(string script, string home = null, int frames = -1, bool screen = true)
+	public static HostResult Run(string script, string home = null, int frames = -1)
 	{
 		home = home ?? NewHome();
 		string scriptFile = Path.Combine(home, "input-" + Guid.NewGuid().ToString("N") + ".txt");
@@ -40,7 +40,7 @@ public static class HostRun
 		info.ArgumentList.Add("--input");
 		info.ArgumentList.Add(scriptFile);
 		if (frames >= 0) { info.ArgumentList.Add("--frames"); info.ArgumentList.Add(frames.ToString()); }
-		if (screen) info.ArgumentList.Add("--screen");
+		info.ArgumentList.Add("--screen");
 		info.Environment["HOME"] = home;
 		info.Environment.Remove("SteamAppId");
 		using var process = Process.Start(info);
@@ -69,7 +69,7 @@ public static class Script
 		+ click("start_game") + wait("press_any_key") + "key Space\n";
 }
 
-// The game in this process, for the rules under the jobs: one scene for every class that runs the engine here, games
+// The game in this process, for the tests that drive its own classes: one scene for every class that runs the engine here, games
 // chained by the game's own state switch
 public static class InProcess
 {

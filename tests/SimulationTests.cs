@@ -199,7 +199,7 @@ public class SimulationTests
 		Assert.NotNull(TextScreen.Find(S("merchant_stock")));
 
 		// The merchant's cheapest goods for the base's dearest resources, as many as the merchant asks
-		string bought = cheapest("merchant_stock").Tooltip.Split(':')[0];
+		string bought = goodsItem("merchant_stock").Tooltip.Split(':')[0];
 		Func<int> owned = () => all<Resource>(typeof(Resource), "mResources").Count(r => r.getName() == bought) + all<Character>(typeof(Character), "mCharacters").Count(c => c.getSpecialization().getName() == bought)
 			+ TypeList<Tech, TechList>.get().Count(t => t.getName() == bought && TechManager.getInstance().isAcquired(t));
 		int before = owned();
@@ -213,7 +213,7 @@ public class SimulationTests
 	}
 
 	// The cheapest or dearest goods item of a section of the merchant window (its icon button), and a click on it
-	static TextScreen.Item cheapest(string sectionKey, bool dearest = false)
+	static TextScreen.Item goodsItem(string sectionKey, bool dearest = false)
 	{
 		TextScreen.Item section = TextScreen.Find(S(sectionKey));
 		var items = TextScreen.Items.Where(i => i.Kind == "Button" && i.Tooltip != null && i.Tooltip.Length > 0 && i.Rect.y > section.Rect.y && i.Rect.y < section.Rect.y + section.Rect.height);
@@ -221,7 +221,7 @@ public class SimulationTests
 		return dearest ? items.OrderByDescending(value).First() : items.OrderBy(value).First();
 	}
 
-	static string clickItemBelow(string sectionKey, bool cheapestOne) => clickAt(cheapest(sectionKey, !cheapestOne));
+	static string clickItemBelow(string sectionKey, bool cheapestOne) => clickAt(goodsItem(sectionKey, !cheapestOne));
 
 	// Clicks the icon button of a labelled item in a window
 	static string clickButtonOf(string key)
@@ -603,7 +603,7 @@ public class SimulationTests
 	{
 		InProcess.NewColony();
 		object game = field<GameState>(GameManager.getInstance(), "mGameState");
-		game.GetType().GetField("mTimeSinceAutosave", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(game, 15 * 60 - 1f);
+		game.GetType().GetField("mTimeSinceAutosave", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(game, GameplayConstants.AutoSaveFrequency - 1f);
 		string auto1 = Path.Combine(SaveData.FolderName, "auto1.sav");
 		run("key F2\nwait 60\n");
 		Assert.False(File.Exists(auto1));

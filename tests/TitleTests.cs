@@ -122,11 +122,11 @@ public class TitleTests
 			foreach (XElement e in table.Elements("string")) strings[e.Attribute("key").Value] = e.Value;
 			Assert.Equal("", string.Join(" ", english.Elements("string").Select(e => e.Attribute("key").Value).Where(key => !strings.ContainsKey(key))));
 		}
-		string L(string key) => "\"" + strings[key] + "\"";
+		string quoted(string key) => "\"" + strings[key] + "\"";
 		string script = OpenSettings + string.Concat(Enumerable.Repeat("click 1196 599\n", steps)) + "click 1100 677\n"
-			+ "wait " + L("new_game") + "\nwait 30\nscreen\nclick " + L("credits") + "\nwait 10\nscreen\nclick " + L("back") + "\nwait " + L("new_game") + "\nwait 30\n"
-			+ "click " + L("new_game") + "\nwait " + L("play_tutorial_suggestion") + "\nscreen\nclick " + L("no") + "\nwait " + L("select_planet") + "\nwait 5\nscreen\n"
-			+ "click 256 360\nwait " + L("start_game") + "\nwait 10\nscreen\nclick " + L("start_game") + "\nwait " + L("press_any_key") + "\nkey Space\nwait " + L("build") + "\nwait 5\n"
+			+ "wait " + quoted("new_game") + "\nwait 30\nscreen\nclick " + quoted("credits") + "\nwait 10\nscreen\nclick " + quoted("back") + "\nwait " + quoted("new_game") + "\nwait 30\n"
+			+ "click " + quoted("new_game") + "\nwait " + quoted("play_tutorial_suggestion") + "\nscreen\nclick " + quoted("no") + "\nwait " + quoted("select_planet") + "\nwait 5\nscreen\n"
+			+ "click 256 360\nwait " + quoted("start_game") + "\nwait 10\nscreen\nclick " + quoted("start_game") + "\nwait " + quoted("press_any_key") + "\nkey Space\nwait " + quoted("build") + "\nwait 5\n"
 			// The build menu, its inside and outside lists, the colony ship's panel, the help window
 			+ "click 33 33\nwait 5\nscreen\nclick 33 33\nwait 5\nscreen\nkey Escape\nwait 5\nkey X\nwait 5\nscreen\nkey Escape\nwait 5\nkey Escape\nwait 5\n"
 			+ "click 640 360\nwait 10\nscreen\nkey F1\nwait 10\nscreen\n";
@@ -153,8 +153,8 @@ public class TitleTests
 	public void LoadListMarksSaveOfOtherVersionNotValid()
 	{
 		string home = HostRun.NewHome();
-		writeSave(home, "save1.sav", 8, "Alpha", new DateTime(2024, 1, 2, 10, 0, 0));
-		writeSave(home, "save2.sav", 7, "Old", new DateTime(2024, 1, 3, 10, 0, 0));
+		writeSave(home, "save1.sav", Definitions.SavegameVersion, "Alpha", new DateTime(2024, 1, 2, 10, 0, 0));
+		writeSave(home, "save2.sav", Definitions.SavegameVersion - 1, "Old", new DateTime(2024, 1, 3, 10, 0, 0));
 		HostResult r = HostRun.Run(Title + "screen\n" + OpenLoadList.Substring(Title.Length), home);
 		Assert.Equal(0, r.ExitCode);
 		Assert.Matches(button("continue_game", true), screens(r)[0]);
@@ -167,7 +167,7 @@ public class TitleTests
 	public void SaveIsDeletedOnlyAfterConfirmation()
 	{
 		string home = HostRun.NewHome();
-		writeSave(home, "save1.sav", 8, "Alpha", DateTime.Now);
+		writeSave(home, "save1.sav", Definitions.SavegameVersion, "Alpha", DateTime.Now);
 		string path = Path.Combine(filesFolder(home), "Saves", "save1.sav");
 		// The delete icon of the first row
 		HostResult r = HostRun.Run(OpenLoadList + "click 1200 187\nwait 2\nscreen\n" + click("no") + "wait 2\n", home);

@@ -1,6 +1,7 @@
 /*
  * Sends an unloaded character whose specialization is combating toward the nearest detected
- * intruder. The search count and range grow for specialization flag 32 and for status flag 1.
+ * intruder. The search count and range grow for the security specialization and for an armed
+ * character.
  */
 using UnityEngine;
 using System;
@@ -33,7 +34,7 @@ namespace Planetbase
 				{
 					Target moveTarget = new Target(target);
 					
-					// With status flag 1 the target radius falls between 7 and 8.5, otherwise
+					// When armed the target radius falls between 7 and 8.5, otherwise
 					// between 0.75 and 1.25, and it is chosen at random on each call.
 					if(character.hasStatusFlag(Character.StatusFlagArmed))
 					{

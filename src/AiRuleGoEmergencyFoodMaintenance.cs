@@ -1,5 +1,5 @@
 /*
- * When the colony is low on food, a character whose specialization has flag 512 and who can build
+ * When the colony is low on food, a character whose specialization is a food maintainer and who can build
  * heads for a damaged component matching that specialization, and the rule returns goTarget's
  * result.
  */

@@ -1,6 +1,6 @@
 /*
  * A character with empty hands that has suboptimal health or any condition at all goes to a free
- * component found with flag 64; a condition alone is enough, even at full health.
+ * component found with the heal flag; a condition alone is enough, even at full health.
  */
 using UnityEngine;
 

@@ -1,5 +1,5 @@
 /*
- * A fit character with flag 4 and empty hands takes the patient from findRestoreable and fetches
+ * A fit restorer with empty hands takes the patient from findRestoreable and fetches
  * the resource that patient needs, passing the patient to goGetResource. When no resource is
  * needed, the rule returns false and AiRuleGoRestore can send the character straight to the
  * patient.

@@ -1,5 +1,5 @@
 /*
- * Characters whose specialization security has combating, lacking status flag 1 and with empty
+ * Characters whose specialization security has combating, not armed and with empty
  * hands, fetch the Gun resource type; goGetResource is called only after the other checks pass.
  */
 namespace Planetbase

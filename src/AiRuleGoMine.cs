@@ -1,5 +1,5 @@
 /*
- * Sends a character with flag 1 that can work and has mine priority to a mine module, but only
+ * Sends a miner that can work and has mine priority to a mine module, but only
  * while going outside is allowed. Characters already outside walk straight to the mine, while
  * those inside are routed through goToBestAirlock.
  */

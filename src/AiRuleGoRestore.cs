@@ -1,5 +1,5 @@
 /*
- * Sends a fit character with flag 4 to the patient from findRestoreable, but only with the right
+ * Sends a fit restorer to the patient from findRestoreable, but only with the right
  * hands. They must be empty when the patient needs no resource, or hold an untraded resource of
  * exactly the required type.
  */

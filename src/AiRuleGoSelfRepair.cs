@@ -1,6 +1,6 @@
 /*
  * A character with empty hands whose Condition indicator is suboptimal walks to a free component
- * found with flag 4, and the rule returns goTarget's result; otherwise it returns false.
+ * found with the repair flag, and the rule returns goTarget's result; otherwise it returns false.
  */
 using UnityEngine;
 

@@ -1,5 +1,5 @@
 /*
- * A character with status flag 1 whose specialization is no longer combating releases its weapon;
+ * An armed character whose specialization is no longer combating releases its weapon;
  * the rule always returns false, so it never counts as having acted.
  */
 using UnityEngine;

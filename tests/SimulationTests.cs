@@ -465,6 +465,9 @@ public class SimulationTests
 
 	static string clickAt(Vector3 position) => moveTo(position) + "click " + screenAt(position) + "\nwait 10\n";
 
+	// A click where the mouse already is, which is where the placed module or component shows as fitting
+	static string clickHere() => "click " + (int)Input.mousePosition.x + " " + (int)(Screen.height - Input.mousePosition.y) + "\n";
+
 	// Pans the camera with the keys until the position is near the middle of the screen
 	static void look(Vector3 position)
 	{
@@ -502,7 +505,7 @@ public class SimulationTests
 			// only spots on the screen
 			if (new Rect(0, 0, Screen.width, Screen.height).Contains(new Vector2(screen.x, screen.y))) act(moveTo(point) + "wait 2\n");
 		}
-		act("click " + (int)Input.mousePosition.x + " " + (int)(Screen.height - Input.mousePosition.y) + "\nwait 5\nkey Escape\nwait 2\n");
+		act(clickHere() + "wait 5\nkey Escape\nwait 2\n");
 		Module module = Module.findOfType(type);
 		Assert.True(module != null, typeof(T).Name + " not placed\n" + TextScreen.Print());
 		return module;
@@ -554,7 +557,7 @@ public class SimulationTests
 			for (; spot < 64 && field<ConstructionComponent>(game, "mPlacedComponent")?.isValidPosition() != true; spot++)
 				act(moveTo(module.getPosition() + Quaternion.Euler(0, spot * 45 + spot / 8 * 22.5f, 0) * Vector3.forward * (module.getRadius() * (spot / 8) / 8)) + "wait 2\n");
 			// editing ends with the last one, before the tutorial's next message
-			act("click " + (int)Input.mousePosition.x + " " + (int)(Screen.height - Input.mousePosition.y) + "\nwait 5\n" + (component == components.Last() ? "key Escape\nwait 5\n" : ""));
+			act(clickHere() + "wait 5\n" + (component == components.Last() ? "key Escape\nwait 5\n" : ""));
 			Assert.True(field<ConstructionComponent>(game, "mPlacedComponent") == null, component + " not placed\n" + TextScreen.Print());
 		}
 	}

@@ -36,12 +36,12 @@ namespace Planetbase
 		{
 			try
 			{
-				XmlNode rootNode = Serialization.beginLoad(ProfilePath);
 				mPlanetMilestones = new HashSet<Milestone>[TypeList<Planet, PlanetList>.get().Count];
 				for (int i = 0; i < mPlanetMilestones.Length; i++)
 				{
 					mPlanetMilestones[i] = new HashSet<Milestone>();
 				}
+				XmlNode rootNode = Serialization.beginLoad(ProfilePath);
 
 				if (rootNode != null)
 				{

@@ -46,7 +46,7 @@ namespace Planetbase
 			mSeverity = severity;
 
 			float positionY = parentSelectable == null ? 0f : parentSelectable.getSignYOffset();
-			float size = parentSelectable.getSignSize();
+			float size = parentSelectable == null ? 1.0f : parentSelectable.getSignSize();
 
 			mSprite = SpriteManager.add( texture, size, positionY, SeverityColors[(int)severity], parentObject );
 		}

@@ -288,7 +288,7 @@ namespace Planetbase
             terrainMaterial.SetVector(ShaderProperty.SunVector, sunDir);
             backdropMaterial.SetVector(ShaderProperty.SunVector, sunDir);
             mSkydomeMaterial.SetVector(ShaderProperty.SunVector, sunDir);
-            Shader.SetGlobalColor(ShaderProperty.SunVector, sunDir);
+            Shader.SetGlobalVector(ShaderProperty.SunVector, sunDir);
 
             // Set up the sun flare
             updateSunFlare(sunVector);

@@ -51,6 +51,7 @@ namespace UnityEngine
 		}
 
 		public static void SetGlobalColor(int nameID, Color value) { sGlobals.set(nameID, value); }
+		public static void SetGlobalVector(int nameID, Vector4 value) { sGlobals.set(nameID, value); }
 		public static void SetGlobalTexture(int nameID, Texture value) { sGlobals.set(nameID, value); }
 	}
 

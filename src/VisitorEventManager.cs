@@ -47,9 +47,14 @@ namespace Planetbase
             {
                 mNextEventTime = Serialization.deserializeFloat(node["next-event-time"]);
                 // A placeholder event is created so that deserialize can fill in its fields; when
-                // the node is null, the current state is left unchanged.
-                mNextEvent = new VisitorEvent(null, 0); // Creating a new event before deserializing it.
-                mNextEvent.deserialize(node["visitor-event"]);
+                // the node is null, the current state is left unchanged. A save made while no event
+                // was pending has no event node.
+                XmlNode visitorEventNode = node["visitor-event"];
+                if(visitorEventNode != null)
+                {
+                    mNextEvent = new VisitorEvent(null, 0); // Creating a new event before deserializing it.
+                    mNextEvent.deserialize(visitorEventNode);
+                }
             }
         }
 

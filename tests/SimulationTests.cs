@@ -256,6 +256,25 @@ public class SimulationTests
 		GameManager.getInstance().setGameStateGameContinue();
 		run(wait("press_any_key") + "key Space\nwait 60\n");
 		Assert.Equal(structures + type.getPrestigeReward(), Colony.getInstance().getPrestigeIndicator().getValue());
+
+		// The autosave falls due in the step the next event comes in, when that is a frame's last step: that save has no
+		// pending event, and loads (a ship small enough for the landing pad, come when the pad is free, so that the event is
+		// not held back)
+		Assert.True(until(() => LandingShipManager.findLandingModule(LandingShip.Size.Regular) != null, 3000));
+		object game = field<GameState>(GameManager.getInstance(), "mGameState");
+		VisitorEventManager events = VisitorEventManager.getInstance();
+		Assert.True(until(() =>
+		{
+			if (field<VisitorEvent>(events, "mNextEvent") == null) return true;
+			setField(game, "mTimeSinceAutosave", GameplayConstants.AutoSaveFrequency);
+			setField(events, "mNextEvent", new VisitorEvent(type, 4));
+			setField(events, "mNextEventTime", 0f);
+			return false;
+		}, 4));
+		GameManager.getInstance().setGameStateGameContinue();
+		run(wait("press_any_key") + "key Space\nwait 60\n");
+		// (the autosaves made here are removed: the autosave test starts from none)
+		foreach (string autosave in Directory.GetFiles(SaveData.FolderName, "auto*.sav")) File.Delete(autosave);
 	}
 
 	// The police state achievement is earned with twenty armed guards, and not with nineteen
@@ -736,6 +755,7 @@ public class SimulationTests
 		+ "\n" + string.Join("\n", all<Construction>(typeof(Construction), "mConstructions").Select(c => c.getName() + " " + c.getPosition() + " built=" + c.isBuilt() + " op=" + c.isOperational() + " links=" + c.getLinkCount()));
 
 	static T field<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+	static void setField(object o, string name, object value) => o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
 	static Indicator indicator(Character c, CharacterIndicator which) => field<Indicator[]>(c, "mIndicators")[(int)which];
 	static List<Character> characters<T>() => Character.getCountOfType<T>() == 0 ? new List<Character>()
 		: ((Dictionary<Type, List<Character>>)typeof(Character).GetField("mTypeCharacters", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))[typeof(T)];

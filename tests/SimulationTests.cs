@@ -164,7 +164,7 @@ public class SimulationTests
 		buildAll();
 		LandingPermissions permissions = LandingShipManager.getInstance().getLandingPermissions();
 		permissions.getColonistRefBool().set(false);
-		typeof(LandingShipManager).GetField("mTimeSinceLastColonistLanding", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(LandingShipManager.getInstance(), 10000f);
+		setField(LandingShipManager.getInstance(), "mTimeSinceLastColonistLanding", 10000f);
 		Assert.False(until(() => Ship.getFirstOfType<ColonistShip>() != null, 300));
 
 		permissions.getColonistRefBool().set(true);
@@ -299,7 +299,7 @@ public class SimulationTests
 		Module oxygen = baseColony();
 		place<ModuleTypeLandingPad>(0, 45, 2, sAirlock);
 		buildAll();
-		typeof(LandingShipManager).GetField("mTimeToNextIntruder", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(LandingShipManager.getInstance(), -1f);
+		setField(LandingShipManager.getInstance(), "mTimeToNextIntruder", -1f);
 		LandingShipManager.getInstance().trySpawnColonistShip();
 		Assert.True(until(() => messageShown(S("message_intruders")), 1500), state());
 		Func<bool> attacking = () => characters<Colonist>().Any(c => c.getCurrentAiRule() is AiRuleGoAttackIntruder);
@@ -322,7 +322,7 @@ public class SimulationTests
 
 		InProcess.NewColony(2);
 		Assert.False(until(() => SolarFlareManager.getInstance().isSolarFlareInprogress(), 200));
-		typeof(SolarFlareManager).GetField("mTimeToNextSolarFlare", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(SolarFlareManager.getInstance(), 1f);
+		setField(SolarFlareManager.getInstance(), "mTimeToNextSolarFlare", 1f);
 		EnvironmentManager.getInstance().setTimeOfDay(0.1f);
 		Assert.True(until(() => SolarFlareManager.getInstance().isSolarFlareInprogress(), 10));
 		Assert.Equal(1, TimeManager.getInstance().getTimeScale());
@@ -625,7 +625,7 @@ public class SimulationTests
 	{
 		InProcess.NewColony();
 		object game = field<GameState>(GameManager.getInstance(), "mGameState");
-		game.GetType().GetField("mTimeSinceAutosave", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(game, GameplayConstants.AutoSaveFrequency - 1f);
+		setField(game, "mTimeSinceAutosave", GameplayConstants.AutoSaveFrequency - 1f);
 		string auto1 = Path.Combine(SaveData.FolderName, "auto1.sav");
 		run("key F2\nwait 60\n");
 		Assert.False(File.Exists(auto1));
@@ -809,7 +809,7 @@ public class SimulationTests
 	static Module sAirlock, sSolar;
 
 	// Puts the first sandstorm off (it would force the colony indoors for part of the day)
-	static void noSandstormToday() => typeof(SandstormManager).GetField("mTimeToNextSandstorm", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(SandstormManager.getInstance(), 10000f);
+	static void noSandstormToday() => setField(SandstormManager.getInstance(), "mTimeToNextSandstorm", 10000f);
 
 	// The usual first base, built: an oxygen generator with an airlock, solar panels and a water extractor; no sandstorm
 	// today
